@@ -1,0 +1,7 @@
+using SYTAVAN;
+using NordeTia;
+using NordeTia.Data;
+
+namespace NordeTia.Scenes
+{
+}

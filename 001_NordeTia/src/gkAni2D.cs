@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class gkAni2D : MonoBehaviour {
+
+    void OnDrawGizmosSelected()
+    {
+    }
+}
