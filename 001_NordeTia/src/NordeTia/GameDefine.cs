@@ -589,6 +589,18 @@ namespace NordeTia
         Cash,			// 代金卷
     };
 
+    public enum EMallItemType:int
+    {
+        Card = 0,
+        Suit,
+        MoonCard,
+        Prop,
+        TakeCard,
+        Treasure,
+        VIPGiftBag,
+        GiftBag,
+    };
+
     /// <summary>
     /// The values run 0–7 in declaration order, and eGCenter is the default.
     /// </summary>
