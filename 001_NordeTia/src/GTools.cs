@@ -222,7 +222,7 @@ public static class GTools
     /// <param name="btnType"></param>
     /// <param name="gameState"></param>
     /// <param name="mRequest"></param>
-    public static void AddBtnAction(GameObject gobjBtn, EBtnType btnType, int gameState, string mRequest)
+    public static void AddBtnAction(GameObject gobjBtn, EBtnType btnType, int gameState, string mRequest = null)
     {
         // An existing UIBtnAction is reused, so calling again passes the new request to the same
         // component instead of adding a second one.
@@ -248,7 +248,7 @@ public static class GTools
     /// <summary>
     /// Same as the int overload, but logs an error when gobjBtn is null.
     /// </summary>
-    public static void AddBtnAction(GameObject gobjBtn, EBtnType btnType, NordeTia.GameViewState gameState, string mRequest)
+    public static void AddBtnAction(GameObject gobjBtn, EBtnType btnType, NordeTia.GameViewState gameState, string mRequest = null)
     {
         if (gobjBtn != null)
         {
@@ -287,7 +287,7 @@ public static class GTools
             Debug.LogError("gobjBtn is NULL");
         }
     }
-    public static void AddBtnActionPressUp(GameObject gobjBtn, EBtnType btnType, NordeTia.GameViewState gameState, string mRequest)
+    public static void AddBtnActionPressUp(GameObject gobjBtn, EBtnType btnType, NordeTia.GameViewState gameState, string mRequest = null)
     {
          if (gobjBtn != null)
         {

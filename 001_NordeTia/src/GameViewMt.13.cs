@@ -3,14 +3,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using InJoy.Utils;
-using InJoy.AssetBundles;
-using FingerGestures;
-using fgimprove;
+using static FingerGestures;
 using SimpleJSON;
 
-using cn.sharesdk.unity3d;
-using LBSServices;
 
 using NordeTia;
 

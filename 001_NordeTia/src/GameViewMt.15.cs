@@ -2,11 +2,9 @@ using UnityEngine;
 using System.Collections;
 using System;
 using NordeTia;
-using NordeTia.Utility;
-using ZenrilinIOSPlugin;
 using SimpleJSON;
 
-public class GameViewMt : MonoBehaviour
+public partial class GameViewMt : MonoBehaviour
 {
 
     /// <summary>

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using SimpleJSON;
-using CSProtocol;
 
 public partial class GameViewMt : MonoBehaviour
 {

@@ -1,5 +1,3 @@
-using gk;
-using INTERFACE_NETWORK;
 using SimpleJSON;
 using UnityEngine;
 

@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using SimpleJSON;
 using NordeTia;
-using ThirdParty;
-using UGC;
 
 public partial class GameViewMt : MonoBehaviour {
 

@@ -1,13 +1,8 @@
 using UnityEngine;
-using GameConstValue;
-using GameServerMessage;
 using SimpleJSON;
 using System.Security.Cryptography;
 using System;
-using GameUITools;
-using DeviceOSEnum;
 using UnityEngine.SocialPlatforms.GameCenter;
-using GameData;
 
 public partial class GameViewMt : MonoBehaviour
 {

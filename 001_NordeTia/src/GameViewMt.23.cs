@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GXPEngineLegacy;
 using NordeTia;
-using GLBattle;
 using SimpleJSON;
 
 public partial class GameViewMt : MonoBehaviour {

@@ -531,8 +531,8 @@ public partial class GameViewMt : MonoBehaviour
                 param["desc"] = desc;
                 // Pressing an item shows its description, and releasing hides it. The description
                 // travels as a JSON string.
-                GTools.AddBtnActionPressDown(item_clone, EBtnType.BTN_TYPE_LOCAL, (int)NordeTia.GameViewState.MallGiftShowDesc, param.ToString());
-                GTools.AddBtnActionPressUp(item_clone, EBtnType.BTN_TYPE_LOCAL, (int)NordeTia.GameViewState.MallGiftCloseDesc, null);
+                GTools.AddBtnActionPressDown(item_clone, EBtnType.BTN_TYPE_LOCAL, NordeTia.GameViewState.MallGiftShowDesc, param.ToString());
+                GTools.AddBtnActionPressUp(item_clone, EBtnType.BTN_TYPE_LOCAL, NordeTia.GameViewState.MallGiftCloseDesc, null);
                 checkbox_root.Add(item_clone);
             }
             // Called once after all items are added, so the checkbox root starts from the full

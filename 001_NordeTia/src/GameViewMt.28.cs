@@ -5,20 +5,10 @@ using System.Linq;
 using UnityEngine;
 using SimpleJSON;
 using NordeTia;
-using GameNet;
-using CMD;
-using gk;
 
 public partial class GameViewMt : MonoBehaviour
 {
     #region [General]
-    //剧情副本分正常副本和精英副本
-    public enum GameScriptState
-    {
-        EScriptNormal = 0,
-        EScriptHard = 1
-    };
-
     // 副本动画
     IEnumerator coFuBenAnim()
     {

@@ -3,19 +3,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using SimpleJSON;
-using NGC.network;
 public partial class GameViewMt : MonoBehaviour {
-    /// <summary>
-    /// Set by the month-card list to the id of a card with days left.
-    /// </summary>
-    public int MoonCardId { get; set; }
-    public int Cash { get; set; }
-    public int Diamond { get; set; }
-    public int FriendPoint { get; set; }
-    /// <summary>
-    /// When true, take-card rows are named by their position.
-    /// </summary>
-    public bool gIsInGuide { get; set; }
     public void Response_Mall_GiftBagList(SimpleJSON.JSONNode data)
     {
         if (IsInUISecond(NordeTia.GameViewState.EGameViewStateShop))
@@ -185,12 +173,12 @@ public partial class GameViewMt : MonoBehaviour {
 
                     int _vip_need = _i_node["vip_need"].AsInt;
 
-                    UISprite icon = GTools.GetComponentInChildByPath<UISprite>(_go_view, "btn_icon/icon");
+                    UISprite box_icon = GTools.GetComponentInChildByPath<UISprite>(_go_view, "btn_icon/icon");
                     if (_time_left > 0)
                     {
-                        icon.spriteName = "icon_box_time";
+                        box_icon.spriteName = "icon_box_time";
                     }else{
-                        icon.spriteName = "icon_box";
+                        box_icon.spriteName = "icon_box";
                     }
                     // Marks 1, 2 and 3 choose a badge sprite; any other value hides the badge.
                     int _mark = _i_node["mark"].AsInt;
@@ -770,8 +758,8 @@ public partial class GameViewMt : MonoBehaviour {
                     GameObject _go_price = GTools.GetGameObjectInChildByPathSimple(_go_view, "price");
 
                     GameObject _go_times = GTools.GetGameObjectInChildByPathSimple(_go_view, "times");
-                    UILabel txt_num = GTools.GetComponentInChildByPath<UILabel>(_go_times, "txt_num");
-                    txt_num.text = (string)strings_global_json["GLOBAL_LABEL_HAVE"] + item.times + (string)strings_global_json["GLOBAL_LABEL_COUNT"];
+                    UILabel txt_times = GTools.GetComponentInChildByPath<UILabel>(_go_times, "txt_num");
+                    txt_times.text = (string)strings_global_json["GLOBAL_LABEL_HAVE"] + item.times + (string)strings_global_json["GLOBAL_LABEL_COUNT"];
 
                     UISprite type_icon = GTools.GetComponentInChildByPath<UISprite>(_go_price, "icon");
                     UILabel txt_price = GTools.GetComponentInChildByPath<UILabel>(_go_price, "txt_price");
@@ -945,24 +933,4 @@ public partial class GameViewMt : MonoBehaviour {
             }
         }
     }
-    /// <summary>
-    /// Table versions still to download; null when no update is pending.
-    /// </summary>
-    protected List<NordeTia.Version> mResUpdateVersions;
-    /// <summary>
-    /// Local table versions keyed by table name; written to disk by SaveSystemDataVersion.
-    /// </summary>
-    protected Dictionary<string, NordeTia.Version> mVersionLocal;
-    public UIGrid grid;
-    private GameObject mUI_Second;
-    /// <summary>
-    /// Static, so it is shared by every instance of this view.
-    /// </summary>
-    private static SimpleJSON.JSONNode hero_json;
-
-    private JSONNode save_json;
-
-    private JSONNode strings_global_json;
-    private UILabel g_TxtMallMyFP;
-    private int price;
 }

@@ -16,7 +16,7 @@ public partial class GameViewMt : MonoBehaviour
 
 	{
 
-		GuideConfigInfo gInfo = GetGuideInfo (gGuideSection, gGuideStep);
+		GuideInfo gInfo = GetGuideInfo (gGuideSection, gGuideStep);
 
 		// The switch keys on the step's configured id, not on gGuideStep. The same id can come up
 		// in several sections, so most cases also check gGuideSection. Cases 12, 23, 24, 27, 30,
@@ -29,7 +29,7 @@ public partial class GameViewMt : MonoBehaviour
 		case 1: {
 				if (gGuideSection == 3) 
 				{
-					GuideConfigInfo flashButton = GetGuideInfo (3, 10001);
+					GuideInfo flashButton = GetGuideInfo (3, 10001);
 					// This writes into the config entry for section 3, step 10001. Any later
 					// lookup of that step gets this button path, which points at the friend page
 					// with index _systemFriendInPage.

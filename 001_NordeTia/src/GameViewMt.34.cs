@@ -382,11 +382,11 @@ public partial class GameViewMt : MonoBehaviour
                 {
                     if (this.isHaveGpgradeHero)
                     {
-                        base.StartCoroutine(this.coShowText((string) this.const_json["uitext"][0xa6]));
+                        base.StartCoroutine(this.coShowText((string) const_json["uitext"][0xa6]));
                     }
                     else
                     {
-                        base.StartCoroutine(this.coShowText((string) this.const_json["uitext"][0xa5]));
+                        base.StartCoroutine(this.coShowText((string) const_json["uitext"][0xa5]));
                     }
                 }
                 else
@@ -412,10 +412,10 @@ public partial class GameViewMt : MonoBehaviour
                             this.SetUILabel(this.mUI_Dialog, "btn_no/txt", "GLOBAL_BUTTON_CANCEL");
                             this.SetUILabel(this.mUI_Dialog, "ui_title/txt", "GLOBAL_LABEL_EAT_HERO_YON");
                             this.SetUILabel(this.mUI_Dialog, "txt", "GLOBAL_TIP_EAT_HERO");
-                            GameObject btn_ok = this.GTools.GetGameObjectInChildByPathSimple(this.mUI_Dialog, "btn_ok");
-                            this.GTools.AddBtnAction(btn_ok, EBtnType.BTN_TYPE_LOCAL, 200230, null);
-                            GameObject btn_no = this.GTools.GetGameObjectInChildByPathSimple(this.mUI_Dialog, "btn_no");
-                            this.GTools.AddBtnAction(btn_no, EBtnType.BTN_TYPE_LOCAL, 200231, null);
+                            GameObject btn_ok = GTools.GetGameObjectInChildByPathSimple(this.mUI_Dialog, "btn_ok");
+                            GTools.AddBtnAction(btn_ok, EBtnType.BTN_TYPE_LOCAL, 200230, null);
+                            GameObject btn_no = GTools.GetGameObjectInChildByPathSimple(this.mUI_Dialog, "btn_no");
+                            GTools.AddBtnAction(btn_no, EBtnType.BTN_TYPE_LOCAL, 200231, null);
                         }
                     }
                     else
@@ -758,7 +758,7 @@ public partial class GameViewMt : MonoBehaviour
                 {
                     this.isBattleAddFriend = false;
                     //验证ID
-                    UILabel ID = this.GTools.GetComponentInChildByPath<UILabel>(this.mUI_Second, "Input/InputLabel", true);
+                    UILabel ID = GTools.GetComponentInChildByPath<UILabel>(this.mUI_Second, "Input/InputLabel", true);
                     string str = ID.text;
                     // Any non-numeric character rejects the input before the own-id check. The
                     // returns leave this method without reaching the send.
@@ -880,10 +880,10 @@ public partial class GameViewMt : MonoBehaviour
                     this.SetUILabel(this.mUI_Dialog, "btn_ok/txt", "GLOBAL_BUTTON_CONFIRM");
                     this.SetUILabel(this.mUI_Dialog, "btn_no/txt", "GLOBAL_BUTTON_CANCEL");
                     this.SetUILabel(this.mUI_Dialog, "txt", "GLOBAL_LABEL_DEL_FRIEND_YON");
-                    GameObject btn_ok = this.GTools.GetGameObjectInChildByPathSimple(this.mUI_Dialog, "btn_ok");
-                    this.GTools.AddBtnAction(btn_ok, EBtnType.BTN_TYPE_LOCAL, 200136, null);
-                    GameObject btn_no = this.GTools.GetGameObjectInChildByPathSimple(this.mUI_Dialog, "btn_no");
-                    this.GTools.AddBtnAction(btn_no, EBtnType.BTN_TYPE_LOCAL, 200137, null);
+                    GameObject btn_ok = GTools.GetGameObjectInChildByPathSimple(this.mUI_Dialog, "btn_ok");
+                    GTools.AddBtnAction(btn_ok, EBtnType.BTN_TYPE_LOCAL, 200136, null);
+                    GameObject btn_no = GTools.GetGameObjectInChildByPathSimple(this.mUI_Dialog, "btn_no");
+                    GTools.AddBtnAction(btn_no, EBtnType.BTN_TYPE_LOCAL, 200137, null);
                 }
                 break;
             }
@@ -943,9 +943,9 @@ public partial class GameViewMt : MonoBehaviour
                     break;
                 }
                 this.GeneralFloatText((string)this.STRINGS_GLUE_JSON["GLUE_FLOAT_TXT_TILI_GIVE_SUCCEED"]);
-                UIBtnAction temp = this.GTools.GetComponentInChildByPath<UIBtnAction>(this.mUI_Second, "cardui_btn_sendtl", true);
-                UILabel tempUILabel = this.GTools.GetComponentInChildByPath<UILabel>(this.mUI_Second, "cardui_btn_sendtl/Label", true);
-                tempUILabel.text = (string)this.const_json["infotext"][20];
+                UIBtnAction temp = GTools.GetComponentInChildByPath<UIBtnAction>(this.mUI_Second, "cardui_btn_sendtl", true);
+                UILabel tempUILabel = GTools.GetComponentInChildByPath<UILabel>(this.mUI_Second, "cardui_btn_sendtl/Label", true);
+                tempUILabel.text = (string)const_json["infotext"][20];
                 this.NGuiSetButtonDisable(((UnityEngine.Component) temp).gameObject);
                 this.GetGuideInfo(3, this.gGuideStep).is_readytonext = 1;
                 break;
@@ -1027,7 +1027,7 @@ public partial class GameViewMt : MonoBehaviour
                 //点击激活码
             case NordeTia.GameViewState.BTN_JiHuoMa :
             {
-                UILabel ID = this.GTools.GetComponentInChildByPath<UILabel>(this.mUI_Second, "input/txt", true);
+                UILabel ID = GTools.GetComponentInChildByPath<UILabel>(this.mUI_Second, "input/txt", true);
                 string str = ID.text;
                 // An empty code shows a message and leaves without sending. Any other text is sent
                 // as user_authcode as typed.
@@ -1104,7 +1104,7 @@ public partial class GameViewMt : MonoBehaviour
                 this.studyteamheroid = -1;
                 this.isFirstStudy = true;
                 this.isFirstStudynew = true;
-                UISprite sp_SkillBtn = this.GTools.GetComponentInChildByPath<UISprite>(mUI_Second,"ui_main_btn_skill/ui_main_btn_skill",true);
+                UISprite sp_SkillBtn = GTools.GetComponentInChildByPath<UISprite>(mUI_Second,"ui_main_btn_skill/ui_main_btn_skill",true);
                 if (sp_SkillBtn != null)
                 {
                     // The level-25 check both sets the button sprite and opens the screen. If the
@@ -1188,16 +1188,16 @@ public partial class GameViewMt : MonoBehaviour
             {
                 if (this.mUI_Second != null)
                 {
-                    GameObject panel = this.GTools.GetGameObjectInChildByPathSimple(this.mUI_Second, "revengepanel");
-                    GameObject finghtBtn = this.GTools.GetGameObjectInChildByPathSimple(panel, "info/cardui_finght");
-                    UILabel name = this.GTools.GetComponentInChildByPath<UILabel>(panel, "info/txt_name", true);
-                    UILabel vip = this.GTools.GetComponentInChildByPath<UILabel>(panel, "info/txt_vip", true);
-                    UILabel lv = this.GTools.GetComponentInChildByPath<UILabel>(panel, "info/txt_lv", true);
-                    UILabel fv = this.GTools.GetComponentInChildByPath<UILabel>(panel, "info/txt_finght_focre", true);
-                    UILabel rank = this.GTools.GetComponentInChildByPath<UILabel>(panel, "info/txt_rank", true);
-                    UILabel stateLable = this.GTools.GetComponentInChildByPath<UILabel>(panel, "info/txt_istip", true); 
-                    UILabel tipLable = this.GTools.GetComponentInChildByPath<UILabel>(panel, "info/txt_revengetip", true);
-                    GameObject pageList = this.GTools.GetGameObjectInChildByPathSimple(this.mUI_Second,
+                    GameObject panel = GTools.GetGameObjectInChildByPathSimple(this.mUI_Second, "revengepanel");
+                    GameObject finghtBtn = GTools.GetGameObjectInChildByPathSimple(panel, "info/cardui_finght");
+                    UILabel name = GTools.GetComponentInChildByPath<UILabel>(panel, "info/txt_name", true);
+                    UILabel vip = GTools.GetComponentInChildByPath<UILabel>(panel, "info/txt_vip", true);
+                    UILabel lv = GTools.GetComponentInChildByPath<UILabel>(panel, "info/txt_lv", true);
+                    UILabel fv = GTools.GetComponentInChildByPath<UILabel>(panel, "info/txt_finght_focre", true);
+                    UILabel rank = GTools.GetComponentInChildByPath<UILabel>(panel, "info/txt_rank", true);
+                    UILabel stateLable = GTools.GetComponentInChildByPath<UILabel>(panel, "info/txt_istip", true); 
+                    UILabel tipLable = GTools.GetComponentInChildByPath<UILabel>(panel, "info/txt_revengetip", true);
+                    GameObject pageList = GTools.GetGameObjectInChildByPathSimple(this.mUI_Second,
                                                                                        "revengepanel/pageview/pagelist");
                     // Only the row at the pressed index keeps its highlight. Every child of
                     // pagelist must have a "bg_highlight" child, or FindChild returns null and
@@ -1236,7 +1236,7 @@ public partial class GameViewMt : MonoBehaviour
                         vip.text = "VIP0";
                     }
 
-                    UISprite btnSprite = this.GTools.GetComponentInChildByPath<UISprite>(finghtBtn, "Background", true);
+                    UISprite btnSprite = GTools.GetComponentInChildByPath<UISprite>(finghtBtn, "Background", true);
                     // A result of 1 disables the fight button's collider and greys it out. Any
                     // other value re-enables it, because the same panel is reused for every row.
                     if(data["result"].AsInt == 1)
@@ -1261,7 +1261,7 @@ public partial class GameViewMt : MonoBehaviour
                     sendData["type"].AsInt = data["type"].AsInt;
                     sendData["rank"].AsInt = data["rank"].AsInt;
                     sendData["cur_coupon"].AsInt = data["cur_coupon"].AsInt;
-                    this.GTools.AddBtnAction(finghtBtn, EBtnType.BTN_TYPE_LOCAL, NordeTia.GameViewState.BTN_Pvp_Finght,
+                    GTools.AddBtnAction(finghtBtn, EBtnType.BTN_TYPE_LOCAL, NordeTia.GameViewState.BTN_Pvp_Finght,
                                              sendData.ToString());
                 }
                 break;
@@ -1343,8 +1343,8 @@ public partial class GameViewMt : MonoBehaviour
             case NordeTia.GameViewState.BTN_PvpBuyNumAdd :
             {
                 int tpd = this.json_pvp["diamond"].AsInt;
-                UILabel l_Money = this.GTools.GetComponentInChildByPath<UILabel>(this.mUI_Dialog, "money/value", true);
-                UILabel l_Num = this.GTools.GetComponentInChildByPath<UILabel>(this.mUI_Dialog, "Num", true);
+                UILabel l_Money = GTools.GetComponentInChildByPath<UILabel>(this.mUI_Dialog, "money/value", true);
+                UILabel l_Num = GTools.GetComponentInChildByPath<UILabel>(this.mUI_Dialog, "Num", true);
                 // The upper bound is the number of challenges that can still be bought. For
                 // example, coupon 5 and cur_coupon 2 allow a count of up to 3.
                 int tpavb = this.json_pvp["coupon"].AsInt - this.json_pvp["cur_coupon"].AsInt;
@@ -1367,8 +1367,8 @@ public partial class GameViewMt : MonoBehaviour
             case NordeTia.GameViewState.BTN_PvpBuyNumMinus :
             {
                 int tpd = this.json_pvp["diamond"].AsInt;
-                UILabel l_Money = this.GTools.GetComponentInChildByPath<UILabel>(this.mUI_Dialog, "money/value", true);
-                UILabel l_Num = this.GTools.GetComponentInChildByPath<UILabel>(this.mUI_Dialog, "Num", true);
+                UILabel l_Money = GTools.GetComponentInChildByPath<UILabel>(this.mUI_Dialog, "money/value", true);
+                UILabel l_Num = GTools.GetComponentInChildByPath<UILabel>(this.mUI_Dialog, "Num", true);
                 // The count never drops below 1 here. The zero check in BTN_PvpBuyNumOk only
                 // matters if the dialog starts at 0.
                 if (int.Parse(l_Num.text) > 1)
@@ -1381,8 +1381,8 @@ public partial class GameViewMt : MonoBehaviour
                 //购买次数点击确定
             case NordeTia.GameViewState.BTN_PvpBuyNumOk :
             {
-                UILabel l_Money = this.GTools.GetComponentInChildByPath<UILabel>(this.mUI_Dialog, "money/value", true);
-                UILabel l_Num = this.GTools.GetComponentInChildByPath<UILabel>(this.mUI_Dialog, "Num", true);
+                UILabel l_Money = GTools.GetComponentInChildByPath<UILabel>(this.mUI_Dialog, "money/value", true);
+                UILabel l_Num = GTools.GetComponentInChildByPath<UILabel>(this.mUI_Dialog, "Num", true);
                 // The diamond check runs before the zero-count check, so a count of 0, which costs
                 // 0, always reaches the second branch.
                 if (this.Diamond < int.Parse(l_Money.text))
@@ -1774,24 +1774,24 @@ public partial class GameViewMt : MonoBehaviour
                 // nothing.
                 if (this.save_json["user"]["maxhero"].AsInt <= this.v2_cardlist_json.Count)
                 {
-                    this.canotGetAttDialog = this.GTools.AddNGUIChild(this._UIPanel_Dialog,
+                    this.canotGetAttDialog = GTools.AddNGUIChild(this._UIPanel_Dialog,
                                                                       "Mt/2DUI/GameNGUI/Dlg/cardui_po_herodlg");
 
-                    UILabel l_title = this.GTools.GetComponentInChildByPath<UILabel>(this.canotGetAttDialog, "txt_title",
+                    UILabel l_title = GTools.GetComponentInChildByPath<UILabel>(this.canotGetAttDialog, "txt_title",
                                                                                      true);
                     l_title.text = (String)STRINGS_GLUE_JSON["GLUE_FLOAT_TXT_NOT_GET"];
-                    GameObject btn_bag = this.GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog,
+                    GameObject btn_bag = GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog,
                                                                                       "btn_bagmaxherobag");
-                    this.GTools.AddBtnAction(btn_bag, EBtnType.BTN_TYPE_LOCAL, 200177, null);
-                    GameObject btn_cancel = this.GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog,
+                    GTools.AddBtnAction(btn_bag, EBtnType.BTN_TYPE_LOCAL, 200177, null);
+                    GameObject btn_cancel = GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog,
                                                                                          "btn_bagmaxherocancel");
-                    this.GTools.AddBtnAction(btn_cancel, EBtnType.BTN_TYPE_LOCAL, 200261, null);
-                    GameObject btn_sellhero = this.GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog,
+                    GTools.AddBtnAction(btn_cancel, EBtnType.BTN_TYPE_LOCAL, 200261, null);
+                    GameObject btn_sellhero = GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog,
                                                                                            "btn_bagmaxherosell");
-                    this.GTools.AddBtnAction(btn_sellhero, EBtnType.BTN_TYPE_LOCAL, 200014, null);
-                    GameObject btn_up = this.GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog,
+                    GTools.AddBtnAction(btn_sellhero, EBtnType.BTN_TYPE_LOCAL, 200014, null);
+                    GameObject btn_up = GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog,
                                                                                      "btn_bagmaxheroupgrade");
-                    this.GTools.AddBtnAction(btn_up, EBtnType.BTN_TYPE_LOCAL, 200157, null);
+                    GTools.AddBtnAction(btn_up, EBtnType.BTN_TYPE_LOCAL, 200157, null);
                 }
                 else
                 {
@@ -1812,22 +1812,22 @@ public partial class GameViewMt : MonoBehaviour
             {
                 if (this.save_json["user"]["maxhero"].AsInt <= this.v2_cardlist_json.Count)
                 {
-                    this.canotGetAttDialog = this.GTools.AddNGUIChild(this._UIPanel_Dialog,
+                    this.canotGetAttDialog = GTools.AddNGUIChild(this._UIPanel_Dialog,
                                                                       "Mt/2DUI/GameNGUI/Dlg/cardui_po_herodlg");
 
-                    UILabel l_title = this.GTools.GetComponentInChildByPath<UILabel>(this.canotGetAttDialog, "txt_title", true);
+                    UILabel l_title = GTools.GetComponentInChildByPath<UILabel>(this.canotGetAttDialog, "txt_title", true);
                     l_title.text = (String)STRINGS_GLUE_JSON["GLUE_FLOAT_TXT_NOT_GET"];
-                    GameObject btn_bag = this.GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog, "btn_bagmaxherobag");
-                    this.GTools.AddBtnAction(btn_bag, EBtnType.BTN_TYPE_LOCAL, 200177, null);
-                    GameObject btn_cancel = this.GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog,
+                    GameObject btn_bag = GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog, "btn_bagmaxherobag");
+                    GTools.AddBtnAction(btn_bag, EBtnType.BTN_TYPE_LOCAL, 200177, null);
+                    GameObject btn_cancel = GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog,
                                                                                          "btn_bagmaxherocancel");
-                    this.GTools.AddBtnAction(btn_cancel, EBtnType.BTN_TYPE_LOCAL, 200261, null);
-                    GameObject btn_sellhero = this.GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog,
+                    GTools.AddBtnAction(btn_cancel, EBtnType.BTN_TYPE_LOCAL, 200261, null);
+                    GameObject btn_sellhero = GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog,
                                                                                            "btn_bagmaxherosell");
-                    this.GTools.AddBtnAction(btn_sellhero, EBtnType.BTN_TYPE_LOCAL, 200014, null);
-                    GameObject btn_up = this.GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog,
+                    GTools.AddBtnAction(btn_sellhero, EBtnType.BTN_TYPE_LOCAL, 200014, null);
+                    GameObject btn_up = GTools.GetGameObjectInChildByPathSimple(this.canotGetAttDialog,
                                                                                      "btn_bagmaxheroupgrade");
-                    this.GTools.AddBtnAction(btn_up, EBtnType.BTN_TYPE_LOCAL, 200157, null);
+                    GTools.AddBtnAction(btn_up, EBtnType.BTN_TYPE_LOCAL, 200157, null);
                 }
                 else
                 {
@@ -2115,7 +2115,7 @@ public partial class GameViewMt : MonoBehaviour
                 sendjs.Add("Pid", json[3]);
                 sendjs.Add("Item", "" + data["Item"].AsInt);
                 sendjs.Add("platform",mGamePlatform);
-                sendjs.Add("channel", "" + this.mGameChannel);
+                sendjs.Add("channel", "" + mGameChannel);
                 break;
             }
             case NordeTia.GameViewState.BTN_UpGradChooseHeroCancel :
@@ -2168,8 +2168,8 @@ public partial class GameViewMt : MonoBehaviour
                 // gBattleCountState set to 1 stops a second switch.
                 if (this.gBattleCountState == 0)
                 {
-                    GameObject levelup = this.GTools.GetGameObjectInChildByPathSimple(this.mUI_Second, "levelup");
-                    GameObject item = this.GTools.GetGameObjectInChildByPathSimple(this.mUI_Second, "item");
+                    GameObject levelup = GTools.GetGameObjectInChildByPathSimple(this.mUI_Second, "levelup");
+                    GameObject item = GTools.GetGameObjectInChildByPathSimple(this.mUI_Second, "item");
                     levelup.SetActive(false);
                     item.SetActive(true);
                     this.gBattleCountState = 1;
@@ -2205,8 +2205,8 @@ public partial class GameViewMt : MonoBehaviour
                 this.gBattleEndFlash = false;
                 if (this.gBattleCountState == 0)
                 {
-                    GameObject levelup = this.GTools.GetGameObjectInChildByPathSimple(this.mUI_Second, "levelup");
-                    GameObject item = this.GTools.GetGameObjectInChildByPathSimple(this.mUI_Second, "item");
+                    GameObject levelup = GTools.GetGameObjectInChildByPathSimple(this.mUI_Second, "levelup");
+                    GameObject item = GTools.GetGameObjectInChildByPathSimple(this.mUI_Second, "item");
                     levelup.SetActive(false);
                     item.SetActive(true);
                     this.gBattleCountState = 1;

@@ -597,7 +597,7 @@ public partial class GameViewMt : MonoBehaviour
         }
         else
         {
-            if (nordeTiaHeroInfo == EGameHeroInfo.EGHI_HeroInfo)
+            if (nordeTiaHeroInfo == GameHeroInfo.EGameHeroInfo)
             {
                 gameViewState = GameViewState.EGameViewStateHero;
             }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using NordeTia;
 using UnityEngine;
 using SimpleJSON;
-using Scorpion.Utils;
 
 public partial class GameViewMt:MonoBehaviour
 {
@@ -875,7 +874,7 @@ public partial class GameViewMt:MonoBehaviour
 		}
 	}
 	
-	public void General_NumSelecter(string tip,int lowerlimit, int upperlimit, int defnum,int price,GameViewState state,JSONNode data)
+	public void General_NumSelecter(string tip,int lowerlimit, int upperlimit, int defnum,int price,GameViewState state,JSONNode data = null)
 	{
 		if(General_ShowView_UIDialog("Mt/2DUI/GameNGUI/Ui/general_num_selecter"))
 		{

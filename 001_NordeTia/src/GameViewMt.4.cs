@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using NGUIchumi;
 using System.Collections.Generic;
 using SimpleJSON;
 

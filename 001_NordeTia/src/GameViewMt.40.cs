@@ -3,14 +3,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GameChat;
 using SimpleJSON;
-using Kernel;
-using Common;
-using Kernel.Interface;
-using Kernel.Skeleton;
-using Kernel.Framework;
-using Game.Angel.Common;
 public partial class GameViewMt : MonoBehaviour
 {
 

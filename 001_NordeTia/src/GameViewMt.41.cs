@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using SimpleJSON;
-using JSON;
 using NordeTia;
 
 
@@ -332,9 +331,12 @@ public partial class GameViewMt : MonoBehaviour
         EGameStrategyHeroInfo
     }
 
+    //剧情副本分正常副本和精英副本
     public enum GameScriptState
     {
         EScriptNormal = 0,
+        EScriptEasy = 0, // the normal track: "tasks" and taskscript[0] (GVM.6, GVM.13 IfLastTask)
+        EScriptCopy = 0, // gss 0, the story copy, checked against taskscript[0] (GVM.35)
         EScriptHard = 1,
         EScriptActivity = 2
     }
@@ -355,6 +357,7 @@ public partial class GameViewMt : MonoBehaviour
     public enum TBuyItemType
     {
         EBuyTiLi,
+        EBuyTL = EBuyTiLi, // TL is TiLi (体力)
         EBuyMaxHero,
         EBuyMaxFriend
     }
@@ -422,5 +425,81 @@ public partial class GameViewMt : MonoBehaviour
         ELuckyF10,
         ELuckyD1,
         ELuckyD10
+    }
+
+    // Button ids that are other names of GameViewState values: each is the state whose case handles that button.
+    public enum EBtnID
+    {
+        EBtnEnter_HeroInfo = (int)GameViewState.EGS_SubFuBenClick, // a stage row with its "script" index
+        BtnEnter_HeroList = (int)GameViewState.BIT_Hero_DropList,
+        EBtnBuy_UI_MoonCard = (int)GameViewState.MallMoonCardBuy_Start,
+        EBtnEnter_UI_SellHero = (int)GameViewState.BTN_SellHeroInfoBack,
+        EBtnExit_UI_EvolutionSuccess = (int)GameViewState.BTN_HeroLInfoFrame, // back to the evolution hero list
+        EBtnExit_UI_Fuben = (int)GameViewState.BTN_SubFuBen_Back,
+        EBtnExit_UI_HeroInfo = (int)GameViewState.BTN_StateHeroBack,
+        EBtnExit_UI_RecuritHero = (int)GameViewState.BTN_StateHeroBack,
+        EBtnExit_UI_TakeCard = (int)GameViewState.MallTakeCardResultHeroInfoBack,
+        EBtnReturn_UI_MallMoonCard = (int)GameViewState.MallMoonCardCheck_Back
+    }
+
+    public static class RequestID
+    {
+        // The bag-full dialog's buttons, as OnShowDialog_BagFull binds them.
+        public const int EReq_CardUi_ShowUICardUiEquip = (int)GameViewState.BTN_BuyBackBag;
+        public const int EReq_Common_CloseUI = (int)GameViewState.BTN_ColseCanotGetAttDialog;
+        public const int EReq_CardUi_UISelectUISelectDlgSellHero = (int)GameViewState.EGameViewStateSellCard;
+        public const int EReq_CardUi_GuideToBoxUnlockUI = (int)GameViewState.BTN_MenuUpgrade;
+        public const int EReq_Common_BuyMaxBackPack = (int)GameViewState.BTN_BuyBackBagOk;
+        public const int EReq_Common_BuyMaxFriend = (int)GameViewState.BTN_BuyFriendOk;
+        public const int EReq_Common_CloseUIDialog = (int)GameViewState.BTN_CloseUIDialog;
+        public const int EReq_GameCommon_OnBuyItem = (int)GameViewState.BTN_BuyTlOk;
+    }
+
+    // The upgrade screen's buttons (GameViewMt3).
+    public enum EventIDSecond
+    {
+        ID_SECOND_CHCKHEROS_TRANS = (int)GameViewState.BTN_UpgradeChooseHero,
+        ID_SECOND_CHCKHEROS_HEROS = (int)GameViewState.BTN_UpgradeChoosedHeroEaten,
+        ID_SECOND_UPGRADE_HERO = (int)GameViewState.BTN_UpgradeHero,
+        ID_SECOND_OPEN_MENU_FROM_CARDS = (int)GameViewState.BTN_NGUICancel,
+        ID_SECOND_GET_HERO_SKILL = (int)GameViewState.BTN_ChooseHeroEatenSearch,
+        ID_SECOND_GET_TEAM_SKILL = (int)GameViewState.BTN_SelectTeamLeaderSearch
+    }
+
+    public enum IDefine
+    {
+        FUBEN_NOT_OPEN_BACK_ID = (int)GameViewState.BTN_CloseUIDialog,
+        SELLMYHERO_CANCEL_GAME_BACK_ID = (int)GameViewState.BTN_SellMyHeroCancel,
+        SELLMYHERO_COMFIRM_GAME_BACK_ID = (int)GameViewState.BTN_SellMyHeroComfirm
+    }
+
+    // Indices into a hero's heroattr: 3 is HP, 4 attack.
+    public enum EHeroAttributeType
+    {
+        HATTR_BLOOD = 3,
+        HATTR_ATTACK = 4
+    }
+
+    public enum ECmdType
+    {
+        ECMD_MAIL_READ = (int)GameSendCommand.ECommand_MailHadRead
+    }
+
+    public enum ETaskHandleType
+    {
+        EHandleAni = (int)GameViewState.BIT_Battle_AniSpeed
+    }
+
+    public enum ShopPageType
+    {
+        EShopPoint = 2 // the mall's prop tab, whose items carry times_today
+    }
+}
+
+public static class EventIDSecondExt
+{
+    public static int ToInt(this GameViewMt.EventIDSecond id)
+    {
+        return (int)id;
     }
 }

@@ -210,7 +210,7 @@ public partial class GameViewMt : MonoBehaviour
 				}
 				JSONNode jSONNode = new JSONClass();
 				jSONNode["ani_speed"].AsInt = i + 1;
-				GTools.AddBtnAction(this.ui_aniSpeed[i], EBtnType.BTN_TYPE_LOCAL, NordeTia.BattleState.EBattleCountionGuide16, jSONNode.ToString());
+				GTools.AddBtnAction(this.ui_aniSpeed[i], EBtnType.BTN_TYPE_LOCAL, (int)NordeTia.BattleState.EBattleCountionGuide16, jSONNode.ToString());
 			}
 		}
 	}
@@ -615,7 +615,7 @@ public partial class GameViewMt : MonoBehaviour
 	/// <summary>
 	/// This only starts the coroutine and does not wait for the send.
 	/// </summary>
-	private void SendCommand(int state, string content, string key = "")
+	private void SendCommand(int state, string content = null, string key = "")
 	{
 		base.StartCoroutine(this.coSendCommand(state, content, key));
 	}

@@ -1,13 +1,10 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Zero2D;
 using SimpleJSON;
-using GameAsset;
 using System.IO;
 using System;
 using System.Xml.Serialization;
-using BrameLia.MTSDK;
 
 public partial class GameViewMt : MonoBehaviour {
     // ==========================================

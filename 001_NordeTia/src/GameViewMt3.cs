@@ -5,9 +5,6 @@ using System.Collections.Generic;
 using SimpleJSON;
 using System.Linq.Expressions;
 using System.Linq;
-using BestHTTP;
-using BelteZo;
-using Server = NetWorkMgr;   
 public partial class GameViewMt : MonoBehaviour
 {
 	#region 强化界面

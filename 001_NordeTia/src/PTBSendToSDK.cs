@@ -1,1 +1,1 @@
-using GPJSON;using GProtocal;using UnityEngine;using System.Collections ;public  class PTBSendToSDK : MonoBehaviour{public static void SendToSDK(string aData){} }
+using GPJSON;using UnityEngine;using System.Collections ;public  class PTBSendToSDK : MonoBehaviour{public static void SendToSDK(string aData){} }

@@ -172,7 +172,7 @@ public class ZoFileTools
     /// <summary>
     /// 以IO方法往文件写string方法
     /// </summary>
-    public static bool WriteStringToFile(string _path, string _content, bool _append)
+    public static bool WriteStringToFile(string _path, string _content, bool _append = false)
     {
         if (string.IsNullOrEmpty(_path))
             return false;

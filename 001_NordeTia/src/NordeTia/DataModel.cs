@@ -1,5 +1,4 @@
 using SimpleJSON;
-using JSON;
 using UnityEngine;
 using System.Collections;
 using System;

@@ -561,7 +561,48 @@ namespace NordeTia
         PVPBaseData_Response,
         // pvp奖励获取
         BTN_Pvp_GetGift,
-        BTN_Pvp_RevengeInfo
+        BTN_Pvp_RevengeInfo,
+        BTN_FuBenPassReward,
+        // Other names under which the views bind the states above: each has the value of the case that handles it.
+        BTN_PubHeroDetail = EGameViewStateStrategyHeroInfo, // the third-level info of a hero by hero_id
+        BTN_OtherFriendDetail = BTN_FriendDetail,
+        BTN_MyFriendSearch = BTN_FreindSearch,
+        BTN_MyFriendAdd = BTN_MenuFriendAdd,
+        BTN_MyFriendAddDeny = BTN_AddFriendNo,
+        BTN_MyFriendAddYes = BTN_AddFriendOk,
+        BTN_MyFriendAddSearch = BTN_AddFreindSearch,
+        BTN_SearchFriend = BTN_MenuFindFriendAccont,
+        PRE_BTN_MyFriend = EGameViewStateFriend, // back to the friend list
+        BTN_FriendDetailFight = BTN_BatFriend,
+        BTN_FriendDetailDel = BTN_DelFriend,
+        BTN_FriendDetailGetTL = BTN_Gettl,
+        BTN_FriendDetailSendTLGuide = BTN_FakeSendTl,
+        BTN_FriendDetailSendTL = BTN_Sendtl,
+        BTN_MyHeroSelect = BTN_RovoluteSelectHero, // a row of the evolution hero list
+        BTN_BattleAddFriend = BTN_BattleafOk,
+        BTN_BattleNoAddFriend = BTN_BattleafNo,
+        BTN_HeroSellComplete = BTN_SellMyHero_4star_Comfirm,
+        BTN_HeroSellCancel = BTN_SellMyHero_4star_Cancel,
+        BTN_DropInfoItemClick = BTN_Hero_DropToFuben,
+        BTN_ReConnectExitGame = BTN_Reconnect_NO,
+        BTN_ReConnectOK = BTN_Reconnect_OK,
+        BTN_MailGetAttachment = BTN_GetMailAttach,
+        BTN_CloseUIDialog2 = BTN_CloseUIMailDialog,
+        EGameViewState_ResquestNetData_MallFun6 = MallVIPGiftBagBuy_Start,
+        EGameViewStateShop_TakeCard_Do = BTN_TakeCardStart, // as 200255 in the mall's take-card list
+        ScoreMallTakecardComfirm = BTN_TakeCardStart,
+        UseMallItem = MallPropUseBuy_Start, // as 200079 in the mall's prop list
+        // The bag-full dialog's four buttons, as OnShowDialog_BagFull binds them (200177, 200261, 200014, 200157).
+        EGameView_DlgBagMorHero_GetToView = BTN_BuyBackBag,
+        EGameView_DlgBagMorHero_CancelBtn = BTN_ColseCanotGetAttDialog,
+        EGameView_DlgBagMorHero_SellBtn = EGameViewStateSellCard,
+        EGameView_DlgBagMorHero_UpgradeBtn = BTN_MenuUpgrade,
+        EGameViewStateSureUpgrade = BTN_NguimaxlevelDlgOk,
+        EGameViewStateCancelUpgrade = BTN_NguimaxlevelDlgNo,
+        EGameViewStateSureUpgradePow = BTN_NguimaxallDlgOk,
+        EGameViewStateCancelUpgradePow = BTN_NguimaxallDlgNo,
+        TaskCheckTaskData = EGS_ShowSubFuBen, // a chapter button with its "script" index
+        BTN_WindowDialog_Cancel = BTN_CloseUIDialog,
 		
 
     };
@@ -587,6 +628,7 @@ namespace NordeTia
         Score,
         RMB,
         Cash,			// 代金卷
+        Jade = FriendPoint,	// 友情点: the friend-point draws (GVM.30)
     };
 
     public enum EMallItemType:int
@@ -600,6 +642,31 @@ namespace NordeTia
         VIPGiftBag,
         GiftBag,
     };
+
+    public enum BattleState:int
+    {
+        EBattleNone = 0,
+        // Story and mercenary battles set EBattleCopy; coBattle, coBattleYongBing and ToStateBattle test these names for them.
+        EBattleNormal = EBattleNone,
+        EBattleCopy = EBattleNone,
+        EBattleStateCS = EBattleNone,
+        EBattleFriend,
+        EBattlePvp,
+        EBS_Left,
+        IN_BATTLE,
+        EBattleCountionGuide16 = (int)GameViewState.BIT_Battle_AniSpeed, // the speed button (200163 in GVM.4)
+    }
+
+    // A guide step's btn_parent (GVM.39); 0 is none.
+    public enum GUI_LAYER_ID:int
+    {
+        LAYER_1 = 1,
+        LAYER_2,
+        LAYER_3,
+        LAYER_4,
+        LAYER_5,
+        LAYER_6,
+    }
 
     /// <summary>
     /// The values run 0–7 in declaration order, and eGCenter is the default.

@@ -1,6 +1,5 @@
 using SYTAVAN;
 using NordeTia;
-using NordeTia.Data;
 
 namespace NordeTia.Scenes
 {
