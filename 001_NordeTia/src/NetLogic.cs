@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("NordeTia.Tests")] //测试可用 SocketTools
-
 /// <summary>
 /// 一条连接: ZoSocketLib 在IO线程回调, 这里排队后在帧循环(主线程)交给 ISocketCallback
 /// </summary>

@@ -70,7 +70,10 @@ namespace NordeTia.Tests
 			ZoLogTool.Init(); // as GameNetEngineMt.Start: the socket threads log through it
 			ZoLogTool.IsDebug = false; // keeps the shared log queue short for the other tests of the collection
 			listener.Start();
+			SynchronizationContext xunit = SynchronizationContext.Current;
+			SynchronizationContext.SetSynchronizationContext(null); // else xunit waits for ZoSocketLib's 20 s connect timer (a BackgroundWorker)
 			SocketTools.Init(this, "127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+			SynchronizationContext.SetSynchronizationContext(xunit);
 			server = listener.AcceptTcpClient();
 			NetworkStream s = server.GetStream();
 			s.ReadTimeout = 5000;
