@@ -123,10 +123,10 @@ public class gkUtility : MonoBehaviour
 	
 	public static string timeStampToString(int time)
 	{
-		// These ticks count from year 1, so adding 1969 to the year maps year 1 to 1970.
-		DateTime dt=new DateTime(time*10000000L);
+		// time counts seconds from 1970-01-01 (UTC).
+		DateTime dt=dt1970.AddSeconds(time);
 		dt=dt.ToLocalTime();
-		int j=dt.Year+1969;
+		int j=dt.Year;
 		string yyyy=string.Empty+j;
 		j=dt.Month;
 		string MM=j<10?"0"+j:string.Empty+j;

@@ -93,7 +93,7 @@ public class text_ : MonoBehaviour
  {
     yield return new WaitForSeconds(lifetime);
     if (next_text!=null) {
-      var s = next_text.GetComponent("s") as text_;
+      var s = next_text.GetComponent("text_") as text_;
       s.enabled = true;
     }
    gameObject.active = false;

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// The loop's own entry. A frame: Start (before a behaviour's first Update), Update, coroutines, Invoke calls,
-	/// LateUpdate, coroutines waiting for the end of the frame, the frame's destroys, then a level asked for in the frame.
+	/// LateUpdate, OnGUI, coroutines waiting for the end of the frame, the frame's destroys, then a level asked for in the frame.
 	/// Awake and OnEnable run when a component is added to an active object or its object becomes active.
 	/// </summary>
 	public static class EngineLoop
@@ -88,6 +88,7 @@ namespace UnityEngine
 				RunCoroutines(false);
 				RunInvokes();
 				foreach (var b in list) if (Live(b) && b.started) Call(b, "LateUpdate");
+				foreach (var b in list) if (Live(b) && b.started) Call(b, "OnGUI");
 				RunCoroutines(true);
 				RunDestroys();
 				objects.RemoveAll(o => o.destroyed);
@@ -120,6 +121,7 @@ namespace UnityEngine
 			Time.Reset();
 			lastFrameAt = -1;
 			IsQuitting = false;
+			Application.targetFrameRate = -1;
 			ErrorCount = 0;
 			loadedLevelName = "";
 			loadedLevel = -1;

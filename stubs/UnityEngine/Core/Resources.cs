@@ -268,6 +268,7 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; } = "";
+		public override string ToString() { return text; }
 	}
 
 	/// <summary>Nothing is ever loaded from a bundle here, so unloading frees nothing.</summary>

@@ -66,7 +66,7 @@ namespace UnityEngine
 			set { this = Euler(value); }
 		}
 
-		static float Wrap(float a) { a %= 360; return a < 0 ? a + 360 : a; }
+		static float Wrap(float a) { a %= 360; return a < 0 ? a + 360 : a + 0f; }   // + 0 turns -0 into 0
 
 		public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 

@@ -1,5 +1,6 @@
 // Stand-in of Unity's renderers, materials, shaders, textures and meshes (engine host): they keep what the code sets; nothing draws.
 using System;
+using System.Collections.Immutable;
 
 namespace UnityEngine
 {
@@ -53,7 +54,8 @@ namespace UnityEngine
 	/// <summary>A shader and its colour properties by name; `color` is "_Color".</summary>
 	public class Material : Object
 	{
-		readonly System.Collections.Generic.Dictionary<string, Color> colors = new System.Collections.Generic.Dictionary<string, Color> { ["_Color"] = Color.white };
+		// Immutable, so that a copy made by Instantiate (a field-by-field clone) keeps its own colours.
+		ImmutableDictionary<string, Color> colors = ImmutableDictionary<string, Color>.Empty.Add("_Color", Color.white);
 		public Shader shader;
 		public Texture mainTexture;
 		public int renderQueue = 2000;
@@ -64,11 +66,11 @@ namespace UnityEngine
 		{
 			name = source.name + " (Instance)";
 			shader = source.shader; mainTexture = source.mainTexture; renderQueue = source.renderQueue;
-			colors = new System.Collections.Generic.Dictionary<string, Color>(source.colors);
+			colors = source.colors;
 		}
 
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-		public void SetColor(string propertyName, Color color) => colors[propertyName] = color;
+		public void SetColor(string propertyName, Color color) => colors = colors.SetItem(propertyName, color);
 		public Color GetColor(string propertyName) => colors.TryGetValue(propertyName, out Color c) ? c : new Color(0, 0, 0, 0);
 	}
 

@@ -13,7 +13,7 @@ namespace UnityScript.Lang
 		public Array(IEnumerable items) { foreach (object o in items) this.items.Add(o); }
 
 		public static implicit operator Array(UnityEngine.Component[] a) => new Array(a);
-		public static implicit operator Array(object[] a) => new Array(a);
+		public static implicit operator Array(object[] a) => a == null ? null : new Array(a);
 
 		public object this[int index] { get => items[index]; set => items[index] = value; }
 		public int Count => items.Count;
