@@ -164,7 +164,7 @@ namespace GameServer
 		{
 			JSONNode env = JSON.Parse(text);
 			int command = env["command"].AsInt;
-			if (command == 50000) return; // the client's receipt
+			if (command == 50000) { Log?.Invoke("receipt " + env["packagekey"]); return; } // the client's receipt: logged, not answered
 			string reply = null;
 			lock (World)
 			{

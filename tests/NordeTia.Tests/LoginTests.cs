@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -94,6 +95,9 @@ namespace NordeTia.Tests
 			using (var game = new GameHarness())
 			{
 				// An energy point from the server, delivered twice under one key as a resent frame would be.
+				var receipts = new List<string>();
+				Action<string> log = game.Server.Log;
+				game.Server.Log = line => { if (line.StartsWith("receipt ")) lock (receipts) receipts.Add(line.Substring(8)); log(line); };
 				var engine = GameObject.Find("GAME_NET_ENGINE_NAME").GetComponent<GameNetEngineMt>();
 				int tl = int.Parse(game.Text(GameHarness.Main + "main_head/energy/info/txt_cur"));
 				string frame = "{\"command\":999999,\"packagekey\":\"k-1\",\"data\":{\"time\":1,\"type\":1,\"ntime\":1}}";
@@ -102,6 +106,7 @@ namespace NordeTia.Tests
 				EngineLoop.RunFrames(3);
 				Assert.Equal((tl + 1).ToString(), game.Text(GameHarness.Main + "main_head/energy/info/txt_cur"));
 				Assert.Single(GameNetEngineMt.mKeyCache, "k-1");
+				Assert.True(game.Until(() => { lock (receipts) return receipts.FindAll(k => k == "k-1").Count == 2; }, 200), "both copies receipted");
 			}
 		}
 
