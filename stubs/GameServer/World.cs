@@ -1,12 +1,31 @@
 // Stand-in of the game's server, the state part: one world per run, seeded from world.json, and each command's answer from the request and that state.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using SimpleJSON;
 
 namespace GameServer
 {
-	public class World
+	/// <summary>Marks a World method (JSONNode acc, JSONNode data) that answers these commands; the files of each area hold theirs.</summary>
+	[AttributeUsage(AttributeTargets.Method)]
+	public class CommandAttribute : Attribute
 	{
+		public readonly int[] Commands;
+		public CommandAttribute(params int[] commands) { Commands = commands; }
+	}
+
+	public partial class World
+	{
+		static readonly Dictionary<int, MethodInfo> commands = new Dictionary<int, MethodInfo>();
+
+		static World()
+		{
+			foreach (MethodInfo m in typeof(World).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				foreach (CommandAttribute a in m.GetCustomAttributes<CommandAttribute>())
+					foreach (int c in a.Commands) commands.Add(c, m);
+		}
+
 		/// <summary>The client's energy cap and the seconds one point takes to come back (GameViewMt.ENERGY_RECOVER_TIME).</summary>
 		public const int EnergyMax = 120, EnergySeconds = 300;
 
@@ -56,6 +75,9 @@ namespace GameServer
 					acc = Account(data["ID"].AsInt) ?? acc;
 					return acc == null ? State(false) : Energy(acc["user"]);
 			}
+			MethodInfo handler;
+			if (commands.TryGetValue(command, out handler))
+				return acc == null ? State(false) : (JSONNode)handler.Invoke(this, new object[] { acc, data });
 			for (int i = 0; i < Root["tables"].Count; i++)
 				if (Root["tables"][i]["command"].AsInt == command) return Root["tables"][i]["data"];
 			return null;

@@ -39,8 +39,8 @@ namespace NordeTia.Tests
 		public void WrittenTextIsReadBack()
 		{
 			string path = Path.Combine(dir, "save.txt");
-			Assert.True(ZoFileTools.WriteStringToFile(path, "{\"name\":\"诺德\"}", false));
-			Assert.Equal("{\"name\":\"诺德\"}", ZoFileTools.ReadStringFromFile(path));
+			Assert.True(ZoFileTools.WriteStringToFile(path, "{\"name\":\"勇者\"}", false));
+			Assert.Equal("{\"name\":\"勇者\"}", ZoFileTools.ReadStringFromFile(path));
 		}
 
 		[Fact]

@@ -11,9 +11,9 @@ namespace NordeTia.Tests.Scripts001
 		{
 			new GameObject("WeiXinLib").AddComponent<WeiXinLib>();
 			EngineLoop.RunFrame();
-			WeiXinLib.Fm_SendText("1", "诺德提亚");
+			WeiXinLib.Fm_SendText("1", "卡牌勇者");
 			WeiXinLib.Fm_SendPhoto("0", Application.persistentDataPath + "/shot.png", "png");
-			WeiXinLib.Fm_SendLink("1", "诺德", "卡牌", "icon.png", "http://127.0.0.1/");
+			WeiXinLib.Fm_SendLink("1", "勇者", "卡牌", "icon.png", "http://127.0.0.1/");
 			WeiXinLib.Fm_Release();
 		}
 
