@@ -66,7 +66,7 @@ public partial class GameViewMt : MonoBehaviour {
     public void SetLineupOrder() {
         // Fixed at six slots, so the team list must not have more than six entries and every
         // lineuporder value must be a valid index into the current arrays.
-        var lt = new int[6];
+        var lt = new int[] { -1, -1, -1, -1, -1, -1 };
         var ls = new int[6];
         var ll = new int[6];
         for (int i = 0; i < v2_teamlist_json.Count; i++) {

@@ -30,7 +30,7 @@ public partial class GameViewMt : MonoBehaviour
             {
                 // Every team id other than -1 must be a key of mCardList, or this lookup throws.
                 CardData cd = mCardList[cid];   //得到卡片数据
-                if (hot == THeroOrderType.EHeroNoAddTeam) //无排序情况
+                if (hot == THeroOrderType.EHeroOrderAddTeam) //无排序情况
                 {
                     // 将卡片的id添加进列表中（这里添加的是队伍中已经存在的）
                     gHeroIfList.Add(cid);
@@ -101,7 +101,7 @@ public partial class GameViewMt : MonoBehaviour
                         gHeroIfList.Add(cid);
                     }
                 }
-                else if (hot == THeroOrderType.EHeroNoAddTeam) // 无排序
+                else if (hot == THeroOrderType.EHeroOrderAddTeam) // 无排序
                 {
                     gHeroIfList.Add(cid);
                 }

@@ -12,7 +12,7 @@ namespace UnityEngine
 	/// <summary>
 	/// Load(path) finds the file "path.*" under the Resources folder (names compared without case):
 	/// .txt .json .bytes .xml give a TextAsset, .prefab a GameObject (the view format below), .mat a Material,
-	/// .png .jpg .tga .psd a Texture2D, .wav .mp3 .ogg an AudioClip, .shader a Shader, .anim an AnimationClip;
+	/// .png .jpg .tga .psd a Texture2D, .wav .mp3 .ogg an AudioClip, .shader a Shader, .anim an AnimationClip (the file's text, if any, is its length in seconds);
 	/// with a type asked for, a placeholder file of any extension gives a blank asset of that type. Nothing there: null.
 	/// A loaded asset is kept, so each Load of a path gives the same object; a prefab is a template outside the scene
 	/// (never active, no messages) that callers Instantiate.
@@ -125,6 +125,7 @@ namespace UnityEngine
 			if (t == typeof(TextAsset)) asset = new TextAsset { text = File.ReadAllText(file), name = name };
 			else if (t == typeof(GameObject)) asset = Prefab.Read(file);
 			else { asset = (Object)Activator.CreateInstance(t); asset.name = name; }
+			if (asset is AnimationClip clip) float.TryParse(File.ReadAllText(file).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out clip.length);
 			return cache[key] = asset;
 		}
 

@@ -63,6 +63,9 @@ namespace UnityEngine
 
 		public AnimationClip GetClip(string name) => this[name]?.clip;
 
+		/// <summary>The clips that a prefab carries (set from the view format), each under its asset's name.</summary>
+		AnimationClip[] clips { set { foreach (AnimationClip c in value) AddClip(c, c.name); } }
+
 		public bool isPlaying => States.Exists(s => s.Playing);
 
 		/// <summary>Plays the default clip.</summary>

@@ -1,0 +1,239 @@
+// Stand-in of the game's server, the dungeon and battle part: helper heroes (3), activity clock (40), a stage's fight (6), revival (22), reward (9).
+using System;
+using SimpleJSON;
+
+namespace GameServer
+{
+	public partial class World
+	{
+		static readonly string[] TaskParts = { "tasks", "tasksj", "activity" };
+
+		// 3 {ID}: the heroes that strangers lend for the next fight (Root["helpers"]).
+		[Command(3)]
+		JSONNode FriendHeroList(JSONNode acc, JSONNode data)
+		{
+			var r = new JSONArray();
+			for (int i = 0; i < Root["helpers"].Count; i++)
+			{
+				JSONNode h = Root["helpers"][i], e = new JSONClass();
+				e["F"].AsInt = 0;
+				e["playlevel"] = h["playlevel"];
+				e["nickname"] = h["nickname"];
+				e["heroid"] = h["hero"][0];
+				e["level"] = h["hero"][1];
+				e["sublevel"] = h["hero"][2];
+				e["teamskill"] = h["teamskill"];
+				r.Add(e);
+			}
+			return r;
+		}
+
+		// 40 {ID}: the activity clock, seconds into the week.
+		[Command(40)]
+		JSONNode ActTime(JSONNode acc, JSONNode data)
+		{
+			DateTime t = DateTime.Now;
+			return "" + ((int)t.DayOfWeek * 86400 + (int)t.TimeOfDay.TotalSeconds);
+		}
+
+		JSONNode Stage(JSONNode script)
+		{
+			int part = script[2].AsInt;
+			if (part < 0 || part > 2) return null;
+			JSONNode chapter = Root["task"]["table"][TaskParts[part]][script[0].AsInt];
+			return chapter == null ? null : chapter["subtask"][script[1].AsInt];
+		}
+
+		// [blood, attack] of a hero at a level: base plus growth for each level above 1.
+		JSONNode Stats(int heroid, int level)
+		{
+			JSONNode h = Root["heroes"]["" + heroid];
+			var r = new JSONArray();
+			r.Add("" + (h[0].AsInt + (level - 1) * h[2].AsInt));
+			r.Add("" + (h[1].AsInt + (level - 1) * h[3].AsInt));
+			return r;
+		}
+
+		static JSONNode Ints(params int[] v)
+		{
+			var a = new JSONArray();
+			foreach (int x in v) a.Add("" + x);
+			return a;
+		}
+
+		// 6 {BS, Script:[chapter, stage, part], Lineup[6] (card ids, -2 the helper), FID, IsDeath[]}: one wave of the stage,
+		// fought here: in each round every living hero of the player (slots 6-11), then every enemy (0-5), strikes the first
+		// living foe for its attack. The first wave takes the energy and, for hard and activity stages, needs a try left.
+		[Command(6)]
+		JSONNode BattleData(JSONNode acc, JSONNode data)
+		{
+			JSONNode user = acc["user"], script = data["Script"], task = Stage(script);
+			int bs = data["BS"].AsInt, part = script[2].AsInt;
+			if (task == null || bs < 0 || bs > 2) return State(false);
+			JSONNode battle = acc["battle"];
+			if (bs == 0)
+			{
+				int cost = part == 0 ? 6 : part == 1 ? 12 : task["energy"].AsInt;
+				JSONNode times = part == 0 ? null : user["tasktimes"][TaskParts[part]][script[0].AsInt][script[1].AsInt];
+				if (user["tl"].AsInt < cost || (times != null && times.AsInt <= 0)) return State(false);
+				user["tl"].AsInt -= cost;
+				battle = acc["battle"] = new JSONClass();
+				battle["script"] = Ints(script[0].AsInt, script[1].AsInt, part);
+				battle["money"].AsInt = 0;
+				battle["won"].AsInt = 0;
+				battle["helper"] = data["FID"];
+			}
+			else if (battle["won"] == null || battle["won"].AsInt != 0 || battle["step"].AsInt != bs - 1) return State(false);
+			battle["step"].AsInt = bs;
+
+			var r = State(true);
+			r["tl"] = user["tl"];
+			r["task"] = task;
+			int[] blood = new int[12], attack = new int[12];
+			var bl = new JSONArray();
+			for (int i = 0; i < 6; i++)
+			{
+				int card = data["Lineup"][i].AsInt;
+				JSONNode hero = card == -2 ? Root["helpers"][data["FID"].AsInt]["hero"] : card >= 0 ? acc["herolist_json"]["" + card] : null;
+				JSONNode s = hero == null ? Ints(0, 0) : Stats(hero[0].AsInt, hero[1].AsInt);
+				if (card == -2 && hero != null) r["F"] = Ints(hero[0].AsInt, hero[1].AsInt, hero[2].AsInt);
+				bl.Add(s);
+				if (data["IsDeath"][i].AsInt != 1) blood[6 + i] = s[0].AsInt;
+				attack[6 + i] = s[1].AsInt;
+			}
+			r["bl"] = bl;
+			// Enemies: each digit d of the wave's code (lowest digit = slot 5) is hero entry d-1 ([id, blood, attack]);
+			// in the boss wave of a type 0 stage the slot's "special" entry ([slot, id, blood, attack]) stands there.
+			int code;
+			int.TryParse((string)task["lineup"][bs], out code);
+			for (int pos = 5; pos >= 0 && code > 0; pos--, code /= 10)
+			{
+				int d = code % 10;
+				if (d == 0) continue;
+				if (bs == 2 && task["type"].AsInt == 0)
+				{
+					for (int k = 0; k < task["special"].Count; k++)
+						if (task["special"][k][0].AsInt == pos)
+						{
+							blood[pos] = task["special"][k][2].AsInt;
+							attack[pos] = task["special"][k][3].AsInt;
+						}
+				}
+				else
+				{
+					blood[pos] = task["hero"][d - 1][1].AsInt;
+					attack[pos] = task["hero"][d - 1][2].AsInt;
+				}
+			}
+
+			var steps = new JSONArray();
+			var rounds = new JSONArray();
+			var drops = new JSONArray();
+			int money = 0;
+			for (int round = 0; round < 30 && Alive(blood, 0) && Alive(blood, 6); round++)
+			{
+				rounds.Add("" + steps.Count);
+				for (int side = 6; side >= 0; side -= 6)
+					for (int a = side; a < side + 6; a++)
+					{
+						int foe = 6 - side, t = First(blood, foe);
+						if (blood[a] <= 0 || t < 0) continue;
+						steps.Add(JSON.Parse("[" + a + ",1,[" + t + "],[" + attack[a] + "],[0]]"));
+						blood[t] -= attack[a];
+						// A fallen enemy drops money: [wave, type 0, slot, amount].
+						if (blood[t] <= 0 && t < 6)
+						{
+							int amount = 10 * (bs + 1);
+							drops.Add(Ints(bs, 0, t, amount));
+							money += amount;
+						}
+					}
+			}
+			bool lost = Alive(blood, 0);
+			r["S"] = steps;
+			r["round"] = rounds;
+			r["I"] = drops;
+			r["ibl"].AsInt = lost ? 1 : 0;
+			battle["money"].AsInt += money;
+			if (lost || bs == 2) battle["won"].AsInt = lost ? -1 : 1; // -1: over, 1: won and its reward not yet taken
+			return r;
+		}
+
+		static bool Alive(int[] blood, int from) { return First(blood, from) >= 0; }
+
+		static int First(int[] blood, int from)
+		{
+			for (int i = from; i < from + 6; i++)
+				if (blood[i] > 0) return i;
+			return -1;
+		}
+
+		// 22 {V: the revivals so far + 1}: a fallen hero rises between the waves of a running fight for V*1000 money.
+		[Command(22)]
+		JSONNode Relive(JSONNode acc, JSONNode data)
+		{
+			JSONNode user = acc["user"], battle = acc["battle"];
+			int cost = data["V"].AsInt * 1000;
+			if (battle == null || battle["won"].AsInt != 0 || cost <= 0 || user["money"].AsInt < cost) return State(false);
+			user["money"].AsInt -= cost;
+			var r = State(true);
+			r["money"] = user["money"];
+			return r;
+		}
+
+		// 9 {FID, S:[chapter, stage, part]}: the reward of the stage just won (its last wave fought by 6): the money dropped,
+		// experience (a level up when it fills), a try less, the next stage opened when this was the furthest one, and
+		// friend points for the helper. Without a won fight of that stage nothing changes.
+		[Command(9)]
+		JSONNode BattleWin(JSONNode acc, JSONNode data)
+		{
+			JSONNode user = acc["user"], battle = acc["battle"], script = data["S"];
+			int part = script[2].AsInt;
+			bool won = battle != null && battle["won"].AsInt == 1 && battle["script"].ToString() == Ints(script[0].AsInt, script[1].AsInt, part).ToString();
+			var r = State(won);
+			r["FP"].AsInt = -1;
+			if (won)
+			{
+				battle["won"].AsInt = -1;
+				user["money"].AsInt += battle["money"].AsInt;
+				user["exp"].AsInt += 10 * (part + 1);
+				if (user["exp"].AsInt >= user["max_exp"].AsInt)
+				{
+					user["exp"].AsInt -= user["max_exp"].AsInt;
+					user["level"].AsInt += 1;
+					user["max_exp"].AsInt *= 2;
+				}
+				if (part > 0) user["tasktimes"][TaskParts[part]][script[0].AsInt][script[1].AsInt].AsInt -= 1;
+				if (part < 2)
+				{
+					JSONNode progress = user["taskscript"][part];
+					JSONNode chapters = Root["task"]["table"][TaskParts[part]];
+					if (progress[0].AsInt == script[0].AsInt && progress[1].AsInt == script[1].AsInt)
+					{
+						if (script[1].AsInt + 1 < chapters[script[0].AsInt]["subtask"].Count) progress[1].AsInt += 1;
+						else if (script[0].AsInt + 1 < chapters.Count) user["taskscript"][part] = Ints(script[0].AsInt + 1, 0);
+					}
+				}
+				user["friendpoint"].AsInt += 5;
+				r["FP"] = user["friendpoint"];
+			}
+			if (part > 0) r["tasktimes"] = user["tasktimes"][TaskParts[part]][script[0].AsInt][script[1].AsInt];
+			// The helper of the fight, whom the player may then ask to be a friend (isF 0: not one yet).
+			JSONNode helper = battle == null ? null : Root["helpers"][battle["helper"].AsInt];
+			if (helper != null)
+			{
+				r["FH"]["ID"] = helper["ID"];
+				r["FH"]["nickname"] = helper["nickname"];
+				r["FH"]["heroid"] = helper["hero"][0];
+				r["FH"]["level"] = helper["hero"][1];
+			}
+			r["isF"].AsInt = 0;
+			r["herolist_json"] = acc["herolist_json"];
+			r["r"] = user["reward"];
+			r["friendhero"] = new JSONArray();
+			r["max_exp"] = user["max_exp"];
+			r["money"] = user["money"];
+			return r;
+		}
+	}
+}

@@ -1,0 +1,132 @@
+// Stand-in of the game's server, the growth part: feed a hero (5), evolve a hero (21), reset (33) and learn (34) the team skill.
+using System;
+using System.Collections.Generic;
+using SimpleJSON;
+
+namespace GameServer
+{
+	public partial class World
+	{
+		static readonly Random skillDraw = new Random();
+
+		// 5 {ID,eat_json:[hero, food...]}: the foods go, the hero gains growth.eatexp for each level of each food and
+		// climbs growth.levelexp (past its end the hero is at its top level); it costs growth.upgradecost for each
+		// food and level of the hero. A food not owned, in the team, protected or the hero itself, or money short: "NO".
+		[Command(5)]
+		JSONNode UpgradeHero(JSONNode acc, JSONNode data)
+		{
+			JSONNode list = acc["herolist_json"], user = acc["user"], growth = Root["growth"], eat = data["eat_json"];
+			JSONNode hero = list[(string)eat[0]];
+			var r = new JSONClass();
+			r["state"] = "NO";
+			if (hero == null || eat.Count < 2) return r;
+			var foods = new List<string>();
+			int exp = 0;
+			for (int i = 1; i < eat.Count; i++)
+			{
+				string id = eat[i];
+				JSONNode food = list[id];
+				if (food == null || food[6].AsInt != 0 || id == (string)eat[0] || foods.Contains(id) || InTeam(user, int.Parse(id))) return r;
+				exp += food[1].AsInt * growth["eatexp"].AsInt;
+				foods.Add(id);
+			}
+			int cost = hero[1].AsInt * growth["upgradecost"].AsInt * foods.Count;
+			if (user["money"].AsInt < cost) return r;
+			user["money"].AsInt -= cost;
+			foreach (string id in foods) Drop(list, id);
+			JSONNode need = growth["levelexp"];
+			exp += hero[2].AsInt;
+			while (hero[1].AsInt <= need.Count && exp >= need[hero[1].AsInt - 1].AsInt)
+			{
+				exp -= need[hero[1].AsInt - 1].AsInt;
+				hero[1].AsInt += 1;
+			}
+			hero[2].AsInt = hero[1].AsInt > need.Count ? 0 : exp;
+			r["state"] = "OK";
+			r["herolist_json"] = list;
+			r["money"] = user["money"];
+			return r;
+		}
+
+		static void Drop(JSONNode list, string id)
+		{
+			for (int k = 0; k < list.Count; k++)
+				if ("" + list.KeyAsInt(k) == id) list.Remove(k);
+		}
+
+		// 21 {ID,hi,list?}: the card evolves by the recipe of its hero (growth.evolve): from that level on, for that
+		// money, it becomes the hero "to" (or one sublevel up without one), using one of each item of set row "set"
+		// (answer s 1, with the items) or the material cards of "list" (s 2). Anything short changes nothing (s 0).
+		[Command(21)]
+		JSONNode Rovolute(JSONNode acc, JSONNode data)
+		{
+			JSONNode list = acc["herolist_json"], user = acc["user"], card = list[(string)data["hi"]];
+			var r = new JSONClass();
+			r["s"].AsInt = 0;
+			JSONNode recipe = card == null ? null : Root["growth"]["evolve"][(string)card[0]];
+			if (recipe == null || card[1].AsInt < recipe["level"].AsInt || user["money"].AsInt < recipe["money"].AsInt) return r;
+			JSONNode items = recipe["set"] == null ? null : user["setitems"][recipe["set"].AsInt];
+			for (int i = 0; items != null && i < 5; i++)
+				if (items[i].AsInt < 1) return r;
+			JSONNode materials = data["list"];
+			for (int i = 0; i < materials.Count; i++)
+			{
+				string id = materials[i];
+				if (list[id] == null || id == (string)data["hi"] || list[id][6].AsInt != 0 || InTeam(user, int.Parse(id))) return r;
+			}
+			if (items == null && materials.Count < recipe["cards"].AsInt) return r;
+			for (int i = 0; i < materials.Count; i++) Drop(list, materials[i]);
+			for (int i = 0; items != null && i < 5; i++) items[i].AsInt -= 1;
+			user["money"].AsInt -= recipe["money"].AsInt;
+			if (recipe["to"] != null) card[0].AsInt = recipe["to"].AsInt;
+			else card[3].AsInt += 1;
+			r["s"].AsInt = items != null ? 1 : 2;
+			r["herolist_json"] = list;
+			r["money"] = user["money"];
+			r["si"] = user["setitems"];
+			return r;
+		}
+
+		// 33 {ID}: a new team skill to learn (ntskill), drawn from growth.teamskills other than the one waiting; a
+		// free reset (srtimes) goes first, else it costs growth.resetdiamond diamonds; too few: state 2, no change.
+		[Command(33)]
+		JSONNode ResetSkill(JSONNode acc, JSONNode data)
+		{
+			JSONNode user = acc["user"], growth = Root["growth"];
+			var r = new JSONClass();
+			if (user["srtimes"].AsInt > 0) user["srtimes"].AsInt -= 1;
+			else if (user["diamond"].AsInt >= growth["resetdiamond"].AsInt) user["diamond"].AsInt -= growth["resetdiamond"].AsInt;
+			else
+			{
+				r["state"].AsInt = 2;
+				return r;
+			}
+			var skills = new List<int>();
+			for (int i = 0; i < growth["teamskills"].Count; i++)
+				if (growth["teamskills"][i].AsInt != user["ntskill"].AsInt) skills.Add(growth["teamskills"][i].AsInt);
+			user["ntskill"].AsInt = skills[skillDraw.Next(skills.Count)];
+			r["state"].AsInt = 1;
+			r["n"] = user["ntskill"];
+			r["d"] = user["diamond"];
+			r["s"] = user["srtimes"];
+			return r;
+		}
+
+		// 34 {ID,HI}: the card learns the waiting team skill (its field 5), which is then used up (ntskill -1).
+		// Without a waiting skill or with a card not owned, nothing changes (state 0).
+		[Command(34)]
+		JSONNode StudySkill(JSONNode acc, JSONNode data)
+		{
+			JSONNode user = acc["user"], card = acc["herolist_json"][(string)data["HI"]];
+			bool ok = card != null && user["ntskill"].AsInt > 0;
+			if (ok)
+			{
+				card[5].AsInt = user["ntskill"].AsInt;
+				user["ntskill"].AsInt = -1;
+			}
+			JSONNode r = State(ok);
+			r["herolist_json"] = acc["herolist_json"];
+			return r;
+		}
+	}
+}

@@ -1,0 +1,77 @@
+using UnityEngine;
+using Xunit;
+
+namespace NordeTia.Tests
+{
+	// J5: selling heroes from the hero list.
+	[Collection(ToolsTests.Serial)]
+	public class SellTests
+	{
+		const string Sell = "Anchor/Panel_Second/ui_sellmyhero(Clone)", Item = Sell + "/pageview/pagelist/1/hero_sellitem(Clone)",
+			Confirm = GameHarness.Dialog + "ui_sellmyhero_comfirm(Clone)/", Hero = "Anchor/Panel_Thrid/cardui_hero(Clone)";
+
+		static void OpenSell(GameHarness game)
+		{
+			game.Click(GameHarness.Home + "ui_main_btn_hero");
+			Assert.True(game.Until(() => game.Find("Anchor/Panel_Second/cardui_myhero(Clone)/cardui_text_sell") != null, 60));
+			game.Click("Anchor/Panel_Second/cardui_myhero(Clone)/cardui_text_sell");
+			Assert.True(game.Until(() => game.Find(Sell) != null, 60));
+		}
+
+		[Fact]
+		public void SellingAHeroRemovesItAndPaysItsPrice()
+		{
+			using (var game = new GameHarness())
+			{
+				OpenSell(game);
+				// The team's cards (1001-1003) and the protected 1003 are not for sale: only 1004, a 4-star at level 1.
+				Assert.Equal(1, game.Find(Sell + "/pageview/pagelist/1").transform.childCount);
+				Assert.Equal("狙击大师", game.Text(Item + "/name/txt"));
+				Assert.Equal("800", game.Text(Item + "/price/txt"));
+
+				// Picking adds to the totals, dropping takes off again.
+				game.Click(Item);
+				Assert.Equal("1", game.Text(Sell + "/ifo/heronum/txt_num"));
+				Assert.Equal("800", game.Text(Sell + "/ifo/money/txt_num"));
+				EngineLoop.RunFrames(45); // the pick's card effect
+				game.Click(Item);
+				Assert.Equal("0", game.Text(Sell + "/ifo/money/txt_num"));
+				Assert.False(game.Find(Sell + "/sellcardconfirm").GetComponent<UIBtnAction>().enabled);
+				EngineLoop.RunFrames(45);
+				game.Click(Item);
+
+				game.Click(Sell + "/sellcardconfirm");
+				Assert.True(game.Until(() => game.Find(Confirm + "btn_comfirm") != null, 60));
+				Assert.Contains("狙击大师 X 1", game.Text(Confirm + "heros_tosell/txt"));
+				Assert.Contains("[00ff00]800[-]", game.Text(Confirm + "txt_priceinfo"));
+				game.Click(Confirm + "btn_comfirm");
+
+				// Sold: the card leaves the account, its price is paid, and the rebuilt list has nothing left to sell.
+				Assert.True(game.Until(() => game.Requested(24) && game.Find(GameHarness.Dialog + "cardui_Promptdlg(Clone)") != null, 90));
+				Assert.Equal("没有可出售的英雄", game.Text(GameHarness.Dialog + "cardui_Promptdlg(Clone)/txt"));
+				Assert.True(game.Account["herolist_json"]["1004"] == null);
+				Assert.Equal(5800, game.Account["user"]["money"].AsInt);
+				Assert.True(game.Until(() => game.Text(GameHarness.Main + "main_head/cash/txt_num") == "5800", 90));
+				Assert.Equal(0, EngineLoop.ErrorCount);
+			}
+		}
+
+		[Fact]
+		public void AHeroProtectedFromTheSellListLeavesIt()
+		{
+			using (var game = new GameHarness())
+			{
+				OpenSell(game);
+				game.Click(Item + "/name/icon_see");
+				Assert.True(game.Until(() => game.Find(Hero + "/btn_hero_protected") != null, 60));
+				game.Click(Hero + "/btn_hero_protected");
+				Assert.True(game.Until(() => game.Account["herolist_json"]["1004"][6].AsInt == 1 && game.Text(Hero + "/btn_hero_protected/Label") == "取消保护", 60));
+				// Back from details whose protection changed: the sell list is built again, without the card.
+				game.Click(Hero + "/btn_statehero_back");
+				Assert.True(game.Until(() => game.Find(Hero) == null && game.Find(Sell) != null && game.Find(Item) == null, 90));
+				Assert.Equal(0, game.Find(Sell + "/pageview/pagelist").transform.childCount);
+				Assert.Equal(0, EngineLoop.ErrorCount);
+			}
+		}
+	}
+}

@@ -1,0 +1,124 @@
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+
+namespace NordeTia.Tests
+{
+	// J22: the newbie tutorial of a new account ("newbie" in the seed): the guide's talk, the first hero and a nickname, the
+	// guided steps after it, and the progress the server keeps.
+	[Collection(ToolsTests.Serial)]
+	public class TutorialTests
+	{
+		const string Guide = "Anchor/Panel_Guide/cardui_guide_talk(Clone)", Select = "Anchor/Panel_Second/cardui_selecthero(Clone)",
+			Prompt = "Anchor/Panel_Dialog/cardui_Promptdlg(Clone)/txt";
+
+		// The game's own login with the new account, as the SDK's callback would call it.
+		static JSONNode LogInNewbie(GameHarness game)
+		{
+			GameObject.Find("GameView").GetComponent<GameViewMt>().CheckLoginUser("newbie", "newbie");
+			lock (game.Server.World) return game.Server.World.Account("newbie");
+		}
+
+		// Frames until the guide shows this text typed out in full.
+		static void WaitTalk(GameHarness game, string text)
+		{
+			Assert.True(game.Until(() =>
+			{
+				GameObject label = game.Find(Guide + "/Child/ui_content/Label");
+				GuideLabelWrite typing = label == null ? null : label.GetComponent<GuideLabelWrite>();
+				return typing != null && label.activeInHierarchy && typing.isEnd && label.GetComponent<UILabel>().text == text;
+			}, 400), text);
+		}
+
+		static void Name(GameHarness game, string nickname)
+		{
+			game.Find(Select + "/Bottom/ui_nickname").GetComponent<UIInput>().value = nickname;
+			EngineLoop.RunFrames(30);
+			game.Click(Select + "/Bottom/cardui_btnstartguide");
+		}
+
+		[Fact]
+		public void NewAccountChoosesItsHeroAndNameThenIsGuidedToTheGuidesPage()
+		{
+			using (var game = new GameHarness(false))
+			{
+				JSONNode acc = LogInNewbie(game);
+				// Section 1 at step 1: the summoning talk, then the call to choose a hero, whose button leads to the choice.
+				WaitTalk(game, "沉睡的勇士，诺德提亚需要你！");
+				Assert.Equal("大天使", game.Text(Guide + "/Child/ui_txt"));
+				Assert.Null(game.Find(GameHarness.Home.TrimEnd('/')));
+				game.Click(Guide + "/ui_btn_guide");
+				WaitTalk(game, "召唤你的第一位英雄吧！");
+				game.Click(Guide + "/kengdie");
+				Assert.True(game.Until(() => game.Find(Select) != null && game.Find(Guide) == null, 60), "hero choice");
+				Assert.True(game.Until(() => game.Text(Select + "/Bottom/hero_name") == "[99ffff]皇家卫士[-]", 60));
+
+				// A swipe turns to the next of the three heroes.
+				EngineLoop.RunFrames(5);
+				FingerGestures.FireSwipe(0, Vector2.zero, FingerGestures.SwipeDirection.Right, 1f);
+				Assert.True(game.Until(() => game.Text(Select + "/Bottom/hero_name") == "[99ffff]嗜血萨满[-]", 90));
+
+				// Names: other than letters, digits and Chinese, or too short, is refused at once; one another player has is
+				// refused by the server.
+				Name(game, "新手 勇士");
+				Assert.True(game.Until(() => game.Find(Prompt) != null && game.Text(Prompt) == "昵称含非法字符", 30));
+				Name(game, "ab");
+				Assert.True(game.Until(() => game.Find(Prompt) != null && game.Text(Prompt) == "昵称长度须为4到10", 30));
+				Assert.False(game.Requested(25));
+				Name(game, "测试勇者");
+				Assert.True(game.Until(() => game.Find(Prompt) != null && game.Text(Prompt) == "昵称已存在", 200));
+				Assert.Equal("", (string)acc["user"]["nickname"]);
+
+				Name(game, "新手勇士");
+				Assert.True(game.Until(() => game.Find(GameHarness.Home + "info") != null, 200), "home page");
+				lock (game.Server.World)
+				{
+					JSONNode user = acc["user"];
+					Assert.Equal("新手勇士", (string)user["nickname"]);
+					Assert.Equal(6, user["init_heroid"].AsInt);
+					Assert.Equal(6, acc["herolist_json"][user["teamlist"][0]][0].AsInt);
+				}
+				Assert.Equal("新手勇士", game.Text(GameHarness.Main + "main_head/txt_name"));
+
+				// The chosen step was marked: its progress goes to the server; the next talk points at the guides button.
+				WaitTalk(game, "新手勇士，点击攻略可查看帮助与设置。");
+				Assert.Equal(10, acc["user"]["gameguide"]["1"]["step"].AsInt);
+				// The finger, its hint and the mask over the main menu mark the one button to press.
+				Assert.NotNull(game.Find(Guide + "/cardui_icon_finger(Clone)"));
+				Assert.True(game.Until(() => game.Find(Guide + "/cardui_guide_hint(Clone)") != null, 30));
+				Assert.NotNull(game.Find(GameHarness.Main + "cardui_guide_black(Clone)"));
+				Assert.False(game.Find(Guide + "/ui_btn_guide").activeSelf);
+				EngineLoop.RunFrames(30);
+				game.Click(GameHarness.Main + "ui_menu_btns/ui_main_btn_guides");
+
+				// The last step ends section 1 for good; this account has no gift code entry.
+				Assert.True(game.Until(() => game.Find("Anchor/Panel_Second/cardui_guides(Clone)/listview/grid") != null && game.Find(Guide) == null, 90));
+				Assert.True(game.Until(() => acc["user"]["gameguide"]["1"]["step"].AsInt == 999999, 90));
+				Assert.Null(game.Find(GameHarness.Main + "cardui_guide_black(Clone)"));
+				Assert.Equal(5, game.Find("Anchor/Panel_Second/cardui_guides(Clone)/listview/grid").transform.childCount);
+				Assert.Equal(0, EngineLoop.ErrorCount);
+			}
+		}
+
+		[Fact]
+		public void TutorialLeftUnfinishedResumesAtItsStepOnTheHomePage()
+		{
+			using (var game = new GameHarness(false))
+			{
+				lock (game.Server.World)
+				{
+					JSONNode user = game.Server.World.Account("newbie")["user"];
+					user["nickname"] = "回来的人";
+					user["gameguide"]["1"]["step"].AsInt = 10;
+				}
+				JSONNode acc = LogInNewbie(game);
+				// Past the hero choice: the home page, and the guide goes on from the step after the saved one.
+				WaitTalk(game, "回来的人，点击攻略可查看帮助与设置。");
+				Assert.NotNull(game.Find(GameHarness.Home + "info"));
+				Assert.Null(game.Find(Select));
+				Assert.False(game.Requested(25));
+				Assert.Equal(0, EngineLoop.ErrorCount);
+			}
+		}
+	}
+}

@@ -1,0 +1,111 @@
+using System.Linq;
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+
+namespace NordeTia.Tests
+{
+	// J6: feed heroes to a hero on the upgrade screen (command 5).
+	[Collection(ToolsTests.Serial)]
+	public class UpgradeTests
+	{
+		const string Up = "Anchor/Panel_Second/cardui_upgradehero(Clone)/", Choose = "Anchor/Panel_Second/cardui_upgradechoosehero(Clone)/",
+			Eaten = "Anchor/Panel_Second/cardui_upgradechooseheroeaten(Clone)/", Ask = GameHarness.Dialog + "cardui_nguieatherodlg(Clone)/";
+
+		// The logged-in game, the seed account first given a level-10 royal guard (card 2001), that much money and
+		// its paladin (card 1001, the team leader, top level 30) at that level.
+		static GameHarness Start(int money, int level = 5)
+		{
+			var game = new GameHarness(false);
+			lock (game.Server.World)
+			{
+				game.Account["herolist_json"]["2001"] = JSON.Parse("[0,10,0,0,1,0,0]");
+				game.Account["user"]["money"].AsInt = money;
+				game.Account["herolist_json"]["1001"][1].AsInt = level;
+			}
+			game.LogIn();
+			return game;
+		}
+
+		// Upgrade screen → the hero list → its first (the team leader, card 1001) → the food list → that card → back.
+		static void ChooseHeroAndFood(GameHarness game, int food)
+		{
+			game.Click(GameHarness.Home + "ui_main_btn_upgrade");
+			Assert.True(game.Until(() => game.Find(Up + "btn_ok") != null, 60));
+			game.Click(Up + "btn_ok");
+			Assert.True(game.Until(() => game.Find(Choose + "pageview/pagelist/1/upgradehero_item(Clone)0") != null, 60));
+			game.Click(Choose + "pageview/pagelist/1/upgradehero_item(Clone)0");
+			Assert.True(game.Until(() => game.Find(Up + "btn_ok/item/upgradechoosehero_item(Clone)") != null, 60));
+			Assert.Equal("圣骑士", game.Text(Up + "btn_ok/item/upgradechoosehero_item(Clone)/name"));
+			game.Click(Up + "btn_upgradehero");
+			Assert.True(game.Until(() => game.Find(Eaten + "pageview/pagelist/1") != null, 60));
+			EngineLoop.RunFrame();
+			Transform item = game.Find(Eaten + "pageview/pagelist/1").transform.Cast<Transform>().First(t => (int)t.GetComponent<DataCache>().data == food);
+			UICamera.Notify(item.gameObject, "OnClick", null);
+			game.Click(Eaten + "btn_ok");
+			Assert.True(game.Until(() => game.Find(Up + "info") != null && game.Find(Up + "info").activeSelf, 60));
+		}
+
+		[Fact]
+		public void FeedingAHeroSpendsTheFoodAndMoneyAndRaisesItsLevel()
+		{
+			using (var game = Start(5000))
+			{
+				ChooseHeroAndFood(game, 2001);
+				// The cost: the hero's level (5) times 100 for each food.
+				Assert.Equal("500", game.Text(Up + "info/txt_money"));
+				game.Click(Up + "btn_upgrade");
+				// 20 exp + 10 levels × 50 = 520: level 5 takes 500 of them.
+				Assert.True(game.Until(() => game.Text(Up + "probar/txt_level_tip") == "6" && game.Text(GameHarness.Main + "main_head/cash/txt_num") == "4500", 600));
+				JSONNode acc = game.Account;
+				Assert.True(acc["herolist_json"]["2001"] == null);
+				Assert.Equal("[6,20]", "[" + acc["herolist_json"]["1001"][1].AsInt + "," + acc["herolist_json"]["1001"][2].AsInt + "]");
+				Assert.Equal(4500, acc["user"]["money"].AsInt);
+				// Back to the home page, with the menu again.
+				game.Click(Up + "btn_cancel");
+				Assert.True(game.Until(() => game.Find(GameHarness.Home + "info") != null && game.Find(GameHarness.Main + "ui_menu_btns").activeSelf, 60));
+				Assert.Equal(0, EngineLoop.ErrorCount);
+			}
+		}
+
+		// A 4-star food (card 1004) asks first, "no" keeps it; then a hero at its top level asks too, "yes" to both feeds it.
+		[Fact]
+		public void AFourStarFoodAndATopLevelHeroAskFirst()
+		{
+			using (var game = Start(5000, 30))
+			{
+				ChooseHeroAndFood(game, 1004);
+				game.Click(Up + "btn_upgrade");
+				Assert.True(game.Until(() => game.Find(Ask + "btn_no") != null, 60));
+				Assert.Equal("材料中有四星英雄，确定吞噬吗？", game.Text(Ask + "txt"));
+				game.Click(Ask + "btn_no");
+				Assert.True(game.Until(() => game.Find(Ask) == null, 60));
+				EngineLoop.RunFrames(30);
+				Assert.False(game.Requested(5));
+				game.Click(Up + "btn_upgrade");
+				Assert.True(game.Until(() => game.Find(Ask + "btn_ok") != null, 60));
+				game.Click(Ask + "btn_ok");
+				const string top = GameHarness.Dialog + "cardui_nguimaxleveldlg(Clone)/";
+				Assert.True(game.Until(() => game.Find(top + "btn_ok") != null, 60));
+				Assert.Equal("英雄已满级，只能提升技能", game.Text(top + "txt"));
+				Assert.False(game.Requested(5));
+				game.Click(top + "btn_ok");
+				Assert.True(game.Until(() => game.Requested(5) && game.Account["herolist_json"]["1004"] == null, 60));
+			}
+		}
+
+		// Too little money: the server refuses, the client says so and keeps the food.
+		[Fact]
+		public void WithoutTheMoneyNothingIsFed()
+		{
+			using (var game = Start(100))
+			{
+				ChooseHeroAndFood(game, 2001);
+				game.Click(Up + "btn_upgrade");
+				Assert.True(game.Until(() => game.Find(GameHarness.Dialog + "cardui_Promptdlg(Clone)") != null, 60));
+				Assert.Equal("[5,100]", "[" + game.Account["herolist_json"]["1001"][1].AsInt + "," + game.Account["user"]["money"].AsInt + "]");
+				Assert.True(game.Account["herolist_json"]["2001"] != null);
+			}
+		}
+	}
+}
