@@ -166,7 +166,7 @@ namespace GameServer
 				ArenaStats(theirs[i], i, blood, attack);
 				ArenaStats(mine[i], 6 + i, blood, attack);
 			}
-			bool won = ArenaFight(blood, attack, r);
+			bool won = Fight(blood, attack, r, null);
 			pvp["win_num"].AsInt = won ? pvp["win_num"].AsInt + 1 : 0;
 			if (won && enemy["rank"].AsInt < pvp["rank"].AsInt)
 			{
@@ -191,33 +191,6 @@ namespace GameServer
 			if (h == null) return;
 			blood[slot] = h[0].AsInt + (hero[1].AsInt - 1) * h[2].AsInt;
 			attack[slot] = h[1].AsInt + (hero[1].AsInt - 1) * h[3].AsInt;
-		}
-
-		// The fight, fought as the dungeon's (World.Battle.cs): each round every living hero of the player (slots 6-11), then every
-		// enemy (0-5), strikes the first living foe for its attack, 30 rounds at most. Puts the moves (S), the rounds' first moves
-		// (round) and the outcome (ibl 1 = lost) in r; gives whether the player won.
-		static bool ArenaFight(int[] blood, int[] attack, JSONNode r)
-		{
-			var steps = new JSONArray();
-			var rounds = new JSONArray();
-			System.Func<int, int> first = from => { for (int i = from; i < from + 6; i++) if (blood[i] > 0) return i; return -1; };
-			for (int round = 0; round < 30 && first(0) >= 0 && first(6) >= 0; round++)
-			{
-				rounds.Add("" + steps.Count);
-				for (int side = 6; side >= 0; side -= 6)
-					for (int a = side; a < side + 6; a++)
-					{
-						int t = first(6 - side);
-						if (blood[a] <= 0 || t < 0) continue;
-						steps.Add(JSON.Parse("[" + a + ",1,[" + t + "],[" + attack[a] + "],[0]]"));
-						blood[t] -= attack[a];
-					}
-			}
-			bool won = first(0) < 0;
-			r["S"] = steps;
-			r["round"] = rounds;
-			r["ibl"].AsInt = won ? 0 : 1;
-			return won;
 		}
 
 		// 14003 {num,diamond}: attempts at the table's price, up to the cap; refused (nothing changes) when short or over.
@@ -406,7 +379,7 @@ namespace GameServer
 			}
 			r["bl"] = bl;
 			r["H"] = enemies;
-			if (ArenaFight(blood, attack, r))
+			if (Fight(blood, attack, r, null))
 			{
 				task["done"].AsInt = 1;
 				task["get_star"].AsInt = 1;

@@ -126,37 +126,46 @@ namespace GameServer
 				}
 			}
 
-			var steps = new JSONArray();
-			var rounds = new JSONArray();
 			var drops = new JSONArray();
 			int money = 0;
+			bool lost = !Fight(blood, attack, r, t =>
+			{
+				// A fallen enemy drops money: [wave, type 0, slot, amount].
+				int amount = 10 * (bs + 1);
+				drops.Add(Ints(bs, 0, t, amount));
+				money += amount;
+			});
+			r["I"] = drops;
+			battle["money"].AsInt += money;
+			if (lost || bs == 2) battle["won"].AsInt = lost ? -1 : 1; // -1: over, 1: won and its reward not yet taken
+			return r;
+		}
+
+		// A fight: each round every living hero of the player (slots 6-11), then every enemy (0-5), strikes the first living
+		// foe for its attack, 30 rounds at most. Puts the moves (S), the rounds' first moves (round) and the outcome (ibl 1 = lost)
+		// in r, hands each enemy slot that falls to fallen, and gives whether the player won.
+		static bool Fight(int[] blood, int[] attack, JSONNode r, Action<int> fallen)
+		{
+			var steps = new JSONArray();
+			var rounds = new JSONArray();
 			for (int round = 0; round < 30 && Alive(blood, 0) && Alive(blood, 6); round++)
 			{
 				rounds.Add("" + steps.Count);
 				for (int side = 6; side >= 0; side -= 6)
 					for (int a = side; a < side + 6; a++)
 					{
-						int foe = 6 - side, t = First(blood, foe);
+						int t = First(blood, 6 - side);
 						if (blood[a] <= 0 || t < 0) continue;
 						steps.Add(JSON.Parse("[" + a + ",1,[" + t + "],[" + attack[a] + "],[0]]"));
 						blood[t] -= attack[a];
-						// A fallen enemy drops money: [wave, type 0, slot, amount].
-						if (blood[t] <= 0 && t < 6)
-						{
-							int amount = 10 * (bs + 1);
-							drops.Add(Ints(bs, 0, t, amount));
-							money += amount;
-						}
+						if (blood[t] <= 0 && t < 6 && fallen != null) fallen(t);
 					}
 			}
-			bool lost = Alive(blood, 0);
+			bool won = !Alive(blood, 0);
 			r["S"] = steps;
 			r["round"] = rounds;
-			r["I"] = drops;
-			r["ibl"].AsInt = lost ? 1 : 0;
-			battle["money"].AsInt += money;
-			if (lost || bs == 2) battle["won"].AsInt = lost ? -1 : 1; // -1: over, 1: won and its reward not yet taken
-			return r;
+			r["ibl"].AsInt = won ? 0 : 1;
+			return won;
 		}
 
 		static bool Alive(int[] blood, int from) { return First(blood, from) >= 0; }

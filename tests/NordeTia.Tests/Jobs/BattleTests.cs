@@ -12,7 +12,7 @@ namespace NordeTia.Tests
 			Irons = Title + "cardui_irons/cardui_iron_x", AddFriend = "Anchor/Panel_Second/cardui_battle_addfriend_noyet(Clone)/";
 
 		/// <summary>A tap on the arrow that starts a wave: the mouse released over it, as the battle camera sees it.</summary>
-		static void TapArrow(GameHarness game)
+		internal static void TapArrow(GameHarness game)
 		{
 			GameObject arrow = null;
 			Assert.True(game.Until(() => (arrow = GameObject.Find("arrow(Clone)")) != null, 600), "arrow");

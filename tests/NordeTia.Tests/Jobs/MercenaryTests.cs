@@ -90,16 +90,9 @@ namespace NordeTia.Tests
 				Assert.True(game.Until(() => game.Find(Task + "btn_ok") != null, 60));
 				game.Click(Task + "btn_ok");
 				// The battle waits for a tap on its arrow (the mouse released over it, as the battle camera sees it), then asks for the fight.
-				GameObject arrow = null;
-				Assert.True(game.Until(() => (arrow = GameObject.Find("arrow(Clone)")) != null, 600), "arrow");
+				Assert.True(game.Until(() => GameObject.Find("arrow(Clone)") != null, 600), "arrow");
 				EngineLoop.RunFrames(60);
-				Camera camera = GameObject.Find("ui_battle(Clone)").transform.Find("bg/animation/Cube/Camera3D").GetComponent<Camera>();
-				Input.mousePosition = camera.WorldToScreenPoint(arrow.GetComponentInChildren<BoxCollider>().transform.position);
-				Input.SetMouseButton(0, true);
-				EngineLoop.RunFrame();
-				Input.SetMouseButton(0, false);
-				EngineLoop.RunFrame();
-				Input.Clear();
+				BattleTests.TapArrow(game);
 				// 坚守: the lineup beats the task's two heroes; the task is done with a star and its experience.
 				Assert.True(game.Until(() => { lock (game.Server.World) return yb["tasks"]["1"][0]["done"].AsInt == 1; }, 120), "fight");
 				lock (game.Server.World)
