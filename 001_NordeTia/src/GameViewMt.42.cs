@@ -175,7 +175,13 @@ public partial class GameViewMt : MonoBehaviour
 		SetUILabel(mUI_Second, "levelup/txt_exp_tip", "GLOBAL_LABEL_EXPERIENCE");
 		SetUILabel(mUI_Second, "item/money/txt_tip", "GLOBAL_LABEL_CASH");
 
+		// The account as the server's answer to 9 (gBattleData) leaves it: money, level, experience and progress.
 		JSONNode user = save_json["user"];
+		foreach (string key in new[] { "money", "exp", "level", "taskscript" })
+		{
+			user[key] = gBattleData[key];
+		}
+		UpdateMenuUser();
 		int exp = user["exp"].AsInt;
 		int maxExp = user["max_exp"].AsInt;
 		GTools.GetComponentInChildByPath<UILabel>(mUI_Second, "levelup/txt_level").text = "" + user["level"].AsInt;

@@ -351,8 +351,9 @@ namespace GameServer
 		}
 
 		// 43 {Lineup[6] (card ids), IsDeath[], vcode}: the fight of the task taken up by 44 (memyb): the task's enemies (last_segments,
-		// [hero id, level]) against the lineup, fought as the arena's. A win completes the task: done, a star for the area, the
-		// task's experience for the campaign (a level up when it fills) and one more task done for the union's rewards.
+		// [hero id, level]) against the lineup, fought as the arena's; each fallen enemy drops 10 money. A win completes the task:
+		// done, a star for the area, the task's experience for the campaign (a level up when it fills) and one more task done
+		// for the union's rewards; its reward waits for 9.
 		[Command(43)]
 		JSONNode MercenaryBattle(JSONNode acc, JSONNode data)
 		{
@@ -379,8 +380,12 @@ namespace GameServer
 			}
 			r["bl"] = bl;
 			r["H"] = enemies;
-			if (Fight(blood, attack, r, null))
+			var drops = new JSONArray();
+			bool won = Fight(blood, attack, r, t => drops.Add(Ints(0, 0, t, 10)));
+			r["I"] = drops;
+			if (won)
 			{
+				acc["battle"] = JSON.Parse("{\"vcode\":" + mem["vcode"].AsInt + ",\"won\":1,\"money\":" + 10 * drops.Count + "}");
 				task["done"].AsInt = 1;
 				task["get_star"].AsInt = 1;
 				yb["done"].AsInt = yb["done"].AsInt + 1;

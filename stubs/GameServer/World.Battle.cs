@@ -1,4 +1,5 @@
-// Stand-in of the game's server, the dungeon and battle part: helper heroes (3), activity clock (40), a stage's fight (6), revival (22), reward (9).
+// Stand-in of the game's server, the dungeon and battle part: helper heroes (3), activity clock (40), a stage's fight (6), revival (22), reward (9);
+// the battle in progress is kept as the account's memtask from its first wave to its end.
 using System;
 using SimpleJSON;
 
@@ -8,15 +9,38 @@ namespace GameServer
 	{
 		static readonly string[] TaskParts = { "tasks", "tasksj", "activity" };
 
-		// 3 {ID}: the heroes that strangers lend for the next fight (Root["helpers"]).
+		// The heroes lent for the next fight, FID being the index in this list: the strangers (Root["helpers"], F 0), then the
+		// account's friends (F 1), each with the leader of his team as [hero, level, sublevel].
+		JSONNode Helpers(JSONNode acc)
+		{
+			var r = new JSONArray();
+			for (int i = 0; i < Root["helpers"].Count; i++) r.Add(Root["helpers"][i]);
+			for (int i = 0; i < acc["friends"].Count; i++)
+			{
+				JSONNode other = Account(acc["friends"][i]["id"].AsInt), h = new JSONClass();
+				if (other == null) continue;
+				JSONNode card = other["herolist_json"][(string)other["user"]["teamlist"][0]];
+				h["F"].AsInt = 1;
+				h["ID"] = other["ID"];
+				h["nickname"] = other["user"]["nickname"];
+				h["playlevel"] = other["user"]["level"];
+				h["hero"] = Ints(card[0].AsInt, card[1].AsInt, card[3].AsInt);
+				h["teamskill"] = card[5];
+				r.Add(h);
+			}
+			return r;
+		}
+
+		// 3 {ID}: the helpers.
 		[Command(3)]
 		JSONNode FriendHeroList(JSONNode acc, JSONNode data)
 		{
 			var r = new JSONArray();
-			for (int i = 0; i < Root["helpers"].Count; i++)
+			JSONNode helpers = Helpers(acc);
+			for (int i = 0; i < helpers.Count; i++)
 			{
-				JSONNode h = Root["helpers"][i], e = new JSONClass();
-				e["F"].AsInt = 0;
+				JSONNode h = helpers[i], e = new JSONClass();
+				e["F"].AsInt = h["F"].AsInt;
 				e["playlevel"] = h["playlevel"];
 				e["nickname"] = h["nickname"];
 				e["heroid"] = h["hero"][0];
@@ -64,6 +88,8 @@ namespace GameServer
 		// 6 {BS, Script:[chapter, stage, part], Lineup[6] (card ids, -2 the helper), FID, IsDeath[]}: one wave of the stage,
 		// fought here: in each round every living hero of the player (slots 6-11), then every enemy (0-5), strikes the first
 		// living foe for its attack. The first wave takes the energy and, for hard and activity stages, needs a try left.
+		// Until the battle ends the account keeps it as memtask: [chapter, stage, part, wave, the wave's answer with the lineup,
+		// the deaths before it, the helper and the earlier waves' drops as battleitem rows [wave, money, 0 cards, 0 suits]].
 		[Command(6)]
 		JSONNode BattleData(JSONNode acc, JSONNode data)
 		{
@@ -82,6 +108,8 @@ namespace GameServer
 				battle["money"].AsInt = 0;
 				battle["won"].AsInt = 0;
 				battle["helper"] = data["FID"];
+				battle["items"] = new JSONArray();
+				user["gybtaskindex"].AsInt = -1; // no mercenary task in this fight
 			}
 			else if (battle["won"] == null || battle["won"].AsInt != 0 || battle["step"].AsInt != bs - 1) return State(false);
 			battle["step"].AsInt = bs;
@@ -94,7 +122,7 @@ namespace GameServer
 			for (int i = 0; i < 6; i++)
 			{
 				int card = data["Lineup"][i].AsInt;
-				JSONNode hero = card == -2 ? Root["helpers"][data["FID"].AsInt]["hero"] : card >= 0 ? acc["herolist_json"]["" + card] : null;
+				JSONNode hero = card == -2 ? Helpers(acc)[data["FID"].AsInt]["hero"] : card >= 0 ? acc["herolist_json"]["" + card] : null;
 				JSONNode s = hero == null ? Ints(0, 0) : Stats(hero[0].AsInt, hero[1].AsInt);
 				if (card == -2 && hero != null) r["F"] = Ints(hero[0].AsInt, hero[1].AsInt, hero[2].AsInt);
 				bl.Add(s);
@@ -137,7 +165,16 @@ namespace GameServer
 			});
 			r["I"] = drops;
 			battle["money"].AsInt += money;
+			battle["items"].Add(Ints(bs, money, 0, 0));
 			if (lost || bs == 2) battle["won"].AsInt = lost ? -1 : 1; // -1: over, 1: won and its reward not yet taken
+			JSONNode mem = JSON.Parse(r.ToString());
+			mem["FID"] = data["FID"];
+			mem["lineupteam"] = data["Lineup"];
+			mem["IsDeath"] = data["IsDeath"];
+			mem["battleitem"] = JSON.Parse(battle["items"].ToString());
+			mem["memyb"] = user["memyb"];
+			user["memtask"] = lost ? new JSONArray() : JSON.Parse("[" + script[0].AsInt + "," + script[1].AsInt + "," + part + "," + bs + "]");
+			if (!lost) user["memtask"].Add(mem);
 			return r;
 		}
 
@@ -192,19 +229,27 @@ namespace GameServer
 
 		// 9 {FID, S:[chapter, stage, part]}: the reward of the stage just won (its last wave fought by 6): the money dropped,
 		// experience (a level up when it fills), a try less, the next stage opened when this was the furthest one, and
-		// friend points for the helper. Without a won fight of that stage nothing changes.
+		// friend points for the helper (10 for a friend, 5 for a stranger); after a mercenary task won by 43, the money
+		// dropped and an emblem. The battle is over. Without a won fight of that stage or task nothing changes.
 		[Command(9)]
 		JSONNode BattleWin(JSONNode acc, JSONNode data)
 		{
-			JSONNode user = acc["user"], battle = acc["battle"], script = data["S"];
+			JSONNode user = acc["user"], battle = acc["battle"], script = data["S"], yb = acc["user_yb"];
 			int part = script[2].AsInt;
-			bool won = battle != null && battle["won"].AsInt == 1 && battle["script"].ToString() == Ints(script[0].AsInt, script[1].AsInt, part).ToString();
+			bool task = battle != null && battle["vcode"] != null;
+			bool won = battle != null && battle["won"].AsInt == 1 && (task || battle["script"].ToString() == Ints(script[0].AsInt, script[1].AsInt, part).ToString());
+			JSONNode helper = battle == null || task ? null : Helpers(acc)[battle["helper"].AsInt];
 			var r = State(won);
 			r["FP"].AsInt = -1;
 			if (won)
 			{
 				battle["won"].AsInt = -1;
 				user["money"].AsInt += battle["money"].AsInt;
+				user["memtask"] = new JSONArray();
+			}
+			if (won && task) yb["mercenary_emblem_count"].AsInt += 1;
+			else if (won)
+			{
 				user["exp"].AsInt += 10 * (part + 1);
 				if (user["exp"].AsInt >= user["max_exp"].AsInt)
 				{
@@ -223,12 +268,11 @@ namespace GameServer
 						else if (script[0].AsInt + 1 < chapters.Count) user["taskscript"][part] = Ints(script[0].AsInt + 1, 0);
 					}
 				}
-				user["friendpoint"].AsInt += 5;
+				user["friendpoint"].AsInt += 5 + 5 * helper["F"].AsInt;
 				r["FP"] = user["friendpoint"];
 			}
 			if (part > 0) r["tasktimes"] = user["tasktimes"][TaskParts[part]][script[0].AsInt][script[1].AsInt];
 			// The helper of the fight, whom the player may then ask to be a friend (isF 0: not one yet).
-			JSONNode helper = battle == null ? null : Root["helpers"][battle["helper"].AsInt];
 			if (helper != null)
 			{
 				r["FH"]["ID"] = helper["ID"];
@@ -236,12 +280,13 @@ namespace GameServer
 				r["FH"]["heroid"] = helper["hero"][0];
 				r["FH"]["level"] = helper["hero"][1];
 			}
-			r["isF"].AsInt = 0;
+			r["isF"].AsInt = helper == null ? 0 : helper["F"].AsInt;
+			r["mercenary_emblem_count"] = yb["mercenary_emblem_count"];
 			r["herolist_json"] = acc["herolist_json"];
 			r["r"] = user["reward"];
 			r["friendhero"] = new JSONArray();
 			r["max_exp"] = user["max_exp"];
-			r["money"] = user["money"];
+			foreach (string k in new[] { "money", "exp", "level", "taskscript" }) r[k] = user[k];
 			return r;
 		}
 	}

@@ -18,7 +18,7 @@ namespace UnityEngine
 			foreach (Object o in Object.FindObjectsOfType(typeof(Collider)))
 			{
 				Collider c = (Collider)o;
-				if (!c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				if (c.Raycast(ray, out RaycastHit h, distance) && (!found || h.distance < hitInfo.distance)) { hitInfo = h; found = true; }
 			}
 			return found;
@@ -32,10 +32,11 @@ namespace UnityEngine
 		/// <summary>World box: a plain Collider has no extent.</summary>
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
+		/// <summary>This collider alone; a disabled one or one on an inactive object is hit by nothing.</summary>
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
 			hitInfo = default;
-			if (!bounds.IntersectRay(ray, out float d) || d > distance) return false;
+			if (!enabled || !gameObject.activeInHierarchy || !bounds.IntersectRay(ray, out float d) || d > distance) return false;
 			hitInfo = new RaycastHit { collider = this, distance = d, point = ray.GetPoint(d) };
 			return true;
 		}

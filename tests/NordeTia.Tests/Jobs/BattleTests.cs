@@ -16,14 +16,25 @@ namespace NordeTia.Tests
 		{
 			GameObject arrow = null;
 			Assert.True(game.Until(() => (arrow = GameObject.Find("arrow(Clone)")) != null, 600), "arrow");
+			Vector3 at = arrow.GetComponentInChildren<BoxCollider>().transform.position;
+			Drag(at, at);
+		}
+
+		/// <summary>The mouse pressed over one point of the battle's ground and released over another.</summary>
+		static void Drag(Vector3 from, Vector3 to)
+		{
 			Camera camera = GameObject.Find("ui_battle(Clone)").transform.Find("bg/animation/Cube/Camera3D").GetComponent<Camera>();
-			Input.mousePosition = camera.WorldToScreenPoint(arrow.GetComponentInChildren<BoxCollider>().transform.position);
+			Input.mousePosition = camera.WorldToScreenPoint(from);
 			Input.SetMouseButton(0, true);
+			EngineLoop.RunFrame();
+			Input.mousePosition = camera.WorldToScreenPoint(to);
 			EngineLoop.RunFrame();
 			Input.SetMouseButton(0, false);
 			EngineLoop.RunFrame();
 			Input.Clear();
 		}
+
+		static Vector3 Base(int slot) { return GameObject.Find("GAnimationObj").transform.Find("battle_cardk/card_btk" + slot).position; }
 
 		[Fact]
 		public void AStageIsFoughtWaveByWaveAndItsRewardIsTaken()
@@ -57,10 +68,13 @@ namespace NordeTia.Tests
 				Assert.True(game.Until(() => game.Find(Irons + "2").activeSelf, 30), "x2 again");
 
 				Assert.True(game.Until(() => game.Find(End + "btn_ok") != null, 2000), "battle end");
-				// Each wave's fallen enemy dropped 10, 20 and 30: the result view and the server agree.
+				// Each wave's fallen enemy dropped 10, 20 and 30: the result view, the main menu and the server agree.
 				Assert.Equal(money + 60, user["money"].AsInt);
 				Assert.Equal("60", game.Text(End + "item/money/value"));
+				Assert.Equal((string)user["money"], game.Text(GameHarness.Main + "main_head/cash/txt_num"));
 				Assert.Equal(exp + 10, user["exp"].AsInt);
+				Assert.Equal(user["exp"] + "/" + user["max_exp"], game.Text(End + "levelup/txt_exp"));
+				Assert.Equal((string)user["level"], game.Text(GameHarness.Main + "main_head/level/txt_num"));
 				Assert.Equal(55, user["friendpoint"].AsInt);
 				// Stage 1-2 was the furthest: chapter 2 opens.
 				Assert.Equal(1, user["taskscript"][0][0].AsInt);
@@ -73,9 +87,43 @@ namespace NordeTia.Tests
 				Assert.Equal("路人甲", game.Text(AddFriend + "txt_fdname"));
 				game.Click(AddFriend + "btn_no");
 				Assert.True(game.Until(() => game.Find(DungeonTests.Sub + "listview/grid") != null, 60), "stages");
+				game.Click(GameHarness.Main + "ui_menu_btns/ui_main_btn_fuben");
+				Assert.True(game.Until(() => game.Find(DungeonTests.Fb + "normal/content/listview/grid/ui_ptfb_item(Clone)/item_fb_1/btn") != null, 90), "chapter 2");
 			}
 		}
-			[Fact]
+		[Fact]
+		public void HeroesChangePlacesByDragAndAFallenOneRelives()
+		{
+			using (var game = new GameHarness(false))
+			{
+				// Stage 2-1, whose first wave fells the first hero, stands in for 1-2.
+				JSONNode tasks = game.Server.World.Root["task"]["table"]["tasks"], user = game.Account["user"];
+				tasks[0]["subtask"][1] = tasks[1]["subtask"][0];
+				game.LogIn();
+				DungeonTests.EnterStage(game);
+				Assert.True(game.Until(() => GameObject.Find("arrow(Clone)") != null, 600), "arrow");
+				EngineLoop.RunFrames(10);
+				// The first two heroes change places, dragged from one base to the other; the wave is fought so.
+				Drag(Base(1), Base(2));
+				TapArrow(game);
+				Assert.True(game.Until(() => user["memtask"].Count > 0, 90), "wave 1");
+				Assert.Equal((string)user["teamlist"][1], (string)user["memtask"][4]["lineupteam"][0]);
+				Assert.Equal((string)user["teamlist"][0], (string)user["memtask"][4]["lineupteam"][1]);
+				// Before the next wave a tap on the fallen hero's base offers his relive for 1000.
+				Assert.True(game.Until(() => GameObject.Find("arrow(Clone)") == null, 90), "wave 1 fought");
+				Assert.True(game.Until(() => GameObject.Find("arrow(Clone)") != null, 900), "arrow 2");
+				EngineLoop.RunFrames(10);
+				int money = user["money"].AsInt;
+				Drag(Base(1), Base(1));
+				const string Relive = GameHarness.Dialog + "cardui_buyrelivedlg(Clone)/";
+				Assert.True(game.Until(() => game.Find(Relive + "btn_reliveok") != null, 30), "relive");
+				Assert.Equal("1000", game.Text(Relive + "value"));
+				game.Click(Relive + "btn_reliveok");
+				Assert.True(game.Until(() => user["money"].AsInt == money - 1000, 60), "relived");
+			}
+		}
+
+		[Fact]
 		public void ALostWaveEndsTheBattleWithoutReward()
 		{
 			using (var game = new GameHarness(false))
