@@ -124,6 +124,28 @@ namespace NordeTia.Tests
 		}
 
 		[Fact]
+		public void ABattleLeftAfterItsFirstWaveIsResumedAtTheNextLogin()
+		{
+			string account;
+			using (var game = new GameHarness())
+			{
+				DungeonTests.EnterStage(game);
+				TapArrow(game);
+				Assert.True(game.Until(() => { lock (game.Server.World) return game.Account["user"]["memtask"].Count > 0; }, 90), "wave 1");
+				lock (game.Server.World) account = game.Account.ToString();
+			}
+			using (var game = new GameHarness(false))
+			{
+				game.Server.World.Root["accounts"][0] = JSON.Parse(account);
+				game.Click(GameHarness.Logo + "startgame");
+				// The first wave is played again from memtask, then the arrow asks for the second.
+				Assert.True(game.Until(() => GameObject.Find("ui_battle(Clone)") != null, 900), "battle");
+				TapArrow(game);
+				Assert.True(game.Until(() => { lock (game.Server.World) return game.Account["battle"]["step"].AsInt == 1; }, 90), "wave 2");
+			}
+		}
+
+		[Fact]
 		public void ALostWaveEndsTheBattleWithoutReward()
 		{
 			using (var game = new GameHarness(false))

@@ -56,6 +56,10 @@ namespace NordeTia.Tests
 				Assert.True(game.Requested(3));
 				Assert.Equal("路人甲", game.Text(Friends + "listview/grid/0/name/txt"));
 				Assert.Equal("6", game.Text(Friends + "listview/grid/0/level_hero/txt_num"));
+				Assert.Equal("陌生人", game.Text(Friends + "listview/grid/0/txt_type"));
+				// The account's friends are offered after the strangers.
+				Assert.Equal("友人甲", game.Text(Friends + "listview/grid/2/name/txt"));
+				Assert.Equal("好友", game.Text(Friends + "listview/grid/2/txt_type"));
 
 				game.Click(Friends + "listview/grid/0");
 				Assert.True(game.Until(() => GameObject.Find("ui_battle(Clone)") != null, 90), "battle");

@@ -84,7 +84,8 @@ namespace NordeTia.Tests
 		{
 			using (var game = OpenMap())
 			{
-				JSONNode yb = game.Account["user_yb"];
+				JSONNode yb = game.Account["user_yb"], user = game.Account["user"];
+				int money = user["money"].AsInt, emblems = yb["mercenary_emblem_count"].AsInt;
 				OpenArea(game);
 				game.Click(Child + "content/item_0");
 				Assert.True(game.Until(() => game.Find(Task + "btn_ok") != null, 60));
@@ -100,6 +101,15 @@ namespace NordeTia.Tests
 					Assert.Equal(2, yb["done"].AsInt);
 					Assert.Equal(1, yb["area"][0]["pass_star"].AsInt);
 					Assert.Equal(30, yb["mercenary_curr_exp"].AsInt);
+				}
+				// Its reward: the money that the two fallen enemies dropped and an emblem.
+				const string End = "Anchor/Panel_Second/cardui_battleend(Clone)/";
+				Assert.True(game.Until(() => game.Find(End + "btn_ok") != null, 900), "reward");
+				Assert.Equal("20", game.Text(End + "item/money/value"));
+				lock (game.Server.World)
+				{
+					Assert.Equal(money + 20, user["money"].AsInt);
+					Assert.Equal(emblems + 1, yb["mercenary_emblem_count"].AsInt);
 				}
 			}
 		}
