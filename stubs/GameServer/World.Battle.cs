@@ -167,14 +167,17 @@ namespace GameServer
 			battle["money"].AsInt += money;
 			battle["items"].Add(Ints(bs, money, 0, 0));
 			if (lost || bs == 2) battle["won"].AsInt = lost ? -1 : 1; // -1: over, 1: won and its reward not yet taken
-			JSONNode mem = JSON.Parse(r.ToString());
-			mem["FID"] = data["FID"];
-			mem["lineupteam"] = data["Lineup"];
-			mem["IsDeath"] = data["IsDeath"];
-			mem["battleitem"] = JSON.Parse(battle["items"].ToString());
-			mem["memyb"] = user["memyb"];
-			user["memtask"] = lost ? new JSONArray() : JSON.Parse("[" + script[0].AsInt + "," + script[1].AsInt + "," + part + "," + bs + "]");
-			if (!lost) user["memtask"].Add(mem);
+			user["memtask"] = lost ? new JSONArray() : Ints(script[0].AsInt, script[1].AsInt, part, bs);
+			if (!lost)
+			{
+				JSONNode mem = JSON.Parse(r.ToString());
+				mem["FID"] = data["FID"];
+				mem["lineupteam"] = data["Lineup"];
+				mem["IsDeath"] = data["IsDeath"];
+				mem["battleitem"] = JSON.Parse(battle["items"].ToString());
+				mem["memyb"] = user["memyb"];
+				user["memtask"].Add(mem);
+			}
 			return r;
 		}
 
