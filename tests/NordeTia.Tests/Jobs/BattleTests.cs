@@ -4,7 +4,8 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J11: a stage's battle, three waves fought on the server's script, to the result view and the reward on the server.
+	// J11: a stage's battle, three waves fought on the server's script, to the result view and the reward on the server;
+	// the heroes reordered and relived between waves, and the battle resumed at a new login.
 	[Collection(ToolsTests.Serial)]
 	public class BattleTests
 	{
@@ -91,6 +92,7 @@ namespace NordeTia.Tests
 				Assert.True(game.Until(() => game.Find(DungeonTests.Fb + "normal/content/listview/grid/ui_ptfb_item(Clone)/item_fb_1/btn") != null, 90), "chapter 2");
 			}
 		}
+
 		[Fact]
 		public void HeroesChangePlacesByDragAndAFallenOneRelives()
 		{
