@@ -61,7 +61,7 @@ public partial class GameViewMt : MonoBehaviour {
     /// Reorders the lineup so new slot i takes old slot record_json["lineuporder"][i]. Example:
     /// order [2,0,1] gives new[0]=old[2], new[1]=old[0], new[2]=old[1]. Only the team, card and
     /// level arrays move; linesskilllevel keeps its old order. Slots at or past
-    /// v2_teamlist_json.Count come out as 0.
+    /// v2_teamlist_json.Count come out empty: -1 in the team, 0 in the card and level arrays.
     /// </summary>
     public void SetLineupOrder() {
         // Fixed at six slots, so the team list must not have more than six entries and every

@@ -27,9 +27,7 @@ public partial class GameViewMt : MonoBehaviour
         public RollInfo(JSONNode data)
         {
             NUM = data["times"].AsInt;
-            // ToString() keeps the JSON form, unlike a string cast, so a text value is stored with
-            // its quotes.
-            INFO = data["content"].ToString();
+            INFO = (string)data["content"];
         }
 
         public int NUM

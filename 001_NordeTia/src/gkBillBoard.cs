@@ -73,6 +73,14 @@ public class gkBillBoard : MonoBehaviour
         }
     }
 
+    void OnMouseDown()
+    {
+        if (isButton)
+        {
+            StartCoroutine(coHandleButtonPress());
+        }
+    }
+
     IEnumerator coHandleButtonPress()
     {
         // buttonDown stays true until the release handling below, including the post-press wait.

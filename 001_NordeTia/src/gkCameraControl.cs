@@ -229,6 +229,13 @@ public class gkCameraControl : MonoBehaviour
             }
         }
 
+        if (EnableZoomMove)
+        {
+            CameraZoom();
+            CameraZoomWindows();
+            CameraMove();
+        }
+
         // Releasing the button anywhere ends a drag started by StartDrag or CameraMove.
         if (Input.GetMouseButtonUp(0))
         {

@@ -24,6 +24,8 @@ public class gkCameraLookAt : MonoBehaviour
 
     public void SetMapData(JSONNode ajson)
     {
+        jsonData = ajson;
+        mapLoaded = true;
     }
 
     void Update()

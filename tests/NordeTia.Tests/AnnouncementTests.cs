@@ -20,7 +20,7 @@ namespace NordeTia.Tests
 
 				const string txt = GameHarness.Dialog + "cardui_rolltxt/txt";
 				Assert.True(game.Until(() => game.Find(txt) != null, 200), "roll text");
-				Assert.Contains("今晚维护", game.Text(txt));
+				Assert.EndsWith(" 今晚维护", game.Text(txt));
 				EngineLoop.RunFrames(2); // its Start places the text at the right end
 				float x = game.Find(txt).transform.localPosition.x;
 				EngineLoop.RunFrames(5);

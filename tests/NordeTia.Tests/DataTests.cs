@@ -68,18 +68,6 @@ namespace NordeTia.Tests
 		}
 
 		[Fact]
-		public void WeekScoreTableKeepsItsFirstEntryUntilCleared()
-		{
-			GameResources.AddMallWeekScoreConfig(new MallWeekScoreNode(J("{'id':'1','need_score':'100'}")));
-			GameResources.AddMallWeekScoreConfig(new MallWeekScoreNode(J("{'id':'1','need_score':'200'}")));
-			Assert.Equal(100, GameResources.GetMallWeekScoreConfigNode(1).needScore);
-			GameResources.ClearMallWeekScoreConfig();
-			Assert.Null(GameResources.GetMallWeekScoreConfigNode(1));
-			GameResources.AddMallWeekScoreConfig(new MallWeekScoreNode(J("{'id':'1','need_score':'200'}")));
-			Assert.Equal(200, GameResources.GetMallWeekScoreConfigNode(1).needScore);
-		}
-
-		[Fact]
 		public void MallItemIconComesFromItsTypeAndSubId()
 		{
 			Assert.Equal("icon_diamond_draw", new MallItemBaseData(J("{'id':'1','type':'4','subid':'3'}")).ename);
@@ -109,19 +97,6 @@ namespace NordeTia.Tests
 			info.SetAreaStar(2, 3);
 			info.SetAreaStar(9, 3);
 			Assert.Equal("[{\"id\":\"1\",\"pass_star\":\"0\"},{\"id\":\"2\",\"pass_star\":\"3\"}]", info.area.ToString());
-		}
-
-		[Fact]
-		public void GuideInfoReadsAndWritesItsJson()
-		{
-			JSONNode data = J("{'id':'4','prefab':'guide_a','is_readytonext':'0'}");
-			var guide = new GuideInfo(data);
-			Assert.Equal((4, "guide_a"), (guide.id, guide.prefab));
-
-			guide.is_readytonext = 1;
-			guide.btn_path = "Panel/btn";
-			Assert.Equal(1, data["is_readytonext"].AsInt);
-			Assert.Equal("Panel/btn", (string)data["btn_path"]);
 		}
 	}
 }

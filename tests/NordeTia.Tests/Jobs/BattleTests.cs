@@ -39,6 +39,8 @@ namespace NordeTia.Tests
 				TapArrow(game);
 				Assert.True(game.Until(() => game.Requested(6), 90), "wave 1");
 				Assert.Equal(tl - 6, user["tl"].AsInt);
+				// Three heroes and the helper: the team's sixth place (past its five) stays empty.
+				Assert.Equal(0, GameObject.Find("ui_battle(Clone)").transform.Find("down/lineup_member6").childCount);
 				// The heroes walk on; from then on the auto button answers, and the next waves start by themselves.
 				EngineLoop.RunFrames(10);
 				game.Click(Title + "autobtn");

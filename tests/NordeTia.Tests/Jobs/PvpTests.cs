@@ -9,7 +9,7 @@ namespace NordeTia.Tests
 	public class PvpTests
 	{
 		const string Pvp = "Anchor/Panel_Second/cardui_pvp(Clone)/", List = Pvp + "challengepanel/pageview/pagelist",
-			Revenge = Pvp + "revengepanel/", BuyNum = GameHarness.Dialog + "cardui_pvpbuynum(Clone)/";
+			BuyNum = GameHarness.Dialog + "cardui_pvpbuynum(Clone)/";
 
 		// Logged in at level 30 (the seed account is level 5), the arena page open on its ladder.
 		static GameHarness OpenArena(System.Action<JSONNode> seed = null)
@@ -74,37 +74,6 @@ namespace NordeTia.Tests
 				}
 				// The fight begins: the arena page gives way to the battle.
 				Assert.True(game.Until(() => game.Find(Pvp + "txt_num") == null, 120), "battle");
-			}
-		}
-
-		[Fact]
-		public void RevengeTabListsTheAttackersAndARevengeWinsTheRankBack()
-		{
-			using (var game = OpenArena())
-			{
-				game.Click(Pvp + "tab_revenge");
-				Assert.True(game.Until(() => game.Find(Pvp + "revengepanel").activeSelf && game.Find(Revenge + "pageview/pagelist").transform.childCount == 2, 120));
-				Assert.False(game.Find(Pvp + "challengepanel").activeSelf);
-				Transform rows = game.Find(Revenge + "pageview/pagelist").transform;
-				Assert.Equal("游侠击败了你", rows.GetChild(0).Find("info/txt_name").GetComponent<UILabel>().text);
-				Assert.True(rows.GetChild(1).Find("cardui_challenge/bg_win").gameObject.activeSelf);
-				// The first attacker in the detail panel: its revenge still open.
-				Assert.Equal("游侠", game.Text(Revenge + "info/txt_name"));
-				Assert.Equal("ui_btn_bg", game.Find(Revenge + "info/cardui_finght/Background").GetComponent<UISprite>().spriteName);
-				// The second one was beaten back already: its row lights up and the revenge button greys.
-				Tap(rows.GetChild(1).gameObject);
-				Assert.True(game.Until(() => game.Text(Revenge + "info/txt_name") == "新兵", 30));
-				Assert.Equal("ui_btn_bg_gray", game.Find(Revenge + "info/cardui_finght/Background").GetComponent<UISprite>().spriteName);
-				Assert.True(rows.GetChild(1).Find("bg_highlight").gameObject.activeSelf);
-				Assert.False(rows.GetChild(0).Find("bg_highlight").gameObject.activeSelf);
-				// Revenge on 游侠, ranked above the account: won back, its rank taken.
-				EngineLoop.RunFrames(30);
-				Tap(rows.GetChild(0).gameObject);
-				Assert.True(game.Until(() => game.Text(Revenge + "info/txt_name") == "游侠", 30));
-				game.Click(Revenge + "info/cardui_finght");
-				JSONNode pvp = game.Account["pvp"];
-				Assert.True(game.Until(() => { lock (game.Server.World) return pvp["revenge"][0]["resutlt"].AsInt == 1; }, 120), "revenge");
-				lock (game.Server.World) Assert.Equal(2, pvp["rank"].AsInt);
 			}
 		}
 

@@ -51,6 +51,50 @@ namespace NordeTia.Tests.Scripts001
 			Make.Near(ctrl.camCenter, p + cam.transform.forward * dist, 0.01f);
 		}
 
+		static Touch Finger(float x, float dx) { return new Touch { position = new Vector2(x, 100), deltaPosition = new Vector2(dx, 0), phase = TouchPhase.Moved }; }
+
+		[Fact]
+		public void PinchZoomsTheCameraTowardsTheCentre()
+		{
+			Control(out Camera cam);
+			Input.SetTouches(Finger(100, 0), Finger(200, 0));
+			EngineLoop.RunFrame();
+			Input.SetTouches(Finger(50, 0), Finger(250, 0));
+			EngineLoop.RunFrame();
+			float dist = Vector3.Distance(cam.transform.position, Vector3.zero);
+			Assert.InRange(dist, 5f, 14f);
+			Make.Near(Vector3.zero, cam.transform.position + cam.transform.forward * dist, 0.01f);
+		}
+
+		[Fact]
+		public void MouseAndFingerDragsSlideTheCameraSideways()
+		{
+			new GameObject("Camera").AddComponent<Camera>(); // the UI camera that a press is cast from
+			var ctrl = Control(out Camera cam);
+			ctrl.moveRange = new Vector4(-100, -100, 100, 100);
+			Input.SetMouseButton(0, true);
+			EngineLoop.RunFrame();
+			Input.SetAxis("Mouse X", 1f);
+			EngineLoop.RunFrame();
+			float x = cam.transform.position.x;
+			Assert.True(x < -0.5f);
+			Input.SetMouseButton(0, false);
+			EngineLoop.RunFrame();
+			Input.SetTouches(Finger(100, 50));
+			EngineLoop.RunFrame();
+			Assert.True(cam.transform.position.x < x - 0.5f);
+			Assert.Equal(10f, cam.transform.position.y, 3);
+		}
+
+		[Fact]
+		public void WheelZoomsTheCameraTowardsTheCentre()
+		{
+			Control(out Camera cam);
+			Input.SetAxis("Mouse ScrollWheel", 0.1f);
+			EngineLoop.RunFrame();
+			Assert.InRange(Vector3.Distance(cam.transform.position, Vector3.zero), 5f, 14f);
+		}
+
 		[Fact]
 		public void RotateConstantTurnsTheCameraAroundTheCentreAtItsHeight()
 		{
@@ -74,7 +118,7 @@ namespace NordeTia.Tests.Scripts001
 		}
 
 		[Fact]
-		public void LookAtFreezesItsBodyAndStaysPutWhileNoMapIsLoaded()
+		public void LookAtFollowsItsTargetOnceTheMapIsSet()
 		{
 			var go = new GameObject("camera");
 			go.AddComponent<Rigidbody>();
@@ -82,9 +126,14 @@ namespace NordeTia.Tests.Scripts001
 			look.target = new GameObject("hero").transform;
 			look.target.position = new Vector3(5, 0, 5);
 			look.cameraPosList.Add(new Vector3(5, 10, 0));
+			look.dampingp = look.dampinga = 1000f;
 			EngineLoop.RunFrames(3);
 			Assert.True(go.rigidbody.freezeRotation);
 			Make.Near(Vector3.zero, go.transform.position);
+			look.SetMapData(SimpleJSON.JSON.Parse("{}"));
+			EngineLoop.RunFrames(3);
+			Make.Near(new Vector3(5, 10, 0), go.transform.position);
+			Make.Near(new Vector3(0, -10, 5).normalized, go.transform.forward);
 		}
 
 		[Fact]

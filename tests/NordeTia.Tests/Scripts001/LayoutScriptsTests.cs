@@ -60,6 +60,25 @@ namespace NordeTia.Tests.Scripts001
 		}
 
 		[Fact]
+		public void BillBoardButtonGrowsWhilePressedAndShrinksBackOnRelease()
+		{
+			Camera cam = Make.MainCamera(new Vector3(0, 10, -10), Vector3.zero);
+			var go = new GameObject("button");
+			go.AddComponent<BoxCollider>();
+			var sign = go.AddComponent<gkBillBoard>();
+			sign.viewCamera = cam;
+			sign.isButton = true;
+			Input.mousePosition = cam.WorldToScreenPoint(Vector3.zero);
+			Input.SetMouseButton(0, true);
+			go.SendMessage("OnMouseDown");
+			Assert.True(EngineLoop.RunUntil(() => go.transform.localScale.x > 1.09f, 30));
+			EngineLoop.RunFrames(3);
+			Assert.True(go.transform.localScale.x > 1.09f);
+			Input.SetMouseButton(0, false);
+			Assert.True(EngineLoop.RunUntil(() => go.transform.localScale.x < 1.001f, 30));
+		}
+
+		[Fact]
 		public void BillTextTakesTheMainCamerasTurn()
 		{
 			Camera cam = Make.MainCamera(new Vector3(3, 10, -10), Vector3.zero);

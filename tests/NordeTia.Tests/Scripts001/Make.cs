@@ -29,9 +29,11 @@ namespace NordeTia.Tests.Scripts001
 		}
 	}
 
-	/// <summary>Every test leaves the engine stand-in empty, and fails when a script logged an error or threw in a frame.</summary>
+	/// <summary>Every test starts from a reset engine stand-in, leaves it empty, and fails when a script logged an error or threw in a frame.</summary>
 	public abstract class EngineTest : IDisposable
 	{
+		protected EngineTest() { EngineLoop.Reset(); }
+
 		public virtual void Dispose()
 		{
 			int errors = EngineLoop.ErrorCount;

@@ -17,6 +17,7 @@ namespace NordeTia.Tests.Scripts002
 
 		public AttackMainTests()
 		{
+			EngineLoop.Reset();
 			am = new GameObject("battle").AddComponent<attack_main>();
 			c0 = Obj("screen0").AddComponent<color>();
 			c1 = Obj("screen1").AddComponent<color>();

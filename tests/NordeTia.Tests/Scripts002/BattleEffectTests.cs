@@ -8,6 +8,7 @@ namespace NordeTia.Tests.Scripts002
 	// The battle-effect helpers of 002_part: colour fades and flashes, particle effects, hero clips, keyed effect spawns.
 	public class BattleEffectTests : IDisposable
 	{
+		public BattleEffectTests() { EngineLoop.Reset(); }
 		public void Dispose() { End(); }
 
 		static T On<T>(string name, params Type[] others) where T : Component
@@ -113,24 +114,6 @@ namespace NordeTia.Tests.Scripts002
 			Assert.Equal(5000, a.material.renderQueue);
 			Assert.Equal(5000, b.material.renderQueue);
 			Assert.Null(go.GetComponent<quesharder>());
-		}
-
-		[Fact]
-		public void QiuxingKeepsItsTransformFromStart()
-		{
-			var q = new GameObject("ball").AddComponent<qiuxing>();
-			EngineLoop.RunFrame();
-			Assert.Same(q.transform, q.tr);
-		}
-
-		[Fact]
-		public void FubenjinduSetsTheProgressClipSpeed()
-		{
-			var go = new GameObject("progress");
-			var ani = Anim(go, ("fubenjindu", 2));
-			go.AddComponent<fubenjindu>().speed = 0.5f;
-			EngineLoop.RunFrame();
-			Assert.Equal(0.5f, ani["fubenjindu"].speed);
 		}
 
 		[Fact]

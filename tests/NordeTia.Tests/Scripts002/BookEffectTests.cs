@@ -8,7 +8,7 @@ namespace NordeTia.Tests.Scripts002
 	// The page-turn effect (BookEffectjs on the view Mt/Book_effect/book_effect) and its key test harness animation111.
 	public class BookEffectTests : IDisposable
 	{
-		public BookEffectTests() { BookEffectjs.@bool = true; }   // the gate that lets the effect stay in the scene
+		public BookEffectTests() { EngineLoop.Reset(); BookEffectjs.@bool = true; }   // the gate that lets the effect stay in the scene
 
 		public void Dispose()
 		{

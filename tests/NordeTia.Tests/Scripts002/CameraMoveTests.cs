@@ -12,6 +12,7 @@ namespace NordeTia.Tests.Scripts002
 		readonly bool fog = RenderSettings.fog;
 		readonly Color ambient = RenderSettings.ambientLight, fogColor = RenderSettings.fogColor;
 
+		public CameraMoveTests() { EngineLoop.Reset(); }
 		public void Dispose()
 		{
 			RenderSettings.fog = fog;

@@ -8,6 +8,7 @@ namespace NordeTia.Tests.Scripts002
 	// The art data tools of 002_part: SavaObjData sorts asset paths by type, SaveNameDate keeps a list of saved entries.
 	public class DataToolTests : IDisposable
 	{
+		public DataToolTests() { EngineLoop.Reset(); }
 		public void Dispose() { End(); }
 
 		[Fact]

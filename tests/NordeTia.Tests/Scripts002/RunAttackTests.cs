@@ -43,6 +43,7 @@ namespace NordeTia.Tests.Scripts002
 			}
 		}
 
+		public RunAttackTests() { EngineLoop.Reset(); }
 		public void Dispose()
 		{
 			run_attack.Attack_bool = false;
