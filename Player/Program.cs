@@ -11,8 +11,12 @@ namespace NordeTiaPlayer
 	{
 		/// <summary>
 		/// Arguments: the server's port (default 5509), then the number of frames to run (default: until the game quits).
-		/// There is no screen: each view that opens is printed with its labels, the start taps the logo's start button as a
-		/// player would, and each line typed on the console taps the object of that name (or path) under UI_Root.
+		/// There is no screen: each view that opens is printed once it has labels, the start taps the logo's start button as a
+		/// player would, and each line typed on the console taps the object of that name (or path) under UI_Root; a name may
+		/// end in #N, the N-th active object of that name (from 0). Other lines: an empty line prints every active view again;
+		/// NAME=text types text into the UIInput at that name; "touch NAME" presses the mouse for a frame over the active scene
+		/// object of that name; "drag NAME NAME" presses over the first, moves to the second and releases; "sdk MESSAGE" sends
+		/// MESSAGE to the device SDK's receiver (ZentenexLib.ZentenexReceiver), as the SDK does.
 		/// </summary>
 		public static int Main(string[] args)
 		{
@@ -26,7 +30,7 @@ namespace NordeTiaPlayer
 				// The start button takes touches from the frame after it shows (its UIBtnAction starts then).
 				if (logoFrames >= 0 && Find("startgame") != null && ++logoFrames > 1) { Tap("startgame"); logoFrames = -1; }
 				string line;
-				while (lines.TryDequeue(out line)) if (line.Length > 0) Tap(line);
+				while (lines.TryDequeue(out line)) Do(line);
 				EngineLoop.RunFrame();
 				PrintNewViews();
 			}
@@ -43,12 +47,67 @@ namespace NordeTiaPlayer
 			shown.RemoveWhere(go => go == null);
 			foreach (Transform panel in root.transform.Find("Anchor"))
 				foreach (Transform view in panel)
-					if (view.gameObject.activeInHierarchy && shown.Add(view.gameObject))
+					if (view.gameObject.activeInHierarchy && !shown.Contains(view.gameObject))
 					{
 						var texts = new List<string>();
 						foreach (UILabel l in view.GetComponentsInChildren<UILabel>()) if (!string.IsNullOrEmpty(l.text)) texts.Add(l.text);
-						if (texts.Count > 0) Console.WriteLine("[" + panel.name + "] " + view.name + ": " + string.Join(" | ", texts));
+						if (texts.Count > 0 && shown.Add(view.gameObject)) Console.WriteLine("[" + panel.name + "] " + view.name + ": " + string.Join(" | ", texts));
 					}
+		}
+
+		static void Do(string line)
+		{
+			string[] words = line.Split(' ');
+			int eq = line.IndexOf('=');
+			if (line.Length == 0) shown.Clear();
+			else if (line.StartsWith("sdk ")) GameObject.Find("ZentenexLib").SendMessage("ZentenexReceiver", line.Substring(4));
+			else if (words[0] == "touch" && words.Length == 2) Drag(words[1], words[1], 0);
+			else if (words[0] == "drag" && words.Length == 3) Drag(words[1], words[2], 10);
+			else if (eq > 0)
+			{
+				GameObject go = Find(line.Substring(0, eq));
+				UIInput input = go == null ? null : go.GetComponent<UIInput>();
+				if (input == null) Console.WriteLine("no input named " + line.Substring(0, eq));
+				else input.value = line.Substring(eq + 1);
+			}
+			else Tap(line);
+		}
+
+		// The mouse pressed over the scene object from, moved over frames to to, and released (seen in the next frame).
+		static void Drag(string from, string to, int frames)
+		{
+			Vector3? a = ScreenPoint(from), b = ScreenPoint(to);
+			if (a == null || b == null) return;
+			Input.mousePosition = a.Value;
+			Input.SetMouseButton(0, true);
+			EngineLoop.RunFrame();
+			for (int i = 1; i <= frames; i++)
+			{
+				Input.mousePosition = Vector3.Lerp(a.Value, b.Value, (float)i / frames);
+				EngineLoop.RunFrame();
+			}
+			Input.SetMouseButton(0, false);
+		}
+
+		// Where the active scene object of that name (#N: the N-th) shows, through the first enabled camera that draws its layer.
+		static Vector3? ScreenPoint(string name)
+		{
+			int n = Index(ref name);
+			foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
+				if (t.name == name && n-- == 0)
+					foreach (Camera c in Camera.allCameras)
+						if ((c.cullingMask & (1 << t.gameObject.layer)) != 0) return c.WorldToScreenPoint(t.position);
+			Console.WriteLine("nothing in view named " + name);
+			return null;
+		}
+
+		// Takes a trailing #N off the name: N, else 0.
+		static int Index(ref string name)
+		{
+			int hash = name.LastIndexOf('#'), n;
+			if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out n)) return 0;
+			name = name.Substring(0, hash);
+			return n;
 		}
 
 		static void Tap(string name)
@@ -58,16 +117,20 @@ namespace NordeTiaPlayer
 			else UICamera.Notify(go, "OnClick", null);
 		}
 
-		// An active object under UI_Root: by path, else the first of that name.
+		// An active object under UI_Root by its name or path (or a path's end); with #N, the N-th of them.
 		static GameObject Find(string name)
 		{
 			GameObject root = GameObject.Find("UI_Root");
 			if (root == null) return null;
-			Transform t = root.transform.Find(name);
-			if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+			int n = Index(ref name);
 			foreach (Transform c in root.GetComponentsInChildren<Transform>())
-				if (c.name == name) return c.gameObject;
+				if (("/" + Path(c, root.transform)).EndsWith("/" + name) && n-- == 0) return c.gameObject;
 			return null;
+		}
+
+		static string Path(Transform t, Transform root)
+		{
+			return t.parent == root || t.parent == null ? t.name : Path(t.parent, root) + "/" + t.name;
 		}
 	}
 
@@ -100,7 +163,9 @@ namespace NordeTiaPlayer
 			Child(anchor, "Panel_Main").AddComponent<UIGrid>();
 			foreach (var name in new[] { "Panel_Second", "Panel_Dialog", "Panel_Thrid", "Panel_Guide" }) Child(anchor, name);
 			Child(Child(anchor, "Panel_BG"), "Texture").AddComponent<UITexture>();
-			foreach (var name in new[] { "2D_Camera", "2D_Camera_Dialog", "2D_Camera_BG", "2D_Camera_Guide" }) Child(root, name).AddComponent<Camera>();
+			// The UI's cameras draw the UI's layer only; the scene's own cameras (the battle's) draw the rest.
+			foreach (var name in new[] { "2D_Camera", "2D_Camera_Dialog", "2D_Camera_BG", "2D_Camera_Guide" })
+				Child(root, name).AddComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer("NGUI");
 		}
 
 		static GameObject Child(GameObject parent, string name)
