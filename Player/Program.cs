@@ -55,6 +55,7 @@ namespace NordeTiaPlayer
 					}
 		}
 
+		// A typed line (see Main).
 		static void Do(string line)
 		{
 			string[] words = line.Split(' ');
