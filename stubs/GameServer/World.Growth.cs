@@ -9,13 +9,14 @@ namespace GameServer
 	{
 		static readonly Random skillDraw = new Random();
 
-		// 5 {ID,eat_json:[hero, food...]}: the foods go, the hero gains growth.eatexp for each level of each food and
-		// climbs growth.levelexp (past its end the hero is at its top level); it costs growth.upgradecost for each
-		// food and level of the hero. A food not owned, in the team, protected or the hero itself, or money short: "NO".
+		// 5 {ID,eat_json:[hero, food...]}: the foods go, the hero gains their exp by the client's rule (CardData's
+		// cardeatenexp and cardlevelexp over gamec's cardsexp and expcardslevel, hexpaddp percent more) and climbs to its
+		// top level (cardmaxlevel); it costs growth.upgradecost for each food and level of the hero. A food not owned,
+		// in the team, protected or the hero itself, or money short: "NO".
 		[Command(5)]
 		JSONNode UpgradeHero(JSONNode acc, JSONNode data)
 		{
-			JSONNode list = acc["herolist_json"], user = acc["user"], growth = Root["growth"], eat = data["eat_json"];
+			JSONNode list = acc["herolist_json"], user = acc["user"], eat = data["eat_json"];
 			JSONNode hero = list[(string)eat[0]];
 			var r = new JSONClass();
 			r["state"] = "NO";
@@ -27,26 +28,33 @@ namespace GameServer
 				string id = eat[i];
 				JSONNode food = list[id];
 				if (food == null || food[6].AsInt != 0 || id == (string)eat[0] || foods.Contains(id) || InTeam(user, int.Parse(id))) return r;
-				exp += food[1].AsInt * growth["eatexp"].AsInt;
+				int star = Star(food[0].AsInt), level = food[1].AsInt;
+				exp += level * Gamec["cardsexp"][0][star - 1].AsInt * (level == TopLevel(star) ? 2 : 1);
 				foods.Add(id);
 			}
-			int cost = hero[1].AsInt * growth["upgradecost"].AsInt * foods.Count;
+			int cost = hero[1].AsInt * Root["growth"]["upgradecost"].AsInt * foods.Count;
 			if (user["money"].AsInt < cost) return r;
 			user["money"].AsInt -= cost;
 			foreach (string id in foods) Drop(list, id);
-			JSONNode need = growth["levelexp"];
-			exp += hero[2].AsInt;
-			while (hero[1].AsInt <= need.Count && exp >= need[hero[1].AsInt - 1].AsInt)
+			int heroStar = Star(hero[0].AsInt), top = TopLevel(heroStar);
+			exp = exp * (100 + user["hexpaddp"].AsInt) / 100 + hero[2].AsInt;
+			while (hero[1].AsInt < top && exp > LevelExp(heroStar, hero[1].AsInt))
 			{
-				exp -= need[hero[1].AsInt - 1].AsInt;
+				exp -= LevelExp(heroStar, hero[1].AsInt);
 				hero[1].AsInt += 1;
 			}
-			hero[2].AsInt = hero[1].AsInt > need.Count ? 0 : exp;
+			hero[2].AsInt = hero[1].AsInt < top ? exp : 0;
 			r["state"] = "OK";
 			r["herolist_json"] = list;
 			r["money"] = user["money"];
 			return r;
 		}
+
+		// CardData.cardmaxlevel of a hero of that star (the hero table has no "+" heroes).
+		static int TopLevel(int star) { return star == 1 ? 15 : star == 3 ? 30 : star == 4 ? 60 : star == 5 ? 75 : 25; }
+
+		// CardData.cardlevelexp: gamec's expcardslevel at that level, two thirds of it up to 3 stars.
+		int LevelExp(int star, int level) { return Gamec["expcardslevel"][0][level - 1].AsInt * (star <= 3 ? 2 : 3) / 3; }
 
 		static void Drop(JSONNode list, string id)
 		{

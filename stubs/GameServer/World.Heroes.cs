@@ -18,12 +18,12 @@ namespace GameServer
 			return r;
 		}
 
-		// 24 {ID,V:[card ids]}: removes the cards and adds their price (Root["sell"]: the price of the hero's star,
+		// 24 {ID,V:[card ids]}: removes the cards and adds their price (gamec's cardmoney of the hero's star,
 		// a tenth more for each level above 1). A card not owned, in the team or protected sells nothing at all.
 		[Command(24)]
 		JSONNode SellCard(JSONNode acc, JSONNode data)
 		{
-			JSONNode list = acc["herolist_json"], user = acc["user"], sell = Root["sell"];
+			JSONNode list = acc["herolist_json"], user = acc["user"];
 			var ids = new List<string>();
 			int money = 0;
 			for (int i = 0; i < data["V"].Count; i++)
@@ -36,8 +36,7 @@ namespace GameServer
 					ids.Clear();
 					break;
 				}
-				int star = sell["star"][(string)card[0]].AsInt;
-				int price = sell["cardmoney"][star - 1].AsInt;
+				int price = Gamec["cardmoney"][Star(card[0].AsInt) - 1].AsInt;
 				money += price + (card[1].AsInt - 1) * price / 10;
 				ids.Add(id);
 			}
@@ -50,6 +49,8 @@ namespace GameServer
 			r["money"] = user["money"];
 			return r;
 		}
+
+		int Star(int hero) { return Heroes[hero]["heroattr"][1].AsInt; }
 
 		static bool InTeam(JSONNode user, int card)
 		{

@@ -32,9 +32,15 @@ namespace GameServer
 		/// <summary>The whole state: accounts, bulletin, base tables (with their versions), task table, mercenary data.</summary>
 		public readonly JSONNode Root;
 
+		/// <summary>The client's tables beside the seed: its heroes (hero.txt's "heros") and gamec.</summary>
+		public readonly JSONNode Heroes, Gamec;
+
 		public World(string seedPath)
 		{
 			Root = JSON.Parse(File.ReadAllText(seedPath));
+			string tables = Path.Combine(Path.GetDirectoryName(seedPath), "Resources", "Mt", "Task");
+			Heroes = JSON.Parse(File.ReadAllText(Path.Combine(tables, "hero.txt")))["heros"];
+			Gamec = JSON.Parse(File.ReadAllText(Path.Combine(tables, "gamec.txt")));
 			// An energy clock left at 0 in the seed starts with the run.
 			for (int i = 0; i < Root["accounts"].Count; i++)
 				if (Root["accounts"][i]["user"]["time"].AsInt == 0) Root["accounts"][i]["user"]["time"].AsInt = Now;
@@ -129,12 +135,11 @@ namespace GameServer
 		{
 			JSONNode user = acc["user"];
 			Refill(user, EnergyMax);
-			int first = acc["first_login"].AsInt;
-			acc["first_login"].AsInt = 0;
-			if (first == 1) SignToday(acc["sign"]);
+			// The day's first login is the one that signs today.
+			bool first = SignToday(acc["sign"]);
 
 			var r = new JSONClass();
-			r["first_login"].AsInt = first;
+			r["first_login"].AsInt = first ? 1 : 0;
 			r["Debug"].AsInt = 0;
 			r["ntime"].AsInt = Now;
 			JSONNode task = Root["task"];
@@ -180,12 +185,13 @@ namespace GameServer
 			return r;
 		}
 
-		static void SignToday(JSONNode sign)
+		static bool SignToday(JSONNode sign)
 		{
 			string today = DateTime.Now.ToString("yyyy-MM-dd");
 			for (int i = 0; i < sign["dates"].Count; i++)
-				if ((string)sign["dates"][i] == today) return;
+				if ((string)sign["dates"][i] == today) return false;
 			sign["dates"].Add(today);
+			return true;
 		}
 
 		// The month's calendar from the signed dates; each reward is claimable (1) once that many days are signed, 2 once taken.

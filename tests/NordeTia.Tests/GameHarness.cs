@@ -77,10 +77,14 @@ namespace NordeTia.Tests
 			UICamera.Notify(go, "OnClick", null);
 		}
 
-		/// <summary>The start button of the logo, then frames until the home page and the login bulletin are up.</summary>
+		/// <summary>The start button of the logo, then frames until the home page and the login bulletin are up; the day's
+		/// first login opens the sign-in list first, and its close leads on.</summary>
 		public void LogIn()
 		{
 			Click(Logo + "startgame");
+			const string sign = "Anchor/Panel_Second/registration(Clone)/btn_close";
+			Assert.True(Until(() => Find(Home + "info") != null || Find(sign) != null), "home page or sign-in");
+			if (Find(sign) != null) Click(sign);
 			WaitHome();
 		}
 

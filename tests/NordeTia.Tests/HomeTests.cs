@@ -13,9 +13,11 @@ namespace NordeTia.Tests
 		[Fact]
 		public void HomePageShowsTheUserTurnsTheHeroesAndLeadsToEachPage()
 		{
-			using (var game = new GameHarness())
+			using (var game = new GameHarness(false))
 			{
 				JSONNode acc = game.Account, user = acc["user"];
+				user["level"].AsInt = 24; // one short of the arena
+				game.LogIn();
 				Assert.Equal((string)user["tl"], game.Text(GameHarness.Main + "main_head/energy/info/txt_cur"));
 				Assert.Equal((string)user["exp"], game.Text(GameHarness.Main + "main_head/exp/info/txt_cur"));
 				Assert.Equal("VIP" + (string)user["vip_level"], game.Text(GameHarness.Main + "main_head/vip/txt"));

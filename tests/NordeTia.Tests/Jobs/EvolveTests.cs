@@ -11,17 +11,13 @@ namespace NordeTia.Tests
 	{
 		const string Ev = "Anchor/Panel_Second/cardui_evolve2(Clone)/", List = "Anchor/Panel_Second/cardui_choosefriend3(Clone)/pageview/pagelist/1/";
 
-		// The logged-in game, the seed account first given these cards (id, card, ...), this row of set items and any
-		// other change, on the evolution hero list.
-		static GameHarness Start(string items, string[] cards, Action<JSONNode> more = null)
+		// The logged-in game, the seed account after any change, on the evolution hero list: the seed's level-25 royal
+		// guard (card 2002, hero 7) evolves into the paladin (hero 8) with one of each set item; its level-25 ranger
+		// (card 2003, hero 9) needs another ranger out of the team, which it lacks.
+		static GameHarness Start(Action<JSONNode> more = null)
 		{
 			var game = new GameHarness(false);
-			lock (game.Server.World)
-			{
-				for (int i = 0; i < cards.Length; i += 2) game.Account["herolist_json"][cards[i]] = JSON.Parse(cards[i + 1]);
-				game.Account["user"]["setitems"] = JSON.Parse("[" + items + "]");
-				if (more != null) more(game.Account["user"]);
-			}
+			if (more != null) lock (game.Server.World) more(game.Account);
 			game.LogIn();
 			game.Click(GameHarness.Home + "ui_main_btn_evolution");
 			Assert.True(game.Until(() => game.Find(Ev + "herolinfoframe") != null, 60));
@@ -30,23 +26,20 @@ namespace NordeTia.Tests
 			return game;
 		}
 
-		// The list's first hero, back on the evolution page with its evolved form.
-		static void Pick(GameHarness game)
+		// That hero of the list (those ready first), back on the evolution page with its evolved form.
+		static void Pick(GameHarness game, int row)
 		{
-			game.Click(List + "cardui_select_hero_rovolute(Clone)0");
+			game.Click(List + "cardui_select_hero_rovolute(Clone)" + row);
 			Assert.True(game.Until(() => game.Find(Ev + "herorinfoframe/heroitem/name") != null && game.Find(Ev + "herorinfoframe/heroitem/name").activeSelf, 60));
 		}
-
-		// A level-25 royal guard (card 2002, hero 7) evolves into the paladin (hero 8) with one of each set item.
-		static readonly string[] Guard = { "2002", "[7,25,0,0,1,0,0]" };
 
 		[Fact]
 		public void EvolvingAHeroSpendsTheItemsAndMoneyAndChangesIt()
 		{
-			using (var game = Start("[1,1,1,1,1]", Guard))
+			using (var game = Start())
 			{
 				Assert.Equal("可进化", game.Text(List + "cardui_select_hero_rovolute(Clone)0/condition"));
-				Pick(game);
+				Pick(game, 0);
 				Assert.Equal("圣骑士", game.Text(Ev + "herorinfoframe/heroitem/name"));
 				Assert.Equal("1/1", game.Text(Ev + "item_member/item_member5/number"));
 				Assert.Equal("[00ff00]1000", game.Text(Ev + "money/value"));
@@ -63,30 +56,29 @@ namespace NordeTia.Tests
 			}
 		}
 
-		// One item short: the list says so and the evolve button stays off.
+		// The ranger without its material: the list says so and the evolve button stays off.
 		[Fact]
-		public void WithAnItemMissingTheHeroCannotEvolve()
+		public void WithAMaterialMissingTheHeroCannotEvolve()
 		{
-			using (var game = Start("[1,1,0,1,1]", Guard))
+			using (var game = Start())
 			{
-				Assert.Equal("材料不足", game.Text(List + "cardui_select_hero_rovolute(Clone)0/condition"));
-				Pick(game);
-				Assert.Equal("0/1", game.Text(Ev + "item_member/item_member3/number"));
+				Assert.Equal("材料不足", game.Text(List + "cardui_select_hero_rovolute(Clone)1/condition"));
+				Pick(game, 1);
 				game.Click(Ev + "ui_rovolutehero_btn");
 				EngineLoop.RunFrames(30);
 				Assert.False(game.Requested(21));
-				Assert.Equal(7, game.Account["herolist_json"]["2002"][0].AsInt);
+				Assert.Equal("[9,0]", "[" + game.Account["herolist_json"]["2003"][0].AsInt + "," + game.Account["herolist_json"]["2003"][3].AsInt + "]");
 			}
 		}
 
-		// A level-25 ranger (card 2003, hero 9) goes one step up by eating another ranger (card 2004, hero 2),
-		// which the materials page picks by itself (the team's ranger, card 1002, is not offered).
+		// Given another ranger (card 2004, hero 2), the ranger goes one step up by eating it, which the materials page
+		// picks by itself (the team's ranger, card 1002, is not offered).
 		[Fact]
 		public void EvolvingWithAMaterialHeroUsesItUp()
 		{
-			using (var game = Start("[0,0,0,0,0]", new[] { "2003", "[9,25,0,0,1,0,0]", "2004", "[2,1,0,0,1,0,0]" }))
+			using (var game = Start(acc => acc["herolist_json"]["2004"] = JSON.Parse("[2,1,0,0,1,0,0]")))
 			{
-				Pick(game);
+				Pick(game, 0); // ready now, it comes first
 				Assert.Equal("游侠1", game.Text(Ev + "herorinfoframe/heroitem/name"));
 				game.Click(Ev + "btn_cailiao");
 				const string page = "Anchor/Panel_Second/cardui_evolvecailiao(Clone)/";
@@ -113,9 +105,9 @@ namespace NordeTia.Tests
 		[Fact]
 		public void EvolvingPastTheLeadershipAsksFirst()
 		{
-			using (var game = Start("[1,1,1,1,1]", Guard, user => { user["teamlist"][3].AsInt = 2002; user["level"].AsInt = 1; }))
+			using (var game = Start(acc => { acc["user"]["teamlist"][3].AsInt = 2002; acc["user"]["level"].AsInt = 1; }))
 			{
-				Pick(game);
+				Pick(game, 0);
 				const string ask = GameHarness.Dialog + "cardui_rherodlg(Clone)/";
 				game.Click(Ev + "ui_rovolutehero_btn");
 				Assert.True(game.Until(() => game.Find(ask + "btn_rherono") != null, 60));

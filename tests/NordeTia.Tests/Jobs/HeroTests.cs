@@ -20,7 +20,7 @@ namespace NordeTia.Tests
 				game.Click(GameHarness.Home + "ui_main_btn_hero");
 				Assert.True(game.Until(() => game.Find(Page + "3") != null, 60));
 				// Every card counts against the bag; the team's cards come first, in team order, then the others.
-				Assert.Equal("4/50", game.Text(List + "hero_count/txt_num"));
+				Assert.Equal("7/50", game.Text(List + "hero_count/txt_num"));
 				Assert.Equal(new[] { "圣骑士", "游侠", "刺客", "狙击大师" }, new[] { 0, 1, 2, 3 }.Select(i => game.Text(Page + i + "/name/txt")));
 				Assert.Equal("5", game.Text(Page + "0/lv/txt"));
 				// Card 1003 is protected: its row shows the lock.
@@ -60,17 +60,12 @@ namespace NordeTia.Tests
 		[Fact]
 		public void AnArtifactHeroListsTheStagesThatDropItAndAStageNotReachedStaysShut()
 		{
-			using (var game = new GameHarness(false))
+			using (var game = new GameHarness())
 			{
-				// A card of hero 93 (an artifact hero), dropped as a special in stages 1-2 (reached) and 2-1 (not yet).
-				game.Account["herolist_json"]["1005"] = JSON.Parse("[93,1,0,0,1,0,0]");
-				JSONNode tasks = game.Server.World.Root["task"]["table"]["tasks"];
-				tasks[0]["subtask"][1]["special"].Add(JSON.Parse("[93,93,200,40]"));
-				tasks[1]["subtask"][0]["special"].Add(JSON.Parse("[93,93,200,40]"));
-				game.LogIn();
+				// The seed's card 1005 of hero 95 (an artifact hero), dropped as a special in stages 1-2 (reached) and 2-1 (not yet).
 				game.Click(GameHarness.Home + "ui_main_btn_hero");
 				Assert.True(game.Until(() => game.Find(Page + "4") != null, 60));
-				Assert.Equal("狼人", game.Text(Page + "4/name/txt"));
+				Assert.Equal("巨魔", game.Text(Page + "4/name/txt"));
 				game.Click(Page + "4/icon_see");
 				Assert.True(game.Until(() => game.Find(Hero + "btn_hero_drop") != null, 60));
 				Assert.True(game.Find(Hero + "btn_hero_drop").activeSelf);

@@ -35,12 +35,12 @@ namespace NordeTia.Tests
 				Assert.Null(game.Find(Buy + "pageview/pagelist/item3/pubbuyhero_item(Clone)"));
 				Assert.Equal("10", game.Text(Buy + "pageview/pagelist/item1/pubbuyhero_item(Clone)/btn_confirm/diamond/txt"));
 				Assert.Equal("20", game.Text(Buy + "btn_again/diamond/txt"));
-				Assert.Equal(hero, game.Account["herolist_json"]["1005"][0].AsInt);
+				Assert.Equal(hero, game.Account["herolist_json"]["2004"][0].AsInt);
 				Assert.Equal(200, game.Account["user"]["diamond"].AsInt);
 
 				EngineLoop.RunFrames(30); // the confirm button's rest
 				game.Click(Buy + "pageview/pagelist/item1/pubbuyhero_item(Clone)/btn_confirm");
-				Assert.True(game.Until(() => game.Account["herolist_json"].Count == 6 && game.Find(Buy + "pageview/pagelist/item2/pubbuyhero_item(Clone)") == null, 200));
+				Assert.True(game.Until(() => game.Account["herolist_json"].Count == 9 && game.Find(Buy + "pageview/pagelist/item2/pubbuyhero_item(Clone)") == null, 200));
 				Assert.Equal(190, game.Account["user"]["diamond"].AsInt);
 				Assert.True(game.Until(() => game.Text(GameHarness.Main + "main_head/diamond/txt_num") == "190", 200));
 				// Leaving drops the last card on offer and shows the halls again, one free recruit used.
@@ -56,7 +56,7 @@ namespace NordeTia.Tests
 		{
 			using (var game = new GameHarness(false))
 			{
-				game.Account["user"]["maxhero"].AsInt = 4;
+				game.Account["user"]["maxhero"].AsInt = 7;
 				game.LogIn();
 				OpenPub(game);
 				// Hall 3 costs 300 of the 200 diamonds: refused before any request.
@@ -66,14 +66,14 @@ namespace NordeTia.Tests
 				Assert.Equal("钻石不足", game.Text(tip));
 				Assert.False(game.Requested(12610));
 
-				// With 4 cards of 4 the pick opens the bag-full dialog instead (after the button's 0.6 s rest).
+				// With 7 cards of 7 the pick opens the bag-full dialog instead (after the button's 0.6 s rest).
 				EngineLoop.RunFrames(30);
 				game.Click(Pub + "item1/button_recruit");
 				Assert.True(game.Until(() => game.Find(Choose + "item1/pubhero_item(Clone)/btn_confirm") != null, 200), "three heroes");
 				game.Click(Choose + "item1/pubhero_item(Clone)/btn_confirm");
 				Assert.True(game.Until(() => game.Find(GameHarness.Dialog + "cardui_po_herodlg(Clone)/btn_bagmaxherobag") != null, 150), "bag full");
 				Assert.False(game.Requested(12620));
-				Assert.Equal(4, game.Account["herolist_json"].Count);
+				Assert.Equal(7, game.Account["herolist_json"].Count);
 			}
 		}
 	}

@@ -11,11 +11,10 @@ namespace NordeTia.Tests
 		const string Pvp = "Anchor/Panel_Second/cardui_pvp(Clone)/", List = Pvp + "challengepanel/pageview/pagelist",
 			Revenge = Pvp + "revengepanel/", BuyNum = GameHarness.Dialog + "cardui_pvpbuynum(Clone)/";
 
-		// Logged in at level 30 (the seed account is level 5), the arena page open on its ladder.
+		// Logged in (the seed account is level 25), the arena page open on its ladder.
 		static GameHarness OpenArena(System.Action<JSONNode> seed = null)
 		{
 			var game = new GameHarness(false);
-			game.Account["user"]["level"].AsInt = 30;
 			seed?.Invoke(game.Account);
 			game.LogIn();
 			game.Click(GameHarness.Main + "ui_menu_btns/ui_main_btn_pvp");

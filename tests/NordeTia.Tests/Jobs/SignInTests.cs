@@ -16,12 +16,12 @@ namespace NordeTia.Tests
 			lock (game.Server.World) return game.Account["sign"]["rewards"][type - 1];
 		}
 
+		// The seed account has not signed today: its login is the day's first.
 		[Fact]
 		public void FirstLoginOfTheDaySignsAndOpensTheListWhoseRewardIsTaken()
 		{
 			using (var game = new GameHarness(false))
 			{
-				lock (game.Server.World) game.Account["first_login"].AsInt = 1;
 				game.Click(GameHarness.Logo + "startgame");
 				Assert.True(game.Until(() => game.Find(Rows + "00") != null), "sign list");
 

@@ -10,14 +10,15 @@ namespace NordeTia.Tests
 	{
 		const string Skill = "Anchor/Panel_Second/cardui_jineng(Clone)/", Prompt = GameHarness.Dialog + "cardui_Promptdlg(Clone)/txt";
 
-		// The logged-in game, the seed account first at this level with these diamonds and free resets, on the team skill button.
-		static GameHarness Start(int level, int diamond, int resets)
+		// The logged-in game, the seed account (level 25) first with these diamonds and free resets (and a lower level
+		// where given), on the team skill button.
+		static GameHarness Start(int diamond, int resets, int level = 0)
 		{
 			var game = new GameHarness(false);
 			lock (game.Server.World)
 			{
 				JSONNode user = game.Account["user"];
-				user["level"].AsInt = level;
+				if (level > 0) user["level"].AsInt = level;
 				user["diamond"].AsInt = diamond;
 				user["srtimes"].AsInt = resets;
 				user["gameguide"]["7"]["step"].AsInt = 99; // the page's guide section done
@@ -32,7 +33,7 @@ namespace NordeTia.Tests
 		[Fact]
 		public void AResetDrawsASkillForDiamondsAndAHeroLearnsIt()
 		{
-			using (var game = Start(25, 200, 0))
+			using (var game = Start(200, 0))
 			{
 				Assert.True(game.Until(() => game.Find(Skill + "ui_teamskill_reset_btn") != null, 60));
 				Assert.Equal("[00ffff]25[-]钻石", game.Text(Skill + "ui_teamskill_reset_btn/reset_txt"));
@@ -66,7 +67,7 @@ namespace NordeTia.Tests
 		[Fact]
 		public void AFreeResetGoesFirstAndWithoutDiamondsNoneIsMade()
 		{
-			using (var game = Start(25, 10, 1))
+			using (var game = Start(10, 1))
 			{
 				Assert.True(game.Until(() => game.Find(Skill + "ui_teamskill_reset_btn") != null, 60));
 				Assert.Equal("免费[00ffff](1)[-]", game.Text(Skill + "ui_teamskill_reset_btn/reset_txt"));
@@ -87,7 +88,7 @@ namespace NordeTia.Tests
 		[Fact]
 		public void TheTeamSkillOpensAtLevel25()
 		{
-			using (var game = Start(5, 200, 0))
+			using (var game = Start(200, 0, 24))
 			{
 				Assert.True(game.Until(() => game.Find(Prompt) != null, 60));
 				Assert.Equal("25级开放", game.Text(Prompt));

@@ -37,12 +37,12 @@ namespace NordeTia.Tests
 				// Every hero, the team's first: the leader is marked and cannot be picked.
 				Assert.Equal("圣骑士", game.Text(Item(Leader, 0) + "/name/txt"));
 				Assert.True(game.Find(Item(Leader, 0) + "/lock_qizi/isleader").activeSelf);
-				Assert.Equal("16/40", game.Text(Leader + "/leader/txt_num"));
+				Assert.Equal("16/140", game.Text(Leader + "/leader/txt_num"));
 				Assert.Equal("狙击大师", game.Text(Item(Leader, 3) + "/name/txt"));
 				game.Click(Item(Leader, 3));
 				Assert.True(game.Until(() => game.Find(Info) != null && game.Text(Info + "/txt_name") == "狙击大师", 90));
 				Assert.Equal("1004,1002,1003,-1,-1", Team(game));
-				Assert.Equal("20/40", game.Text(GameHarness.Main + "main_head/leadership/txt_num"));
+				Assert.Equal("20/140", game.Text(GameHarness.Main + "main_head/leadership/txt_num"));
 
 				// Turned to slot 1, the panel leads to the members: 1002 and 1003 are picked; drop 1002, add 1001.
 				game.Click(GameHarness.Home + "ui_arrow_left");
@@ -52,7 +52,7 @@ namespace NordeTia.Tests
 				game.Click(Item(Members, 1));
 				EngineLoop.RunFrames(45);
 				game.Click(Item(Members, 3));
-				Assert.Equal("22/40", game.Text(Members + "/info/txt_num"));
+				Assert.Equal("22/140", game.Text(Members + "/info/txt_num"));
 				game.Click(Members + "/btn_confirm");
 				Assert.True(game.Until(() => game.Find(Info) != null && game.Requested(11), 90));
 				Assert.Equal("1004,1003,1001,-1,-1", Team(game));

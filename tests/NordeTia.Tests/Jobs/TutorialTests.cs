@@ -79,6 +79,7 @@ namespace NordeTia.Tests
 					Assert.Equal(6, acc["herolist_json"][user["teamlist"][0]][0].AsInt);
 				}
 				Assert.Equal("新手勇士", game.Text(GameHarness.Main + "main_head/txt_name"));
+				Assert.Equal("20/20", game.Text(GameHarness.Main + "main_head/leadership/txt_num")); // the level-1 leadership holds the hero
 
 				// The chosen step was marked: its progress goes to the server; the next talk points at the guides button.
 				WaitTalk(game, "新手勇士，点击攻略可查看帮助与设置。");

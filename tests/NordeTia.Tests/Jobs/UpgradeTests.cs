@@ -52,14 +52,15 @@ namespace NordeTia.Tests
 			using (var game = Start(5000))
 			{
 				ChooseHeroAndFood(game, 2001);
-				// The cost: the hero's level (5) times 100 for each food.
+				// The cost: the hero's level (5) times 100 for each food; the exp promised: 10 levels × 20 (a 2-star's).
 				Assert.Equal("500", game.Text(Up + "info/txt_money"));
+				Assert.Equal("200", game.Text(Up + "info/txt_exp"));
 				game.Click(Up + "btn_upgrade");
-				// 20 exp + 10 levels × 50 = 520: level 5 takes 500 of them.
+				// 20 exp + 200 = 220: level 5 takes 100 of them (150 × 2/3), level 6 needs more than the 120 left.
 				Assert.True(game.Until(() => game.Text(Up + "probar/txt_level_tip") == "6" && game.Text(GameHarness.Main + "main_head/cash/txt_num") == "4500", 600));
 				JSONNode acc = game.Account;
 				Assert.True(acc["herolist_json"]["2001"] == null);
-				Assert.Equal("[6,20]", "[" + acc["herolist_json"]["1001"][1].AsInt + "," + acc["herolist_json"]["1001"][2].AsInt + "]");
+				Assert.Equal("[6,120]", "[" + acc["herolist_json"]["1001"][1].AsInt + "," + acc["herolist_json"]["1001"][2].AsInt + "]");
 				Assert.Equal(4500, acc["user"]["money"].AsInt);
 				// Back to the home page, with the menu again.
 				game.Click(Up + "btn_cancel");
