@@ -56,6 +56,24 @@ namespace NordeTia.Tests
 			}
 		}
 
+		// A 5-star (hero 6, as mail and draws give) is paid the price the list shows.
+		[Fact]
+		public void AFiveStarHeroSellsAtItsStarsPrice()
+		{
+			using (var game = new GameHarness(false))
+			{
+				game.Account["herolist_json"]["1004"][0].AsInt = 6;
+				game.LogIn();
+				OpenSell(game);
+				Assert.Equal("1600", game.Text(Item + "/price/txt"));
+				game.Click(Item);
+				game.Click(Sell + "/sellcardconfirm");
+				Assert.True(game.Until(() => game.Find(Confirm + "btn_comfirm") != null, 60));
+				game.Click(Confirm + "btn_comfirm");
+				Assert.True(game.Until(() => game.Account["user"]["money"].AsInt == 6600, 90));
+			}
+		}
+
 		[Fact]
 		public void AHeroProtectedFromTheSellListLeavesIt()
 		{
