@@ -77,19 +77,19 @@ namespace NordeTia.Tests
 			UICamera.Notify(go, "OnClick", null);
 		}
 
-		/// <summary>The start button of the logo, then frames until the home page and the login bulletin are up; the day's
-		/// first login opens the sign-in list first, and its close leads on.</summary>
+		/// <summary>The start button of the logo, then frames until the home page and the login bulletin are up.</summary>
 		public void LogIn()
 		{
 			Click(Logo + "startgame");
-			const string sign = "Anchor/Panel_Second/registration(Clone)/btn_close";
-			Assert.True(Until(() => Find(Home + "info") != null || Find(sign) != null), "home page or sign-in");
-			if (Find(sign) != null) Click(sign);
 			WaitHome();
 		}
 
+		/// <summary>The day's first login opens the sign-in list first, and its close leads on.</summary>
 		public void WaitHome()
 		{
+			const string sign = "Anchor/Panel_Second/registration(Clone)/btn_close";
+			Assert.True(Until(() => Find(Home + "info") != null || Find(sign) != null), "home page or sign-in");
+			if (Find(sign) != null) Click(sign);
 			Assert.True(Until(() => Find(Home + "info") != null && Find(Dialog + "cardui_content(Clone)") != null), "home page");
 		}
 

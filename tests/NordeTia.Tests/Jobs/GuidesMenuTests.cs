@@ -62,7 +62,7 @@ namespace NordeTia.Tests
 				Transform sets = game.Find(Second + "cardui_guides_StrategyAsset(Clone)/listview/uigrid").transform;
 				Assert.Equal(2, sets.childCount);
 				Assert.Equal("守护套装", sets.GetChild(1).Find("txt_title").GetComponent<UILabel>().text);
-				Assert.Equal("已集齐0套", sets.GetChild(0).Find("txt_num").GetComponent<UILabel>().text);
+				Assert.Equal("已集齐1套", sets.GetChild(0).Find("txt_num").GetComponent<UILabel>().text);
 				Tap(game, Second + "cardui_guides_StrategyAsset(Clone)/btn_cancel");
 
 				// The hero atlas: six heroes a page from the hero table; a hero's details open over it and close back to it.

@@ -18,8 +18,10 @@ namespace NordeTia.Tests
 		[Fact]
 		public void ReachedRewardsComeFirstAndClaimingOneMovesItToTheNextGoal()
 		{
-			using (var game = new GameHarness())
+			using (var game = new GameHarness(false))
 			{
+				game.Account["user"]["level"].AsInt = 5;
+				game.LogIn();
 				// Level 5 has reached the level goals of 3 (500 gold) and 5 (a card), the extra stamina is there;
 				// the friend-battle and chapter goals wait.
 				Open(game);
