@@ -24,7 +24,7 @@ namespace NordeTia.Tests
 			using (var game = new GameHarness())
 			{
 				OpenSell(game);
-				// The team's cards (1001-1003) and the protected 1003 are not for sale: only 1004, a 4-star at level 1.
+				// The team's cards (1001-1003) and the protected ones are not for sale: only 1004, a 4-star at level 1.
 				Assert.Equal(1, game.Find(Sell + "/pageview/pagelist/1").transform.childCount);
 				Assert.Equal("狙击大师", game.Text(Item + "/name/txt"));
 				Assert.Equal("800", game.Text(Item + "/price/txt"));
