@@ -84,8 +84,12 @@ namespace NordeTia.Tests
 			WaitHome();
 		}
 
+		/// <summary>The day's first login opens the sign-in list first, and its close leads on.</summary>
 		public void WaitHome()
 		{
+			const string sign = "Anchor/Panel_Second/registration(Clone)/btn_close";
+			Assert.True(Until(() => Find(Home + "info") != null || Find(sign) != null), "home page or sign-in");
+			if (Find(sign) != null) Click(sign);
 			Assert.True(Until(() => Find(Home + "info") != null && Find(Dialog + "cardui_content(Clone)") != null), "home page");
 		}
 

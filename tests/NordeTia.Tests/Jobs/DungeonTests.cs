@@ -71,6 +71,7 @@ namespace NordeTia.Tests
 		{
 			using (var game = new GameHarness(false))
 			{
+				game.Account["user"]["level"].AsInt = 5; // below the activities' levels
 				game.Account["user"]["tl"].AsInt = 3; // less than a normal stage's 6
 				game.LogIn();
 				// Hard chapter 1 opens only once normal chapter 1 is cleared.

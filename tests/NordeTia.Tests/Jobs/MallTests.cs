@@ -48,7 +48,7 @@ namespace NordeTia.Tests
 				string result = "Anchor/Panel_Second/cardui_rewardresultdlg(Clone)/";
 				Assert.True(game.Until(() => game.Find(result + "grid/rewardhero_item(Clone)") != null, 400), "draw result");
 				Assert.Equal(170, user["diamond"].AsInt);
-				Assert.Equal(5, game.Account["herolist_json"].Count);
+				Assert.Equal(8, game.Account["herolist_json"].Count);
 				Assert.Equal("170", game.Text(GameHarness.Main + "main_head/diamond/txt_num"));
 				game.Click(result + "btn_ok");
 				Assert.True(game.Until(() => game.Find(result + "grid") == null && game.Find(Mall + "page_prop").activeInHierarchy, 150));
@@ -83,8 +83,8 @@ namespace NordeTia.Tests
 				game.Click(UseDiamond + "btn_comfirm");
 				Assert.True(game.Until(() => game.Text(bag + "times/txt_num") == "0", 200));
 				Assert.Equal(110, user["diamond"].AsInt);
-				Assert.Equal(6, game.Account["herolist_json"].Count);
-				Assert.Equal(1, user["setitems"][0][2].AsInt);
+				Assert.Equal(9, game.Account["herolist_json"].Count);
+				Assert.Equal(2, user["setitems"][0][2].AsInt);
 				EngineLoop.RunFrames(30);
 				game.Click(bag + "btn_buy");
 				Assert.True(game.Until(() => game.Find(Tip) != null && game.Text(Tip) == "已达购买上限", 150));

@@ -24,7 +24,7 @@ namespace NordeTia.Tests
 			using (var game = new GameHarness())
 			{
 				OpenSell(game);
-				// The team's cards (1001-1003) and the protected 1003 are not for sale: only 1004, a 4-star at level 1.
+				// The team's cards (1001-1003) and the protected ones are not for sale: only 1004, a 4-star at level 1.
 				Assert.Equal(1, game.Find(Sell + "/pageview/pagelist/1").transform.childCount);
 				Assert.Equal("狙击大师", game.Text(Item + "/name/txt"));
 				Assert.Equal("800", game.Text(Item + "/price/txt"));
@@ -53,6 +53,24 @@ namespace NordeTia.Tests
 				Assert.Equal(5800, game.Account["user"]["money"].AsInt);
 				Assert.True(game.Until(() => game.Text(GameHarness.Main + "main_head/cash/txt_num") == "5800", 90));
 				Assert.Equal(0, EngineLoop.ErrorCount);
+			}
+		}
+
+		// A 5-star (hero 6, as mail and draws give) is paid the price the list shows.
+		[Fact]
+		public void AFiveStarHeroSellsAtItsStarsPrice()
+		{
+			using (var game = new GameHarness(false))
+			{
+				game.Account["herolist_json"]["1004"][0].AsInt = 6;
+				game.LogIn();
+				OpenSell(game);
+				Assert.Equal("1600", game.Text(Item + "/price/txt"));
+				game.Click(Item);
+				game.Click(Sell + "/sellcardconfirm");
+				Assert.True(game.Until(() => game.Find(Confirm + "btn_comfirm") != null, 60));
+				game.Click(Confirm + "btn_comfirm");
+				Assert.True(game.Until(() => game.Account["user"]["money"].AsInt == 6600, 90));
 			}
 		}
 

@@ -40,10 +40,10 @@ namespace NordeTia.Tests
 				// 100 friend points a draw; the result shows after the draw effect's 3 s.
 				Assert.True(game.Until(() => game.Find(Result + "grid/rewardhero_item(Clone)") != null, 400), "result");
 				Assert.Equal(250, game.Account["user"]["friendpoint"].AsInt);
-				Assert.Equal(5, game.Account["herolist_json"].Count);
+				Assert.Equal(8, game.Account["herolist_json"].Count);
 				game.Click(Result + "btn_again");
 				Assert.True(game.Until(() => game.Account["user"]["friendpoint"].AsInt == 150 && game.Find(Result + "grid/rewardhero_item(Clone)") != null, 400));
-				Assert.Equal(6, game.Account["herolist_json"].Count);
+				Assert.Equal(9, game.Account["herolist_json"].Count);
 				Assert.Equal(0, EngineLoop.ErrorCount);
 			}
 		}
@@ -51,7 +51,7 @@ namespace NordeTia.Tests
 		[Fact]
 		public void AFullBagLeadsToBuyingCapacity()
 		{
-			using (var game = LogIn("maxhero", 4, "diamond", 600))
+			using (var game = LogIn("maxhero", 7, "diamond", 600))
 			{
 				// The server finds the bag full (4 of 4): the bag-full dialog leads to the capacity buy (50 diamonds for 5).
 				Queue(GameViewState.EGameViewStateDiamondAwardInfo);
@@ -61,12 +61,12 @@ namespace NordeTia.Tests
 				game.Click(page + "btn_one");
 				string full = GameHarness.Dialog + "cardui_po_herodlg(Clone)/", buy = GameHarness.Dialog + "cardui_buybackbag(Clone)/";
 				Assert.True(game.Until(() => game.Find(full + "btn_bagmaxherobag") != null, 200), "bag full");
-				Assert.Equal(4, game.Account["herolist_json"].Count);
+				Assert.Equal(7, game.Account["herolist_json"].Count);
 				game.Click(full + "btn_bagmaxherobag");
 				Assert.True(game.Until(() => game.Find(buy + "txt") != null, 150), "buy dialog");
 				Assert.Equal("花费50钻石扩充5个英雄位", game.Text(buy + "txt"));
 				game.Click(buy + "btn_ok");
-				Assert.True(game.Until(() => game.Account["user"]["maxhero"].AsInt == 9 && game.Find(Prompt) != null && game.Text(Prompt) == "9", 200));
+				Assert.True(game.Until(() => game.Account["user"]["maxhero"].AsInt == 12 && game.Find(Prompt) != null && game.Text(Prompt) == "12", 200));
 				Assert.Equal(550, game.Account["user"]["diamond"].AsInt);
 			}
 		}
