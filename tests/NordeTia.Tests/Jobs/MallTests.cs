@@ -114,8 +114,9 @@ namespace NordeTia.Tests
 				Assert.Equal(0, game.Account["mall"]["mooncard"]["days"].AsInt);
 				Assert.True(grid.Find("11/btn_buy").gameObject.activeSelf);
 
-				// The top-up goes to the device's payment SDK (xinyousdkfunction.GetUid/StartPay), absent off the device: nothing is
-				// asked of the server and no diamond comes.
+				// The top-up goes to the device's payment SDK (xinyousdkfunction.GetUid/StartPay), whose stand-in has no user and never
+				// pays: nothing is asked of the server, no diamond comes and nothing goes wrong.
+				Assert.Equal("充值", game.Text(Mall + "page_recharge/Toggle/Label"));
 				game.Click(Mall + "page_recharge/Toggle");
 				Assert.True(game.Until(() => game.Find(Mall + "page_recharge/content/ad/def_ad").activeSelf, 150));
 				int requests = game.Requests.Count;
@@ -123,7 +124,7 @@ namespace NordeTia.Tests
 				EngineLoop.RunFrames(45);
 				Assert.Equal(requests, game.Requests.Count);
 				Assert.Equal(200, user["diamond"].AsInt);
-				Assert.Equal(1, EngineLoop.ErrorCount); // the SDK's DllNotFoundException, logged by the frame loop
+				Assert.Equal(0, EngineLoop.ErrorCount);
 			}
 		}
 
