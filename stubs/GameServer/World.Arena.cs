@@ -159,14 +159,7 @@ namespace GameServer
 			if (enemy == null || enemy["rank"].AsInt != data["rank"].AsInt) { r["state"].AsInt = 2; return r; }
 			if (pvp["cur_coupon"].AsInt <= 0) { r["state"].AsInt = 0; return r; }
 			pvp["cur_coupon"].AsInt = pvp["cur_coupon"].AsInt - 1;
-			JSONNode mine = PvpTeam(acc), theirs = PvpTeam6(enemy["team"]);
-			int[] blood = new int[12], attack = new int[12];
-			for (int i = 0; i < 6; i++)
-			{
-				ArenaStats(theirs[i], i, blood, attack);
-				ArenaStats(mine[i], 6 + i, blood, attack);
-			}
-			bool won = Fight(blood, attack, r, null);
+			bool won = ArenaFight(PvpTeam(acc), PvpTeam6(enemy["team"]), r);
 			pvp["win_num"].AsInt = won ? pvp["win_num"].AsInt + 1 : 0;
 			if (won && enemy["rank"].AsInt < pvp["rank"].AsInt)
 			{
@@ -178,9 +171,21 @@ namespace GameServer
 			for (int i = 0; won && data["type"].AsInt == 2 && i < rev.Count; i++)
 				if (rev[i]["id"].AsInt == enemy["id"].AsInt) rev[i]["resutlt"].AsInt = 1;
 			r["state"].AsInt = 1;
+			return r;
+		}
+
+		// The fight of two teams of six [hero id, level, sublevel], the player's (mine) below: the teams and the fight in r.
+		bool ArenaFight(JSONNode mine, JSONNode theirs, JSONNode r)
+		{
+			int[] blood = new int[12], attack = new int[12];
+			for (int i = 0; i < 6; i++)
+			{
+				ArenaStats(theirs[i], i, blood, attack);
+				ArenaStats(mine[i], 6 + i, blood, attack);
+			}
 			r["lineup"]["dh"]["h"] = mine;
 			r["lineup"]["uh"]["h"] = theirs;
-			return r;
+			return Fight(blood, attack, r, null);
 		}
 
 		// Blood and attack of a [hero id, level] in a slot of the fight, from the world's hero table (Root["heroes"]:

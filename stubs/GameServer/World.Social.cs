@@ -10,7 +10,8 @@ namespace GameServer
 		/// <summary>Stamina one friend's gift gives; the mailbox's size; the days a mail is kept.</summary>
 		public const int FriendGift = 2, MailMax = 50, MailDays = 30;
 
-		// ---- Friends: acc["friends"] holds {id, send, get, fight, win, lose, took, gave, record[]}, acc["invites"] the ids asking.
+		// ---- Friends: acc["friends"] holds {id, send, get, fight, win, lose, took, gave, record[], fights[]}, acc["invites"] the ids
+		// asking; record[i] is the line of a fight with him, fights[i] its teams {dh: one's own, uh: his}.
 
 		static JSONNode FriendEntry(JSONNode acc, int id)
 		{
@@ -45,7 +46,7 @@ namespace GameServer
 
 		static JSONNode NewFriendEntry(int id)
 		{
-			return JSON.Parse("{\"id\":" + id + ",\"send\":0,\"get\":0,\"fight\":1,\"win\":0,\"lose\":0,\"took\":0,\"gave\":0,\"record\":[]}");
+			return JSON.Parse("{\"id\":" + id + ",\"send\":0,\"get\":0,\"fight\":1,\"win\":0,\"lose\":0,\"took\":0,\"gave\":0,\"record\":[],\"fights\":[]}");
 		}
 
 		[Command(12)]
@@ -190,6 +191,54 @@ namespace GameServer
 			r["heros"] = heros;
 			r["lineuporder"] = user["lineuporder"];
 			r["teamskill"] = other["herolist_json"][(string)user["teamlist"][0]][5];
+			return r;
+		}
+
+		// 29 {FID, Lineup[6] (card ids)}: the friendly fight, one a day with each friend: the lineup against his team (as 38 gave it),
+		// fought as the arena's; a win or loss, a line on record with its teams, the day's counts (bftimes, bfwtimes) and their task
+		// rewards. State 0 when no fight with him is open; 2 when 31 asked for a replay: the arrow's tap then plays the record.
+		[Command(29)]
+		JSONNode BatFriend(JSONNode acc, JSONNode data)
+		{
+			JSONNode user = acc["user"], e = FriendEntry(acc, data["FID"].AsInt), other = Account(data["FID"].AsInt), r = new JSONClass();
+			if (acc["replay"] != null)
+			{
+				ArenaFight(PvpTeam6(acc["replay"]["dh"]), PvpTeam6(acc["replay"]["uh"]), r);
+				acc["replay"] = null;
+				r["state"].AsInt = 2;
+				return r;
+			}
+			if (e == null || other == null || e["fight"].AsInt != 1) return SocialResult("state", 0);
+			var fight = new JSONClass();
+			fight["dh"] = new JSONArray();
+			for (int i = 0; i < 6; i++)
+			{
+				JSONNode card = acc["herolist_json"][(string)data["Lineup"][i]];
+				fight["dh"].Add(JSON.Parse(card == null ? "[-1,0,0]" : "[" + card[0].AsInt + "," + card[1].AsInt + "," + card[3].AsInt + "]"));
+			}
+			fight["uh"] = PvpTeam(other);
+			bool won = ArenaFight(fight["dh"], fight["uh"], r);
+			e["fight"].AsInt = 0;
+			e[won ? "win" : "lose"].AsInt++;
+			e["record"].Add((won ? "胜 " : "负 ") + (string)other["user"]["nickname"]);
+			e["fights"].Add(fight);
+			user["bftimes"].AsInt++;
+			if (won) user["bfwtimes"].AsInt++;
+			for (int i = 5; i < 7; i++) user["reward"][i][2].AsInt = RewardReached(user, i) ? 1 : 0;
+			r["state"].AsInt = 1;
+			foreach (string k in new[] { "reward", "bftimes", "bfwtimes" }) r[k] = user[k];
+			return r;
+		}
+
+		// 31 {FID, RI}: the RI-th fight on record with that friend, fought again from its teams under "data"; the next 29 plays it.
+		[Command(31)]
+		JSONNode BattleRecord(JSONNode acc, JSONNode data)
+		{
+			JSONNode e = FriendEntry(acc, data["FID"].AsInt), fight = e == null ? null : e["fights"][data["RI"].AsInt];
+			if (fight == null) return SocialResult("state", 0);
+			acc["replay"] = fight;
+			JSONNode r = SocialResult("state", 1);
+			ArenaFight(PvpTeam6(fight["dh"]), PvpTeam6(fight["uh"]), r["data"]);
 			return r;
 		}
 

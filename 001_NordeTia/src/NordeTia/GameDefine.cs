@@ -572,7 +572,7 @@ namespace NordeTia
         BTN_MyFriendAddYes = BTN_AddFriendOk,
         BTN_MyFriendAddSearch = BTN_AddFreindSearch,
         BTN_SearchFriend = BTN_MenuFindFriendAccont,
-        PRE_BTN_MyFriend = EGameViewStateFriend, // back to the friend list
+        PRE_BTN_MyFriend = BTN_MenuFriend, // back to the friend list, fetched anew
         BTN_FriendDetailFight = BTN_BatFriend,
         BTN_FriendDetailDel = BTN_DelFriend,
         BTN_FriendDetailGetTL = BTN_Gettl,

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J12: friends: the list, the detail with its stamina gifts and fight record, delete, requests and search, the friend battle's start.
+	// J12: friends: the list, the detail with its stamina gifts and fight record, delete, requests and search, the friend battle and a replay.
 	[Collection(ToolsTests.Serial)]
 	public class FriendTests
 	{
@@ -124,6 +124,9 @@ namespace NordeTia.Tests
 					Assert.NotNull(Friend(game.Server.World.Account(10004), 10001));
 					Assert.Equal(0, game.Account["invites"].Count);
 				}
+				// Back from the add page: the list fetched anew, with the new friend.
+				Social.Tap(game, Add + "btn_cancel");
+				Assert.True(game.Until(() => game.Find(List + "ui_limitLabel") != null && game.Text(List + "ui_limitLabel") == "3/20", 120), "list");
 			}
 		}
 
@@ -152,18 +155,61 @@ namespace NordeTia.Tests
 			}
 		}
 
+		// The battle's end as the client shows it: "胜" or "负".
+		static string Outcome(GameHarness game)
+		{
+			string end = null;
+			Assert.True(game.Until(() => (end = GameObject.Find("battlewin(Clone)") != null ? "胜" : GameObject.Find("battlelose(Clone)") != null ? "负" : null) != null, 1500), "end");
+			return end;
+		}
+
 		[Fact]
-		public void FriendBattleGetsHisTeamAndStartsTheBattle()
+		public void FriendBattleIsFoughtOnHisTeamAndItsResultKept()
 		{
 			using (var game = new GameHarness())
 			{
 				OpenDetail(game, "友人乙");
 				Social.Tap(game, Detail + "cardui_btn_batfriend");
-				// His team comes, the lineup closes the page and the menu, and the battle's view comes up (its title bar).
+				// His team comes, the lineup closes the page and the menu, and the battle's view comes up; the arrow starts the fight.
 				Assert.True(game.Until(() => game.Find(Detail + "fname") == null, 120), "lineup");
 				Assert.True(game.Requested(38));
 				Assert.False(game.Find("Anchor/Panel_Main/ui_main(Clone)").activeSelf);
-				Assert.True(game.Until(() => game.Find("Anchor/Panel_Second/title") != null, 120), "battle");
+				BattleTests.TapArrow(game);
+				string end = Outcome(game);
+				// The result shown is the server's: on record, counted for the day, and no second fight with him today.
+				Assert.True(game.Until(() => game.Find(List + "ui_limitLabel") != null, 300), "list");
+				lock (game.Server.World)
+				{
+					JSONNode e = Friend(game.Account, 10003), user = game.Account["user"];
+					Assert.Equal(end + " 友人乙", (string)e["record"][0]);
+					Assert.Equal(end == "胜" ? 1 : 0, e["win"].AsInt);
+					Assert.Equal(0, e["fight"].AsInt);
+					Assert.Equal(1, user["bftimes"].AsInt);
+					Assert.Equal(e["win"].AsInt, user["bfwtimes"].AsInt);
+				}
+			}
+		}
+
+		[Fact]
+		public void ARecordIsReplayed()
+		{
+			using (var game = new GameHarness())
+			{
+				// The third fight with 友人甲, lost: tapped in the detail's record, then the arrow; it ends as it did, nothing new is fought.
+				OpenDetail(game, "友人甲");
+				EngineLoop.RunFrames(30);
+				UICamera.Notify(game.Find(Detail + "listview/grid").transform.GetChild(2).gameObject, "OnClick", null);
+				Assert.True(game.Until(() => game.Requested(31) && game.Find("Anchor/Panel_Second/title") != null, 120), "replay");
+				BattleTests.TapArrow(game);
+				Assert.Equal("负", Outcome(game));
+				Assert.True(game.Until(() => game.Find(List + "ui_limitLabel") != null, 300), "list");
+				lock (game.Server.World)
+				{
+					JSONNode e = Friend(game.Account, 10002);
+					Assert.Equal(3, e["record"].Count);
+					Assert.Equal(1, e["fight"].AsInt);
+					Assert.Equal(0, game.Account["user"]["bftimes"].AsInt);
+				}
 			}
 		}
 	}
