@@ -54,7 +54,7 @@ namespace NordeTia.Tests
 				Assert.True(game.Until(() => game.Find(result + "grid") == null && game.Find(Mall + "page_prop").activeInHierarchy, 150));
 
 				// Items: the stamina potion (20 diamonds, 3 a day) fills the energy after two confirmations.
-				grid = OpenTab(game, "page_prop", 1);
+				grid = OpenTab(game, "page_prop", 3);
 				Assert.Equal("3", game.Text(Mall + "page_prop/content/listview/grid/5/times_today/txt"));
 				game.Click(Mall + "page_prop/content/listview/grid/5/btn_comfirm");
 				Assert.True(game.Until(() => game.Find(UseDiamond + "tip") != null, 150), "use diamonds");
@@ -129,6 +129,25 @@ namespace NordeTia.Tests
 		}
 
 		[Fact]
+		public void FriendSlotsAreBoughtInTheItemsTab()
+		{
+			using (var game = new GameHarness())
+			{
+				JSONNode user = game.Account["user"];
+				int diamond = user["diamond"].AsInt, slots = user["maxfriend"].AsInt;
+				// Beside the potion: the friend slots (6) and the hero bag (7), 50 diamonds for 5 slots, 3 buys a day.
+				OpenTab(game, "page_prop", 3);
+				game.Click(Mall + "page_prop/content/listview/grid/6/btn_comfirm");
+				Assert.True(game.Until(() => game.Find(UseDiamond + "tip") != null, 150), "use diamonds");
+				game.Click(UseDiamond + "btn_comfirm");
+				Assert.True(game.Until(() => game.Find(Prompt) != null && game.Text(Prompt).EndsWith("" + (slots + 5)), 200), "slots");
+				Assert.Equal(slots + 5, user["maxfriend"].AsInt);
+				Assert.Equal(diamond - 50, user["diamond"].AsInt);
+				Assert.Equal(2, game.Account["mall"]["props"]["6"]["times_today"].AsInt);
+			}
+		}
+
+		[Fact]
 		public void VipBadgeOpensTheVipGiftsAndTheLevelsGiftIsBoughtOnce()
 		{
 			using (var game = new GameHarness(false))
@@ -166,7 +185,7 @@ namespace NordeTia.Tests
 				game.Account["mall"]["props"]["11"]["times"].AsInt = 1;
 				game.LogIn();
 				// The items tab lists the card held beside the potion; using it starts its 30 days.
-				Transform grid = OpenTab(game, "page_prop", 2);
+				Transform grid = OpenTab(game, "page_prop", 4);
 				Tap(grid.Find("11/btn_comfirm"));
 				Assert.True(game.Until(() => game.Find(Prompt) != null && game.Text(Prompt) == "成功使用白银月卡", 200));
 				Assert.Equal(0, game.Account["mall"]["props"]["11"]["times"].AsInt);

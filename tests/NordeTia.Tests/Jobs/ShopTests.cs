@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J16: the legacy shop's lucky draws (friend points, diamonds) and its buys (hero capacity from the bag-full dialog, stamina).
+	// J16: the legacy shop's lucky draws (friend points, diamonds) and its buys (hero capacity from the bag-full dialog, stamina, friend slots).
 	// Its pages have no button left in the first commit: the tests queue their states as those buttons did.
 	[Collection(ToolsTests.Serial)]
 	public class ShopTests
@@ -95,6 +95,15 @@ namespace NordeTia.Tests
 				JSONNode user = game.Account["user"];
 				Assert.Equal(100, user["diamond"].AsInt);
 				Assert.Equal(3, user["relive"].AsInt);
+
+				// Friend slots: 5 for 50 diamonds in their dialog.
+				Queue(GameViewState.BTN_BuyFriend);
+				dlg = GameHarness.Dialog + "cardui_buyfriend(Clone)/";
+				Assert.True(game.Until(() => game.Find(dlg + "txt") != null, 150), "friend slots");
+				Assert.Equal("花费50钻石扩充5个好友位", game.Text(dlg + "txt"));
+				game.Click(dlg + "btn_ok");
+				Assert.True(game.Until(() => user["maxfriend"].AsInt == 25 && game.Find(Prompt) != null && game.Text(Prompt).EndsWith("25"), 200));
+				Assert.Equal(50, user["diamond"].AsInt);
 			}
 		}
 	}
