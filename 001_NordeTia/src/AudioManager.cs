@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 声音管理: one kept object that plays the music (isBgOn) and the sound effects (isYxOn),
-/// their clips loaded from Resources. Each sound gets its own AudioSource, removed once it ends.
+/// their clips loaded from Resources. Each sound gets its own AudioSource.
 /// </summary>
 public class AudioManager : MonoBehaviour
 {
@@ -80,18 +80,5 @@ public class AudioManager : MonoBehaviour
         src.loop = loop;
         src.Play();
         return src;
-    }
-
-    void Update()
-    {
-        // Sources that have ended are removed; the music and looped sounds play until stopped.
-        AudioSource[] srcs = gameObject.GetComponents<AudioSource>();
-        for (int i = 0; i < srcs.Length; i++)
-        {
-            if (srcs[i] != bg && !srcs[i].isPlaying)
-            {
-                Destroy(srcs[i]);
-            }
-        }
     }
 }

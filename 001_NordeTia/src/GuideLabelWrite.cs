@@ -3,12 +3,11 @@ using UnityEngine;
 /// <summary>
 /// 打字效果: types out the text of the UILabel on its object, one character each charTime
 /// seconds (an NGUI colour code such as [99ffff] or [-] comes whole), and sets isEnd once all
-/// of it shows. With destroyOnEnd (the scrolling caption) it then removes itself.
+/// of it shows.
 /// </summary>
 public class GuideLabelWrite : MonoBehaviour
 {
-    public float charTime = 0.05f;
-    public bool destroyOnEnd = false;
+    const float charTime = 0.05f;
     public bool isEnd = false;
 
     UILabel label;
@@ -42,10 +41,6 @@ public class GuideLabelWrite : MonoBehaviour
         if (shown >= fullText.Length)
         {
             isEnd = true;
-            if (destroyOnEnd)
-            {
-                Destroy(this);
-            }
         }
     }
 }

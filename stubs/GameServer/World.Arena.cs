@@ -236,7 +236,7 @@ namespace GameServer
 					JSONNode items = JSON.Parse(t[i]["show_form"]);
 					for (int k = 0; k < items.Count; k++)
 						if (items[k][2].AsInt == 0)
-							for (int c = 0; c < items[k][1].AsInt; c++) ArenaCard(acc, items[k][0].AsInt);
+							for (int c = 0; c < items[k][1].AsInt; c++) NewCard(acc, items[k][0].AsInt);
 				}
 			r["state"].AsInt = 2;
 			r["havetime"].AsInt = 86400;
@@ -245,17 +245,6 @@ namespace GameServer
 			r["herolist"] = acc["herolist_json"];
 			r["setitems"] = user["setitems"].ToString();
 			return r;
-		}
-
-		// A new card of that hero at level 1, under the next free card id; gives the id.
-		static int ArenaCard(JSONNode acc, int heroId)
-		{
-			JSONNode list = acc["herolist_json"];
-			int id = 1000;
-			for (int i = 0; i < list.Count; i++) id = Math.Max(id, list.KeyAsInt(i));
-			id++;
-			list["" + id] = JSON.Parse("[" + heroId + ",1,0,0,1,0,0]");
-			return id;
 		}
 
 		// ---- Mercenary campaign: acc["user_yb"] holds the account's counts, areas, dealt tasks and union rewards. ----
@@ -493,7 +482,7 @@ namespace GameServer
 				case 1: user["diamond"].AsInt = user["diamond"].AsInt + val; break;
 				case 2: user["money"].AsInt = user["money"].AsInt + val; break;
 				case 3:
-					ArenaCard(acc, val);
+					NewCard(acc, val);
 					r["add_card_list"] = JSON.Parse("[" + val + "]");
 					r["hero_list"] = acc["herolist_json"];
 					break;

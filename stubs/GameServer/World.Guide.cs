@@ -48,9 +48,7 @@ namespace GameServer
 			for (int i = 0; i < Root["accounts"].Count; i++)
 				if (Root["accounts"][i] != acc && (string)Root["accounts"][i]["user"]["nickname"] == name) { r["state"].AsInt = 0; return r; }
 			JSONNode user = acc["user"], heroes = acc["herolist_json"];
-			int hero = FirstHeroes[data["SH"].AsInt], card = 1;
-			for (int i = 0; i < heroes.Count; i++) if (heroes.KeyAsInt(i) >= card) card = heroes.KeyAsInt(i) + 1;
-			heroes[card.ToString()] = JSON.Parse("[" + hero + ",1,0,0,1,0,0]");
+			int hero = FirstHeroes[data["SH"].AsInt], card = NewCard(acc, hero);
 			user["nickname"] = name;
 			user["init_heroid"].AsInt = hero;
 			user["teamlist"][0].AsInt = card;

@@ -6,6 +6,16 @@ namespace GameServer
 {
 	public partial class World
 	{
+		// A new card of that hero at level 1, under the id after the highest; gives the id.
+		static int NewCard(JSONNode acc, int hero)
+		{
+			JSONNode list = acc["herolist_json"];
+			int id = 0;
+			for (int i = 0; i < list.Count; i++) id = System.Math.Max(id, list.KeyAsInt(i));
+			list[(++id).ToString()] = JSON.Parse("[" + hero + ",1,0,0,1,0,0]");
+			return id;
+		}
+
 		// 37 {ID,ucardid}: switches the card's protect flag (its field 6); the client flips its own copy on the answer.
 		[Command(37)]
 		JSONNode CardProtect(JSONNode acc, JSONNode data)

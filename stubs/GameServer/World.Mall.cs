@@ -29,20 +29,11 @@ namespace GameServer
 			for (int i = 0; i < count; i++)
 			{
 				int hero = DrawHeroes[mallRandom.Next(DrawHeroes.Length)];
-				MallGiveCard(acc, hero);
+				NewCard(acc, hero);
 				heroes.Add(hero.ToString());
 				levels.Add("1");
 			}
 			return heroes;
-		}
-
-		// A new card at level 1 under the next free card id.
-		static void MallGiveCard(JSONNode acc, int hero)
-		{
-			JSONNode cards = acc["herolist_json"];
-			int next = 0;
-			for (int i = 0; i < cards.Count; i++) next = Math.Max(next, cards.KeyAsInt(i));
-			cards[(next + 1).ToString()] = JSON.Parse("[" + hero + ",1,0,0,1,0,0]");
 		}
 
 		static bool MallBagFull(JSONNode acc, int adding) { return acc["herolist_json"].Count + adding > acc["user"]["maxhero"].AsInt; }
@@ -295,7 +286,7 @@ namespace GameServer
 				switch (items[i]["type"].AsInt)
 				{
 					case 0:
-						for (int n = 0; n < count; n++) MallGiveCard(acc, id);
+						for (int n = 0; n < count; n++) NewCard(acc, id);
 						break;
 					case 1:
 						while (user["setitems"].Count <= id / 5) user["setitems"].Add(JSON.Parse("[0,0,0,0,0]"));
@@ -455,7 +446,7 @@ namespace GameServer
 			{
 				if (cards[i][0].AsInt != data["card_pos_id"].AsInt || MallBagFull(acc, 1)) continue;
 				if (!MallSpend(user, "diamond", offer["picked"].AsInt == 1 ? cards[i][2].AsInt : 0)) break;
-				MallGiveCard(acc, cards[i][1].AsInt);
+				NewCard(acc, cards[i][1].AsInt);
 				cards.Remove(i);
 				offer["picked"].AsInt = 1;
 				break;

@@ -309,7 +309,7 @@ namespace GameServer
 			int type = m["mail_type"].AsInt, count = m["att_count"].AsInt;
 			if (type == 2) user["money"].AsInt += count;
 			if (type == 3) user["diamond"].AsInt += count;
-			if (type == 4) SocialCard(acc, count);
+			if (type == 4) NewCard(acc, count);
 			m["mail_is_read"].AsInt = 2;
 			JSONNode r = SocialResult("isget", 1);
 			r["mail_id"] = m["mail_id"];
@@ -318,15 +318,6 @@ namespace GameServer
 			r["diamond"] = user["diamond"];
 			if (type == 4) r["hero_list"] = acc["herolist_json"];
 			return r;
-		}
-
-		// A new card of that hero at level 1, under the next free card id.
-		static void SocialCard(JSONNode acc, int hero)
-		{
-			JSONNode list = acc["herolist_json"];
-			int id = 0;
-			for (int i = 0; i < list.Count; i++) id = Math.Max(id, list.KeyAsInt(i));
-			list[(id + 1).ToString()] = JSON.Parse("[" + hero + ",1,0,0,1,0,0]");
 		}
 
 		// ---- Sign-in: a reward of acc["sign"]["rewards"] is taken once, when that many days are signed this month.
@@ -350,7 +341,7 @@ namespace GameServer
 			var heroes = new JSONArray();
 			if (JSON.Parse(w["card_quality"]).Count > 0)
 			{
-				SocialCard(acc, w["hero_id"].AsInt);
+				NewCard(acc, w["hero_id"].AsInt);
 				heroes.Add(w["hero_id"].Value);
 			}
 			r["sign_type"] = w["sign_type"];
@@ -398,7 +389,7 @@ namespace GameServer
 			else if (kind == "MONDY") { user["money"].AsInt += amount; state = 2; }
 			else if (kind == "CARD")
 			{
-				SocialCard(acc, amount);
+				NewCard(acc, amount);
 				r["hero_id"].AsInt = amount;
 				r["data"]["herolist_json"] = acc["herolist_json"];
 				state = 0;

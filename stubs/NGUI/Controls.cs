@@ -15,7 +15,6 @@ public class UIButton : MonoBehaviour
 
 public class UIButtonScale : MonoBehaviour
 {
-	public Transform tweenTarget;
 	public Vector3 hover = new Vector3(1.1f, 1.1f, 1.1f);
 	public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f);
 	public float duration = 0.2f;
@@ -24,8 +23,7 @@ public class UIButtonScale : MonoBehaviour
 
 	void Start()
 	{
-		if (tweenTarget == null) tweenTarget = transform;
-		mScale = tweenTarget.localScale;
+		mScale = transform.localScale;
 		mStarted = true;
 	}
 
@@ -36,7 +34,7 @@ public class UIButtonScale : MonoBehaviour
 	void ScaleBy(Vector3 k)
 	{
 		if (enabled && mStarted)
-			TweenScale.Begin(tweenTarget.gameObject, duration, Vector3.Scale(mScale, k));
+			TweenScale.Begin(gameObject, duration, Vector3.Scale(mScale, k));
 	}
 }
 

@@ -5,17 +5,11 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 	/// <summary>Lays the children out in the order of their names.</summary>
 	public bool sorted;
 	/// <summary>Lays the children out on the next Update.</summary>
 	public bool repositionNow;
-	/// <summary>Inactive children take no cell.</summary>
-	public bool hideInactive = true;
 
 	void Start() { Reposition(); }
 
@@ -26,21 +20,20 @@ public class UIGrid : MonoBehaviour
 		Reposition();
 	}
 
-	/// <summary>Puts the children one cell apart: a row to the right, or a column downwards when Vertical.</summary>
+	/// <summary>Puts the active children one cell apart, in a row to the right.</summary>
 	public void Reposition()
 	{
 		List<Transform> items = new List<Transform>();
 		for (int i = 0; i < transform.childCount; ++i)
 		{
 			Transform t = transform.GetChild(i);
-			if (!hideInactive || t.gameObject.activeSelf) items.Add(t);
+			if (t.gameObject.activeSelf) items.Add(t);
 		}
 		if (sorted) items.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 		for (int i = 0; i < items.Count; ++i)
 		{
 			float z = items[i].localPosition.z;
-			items[i].localPosition = arrangement == Arrangement.Horizontal ?
-				new Vector3(cellWidth * i, 0f, z) : new Vector3(0f, -cellHeight * i, z);
+			items[i].localPosition = new Vector3(cellWidth * i, 0f, z);
 		}
 	}
 }
@@ -72,12 +65,6 @@ public class UIDraggablePanel : MonoBehaviour
 
 public class UIDragPanelContents : MonoBehaviour
 {
-	public UIDraggablePanel draggablePanel;
-
-	void Start()
-	{
-		if (draggablePanel == null) draggablePanel = NGUITools.FindInParents<UIDraggablePanel>(gameObject);
-	}
 }
 
 public class SpringPanel : MonoBehaviour

@@ -23,8 +23,6 @@ public abstract class UITweener : MonoBehaviour
 	float mFactor;
 	float mDirection = 1f;
 
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-
 	float Now { get { return ignoreTimeScale ? Time.realtimeSinceStartup : Time.time; } }
 
 	void OnEnable() { mLastTime = Now; }

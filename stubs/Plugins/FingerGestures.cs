@@ -1,4 +1,4 @@
-// Replacement of the FingerGestures plug-in: its tap and swipe events, raised from the input that the start or a test injects.
+// Replacement of the FingerGestures plug-in: its tap and swipe events; a test raises a swipe.
 using UnityEngine;
 
 public static class FingerGestures
@@ -10,11 +10,6 @@ public static class FingerGestures
 
 	public static event TapEventHandler OnTap;
 	public static event SwipeEventHandler OnFingerSwipe;
-
-	public static void FireTap(Vector2 fingerPos, int tapCount)
-	{
-		if (OnTap != null) OnTap(fingerPos, tapCount);
-	}
 
 	public static void FireSwipe(int fingerIndex, Vector2 startPos, SwipeDirection direction, float velocity)
 	{

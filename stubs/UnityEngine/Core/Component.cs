@@ -25,7 +25,6 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return gameObject.GetComponentsInChildren(type, includeInactive); }
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessage(methodName, value, options); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.BroadcastMessage(methodName, parameter, options); }
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
@@ -44,7 +43,6 @@ namespace UnityEngine
 			get { return m_enabled; }
 			set { if (m_enabled == value) return; m_enabled = value; EngineLoop.RefreshComponent(this); }
 		}
-		public bool isActiveAndEnabled { get { return m_enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -63,18 +61,10 @@ namespace UnityEngine
 			var e = m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }) as IEnumerator;
 			return EngineLoop.StartCoroutine(this, e, methodName);
 		}
-		public void StopCoroutine(string methodName) { foreach (var c in routines) if (c.name == methodName) c.done = true; }
-		public void StopCoroutine(IEnumerator routine) { foreach (var c in routines) if (c.routine == routine) c.done = true; }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 		public void StopAllCoroutines() { foreach (var c in routines) c.done = true; }
 
 		/// <summary>Calls the method after time seconds of game time, in the frame loop.</summary>
-		public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
-		public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
+		public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

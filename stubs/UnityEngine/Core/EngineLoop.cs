@@ -16,7 +16,7 @@ namespace UnityEngine
 	public static class EngineLoop
 	{
 		sealed class Scene { public string name; public int index; public Action build; }
-		sealed class InvokeCall { public MonoBehaviour owner; public string method; public float time, rate; }
+		sealed class InvokeCall { public MonoBehaviour owner; public string method; public float time; }
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<Scene> scenes = new List<Scene>();
@@ -252,25 +252,17 @@ namespace UnityEngine
 		}
 
 		// ---- invokes ----
-		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float rate)
+		internal static void AddInvoke(MonoBehaviour mb, string method, float time)
 		{
-			invokes.Add(new InvokeCall { owner = mb, method = method, time = Time.time + time, rate = rate });
-		}
-		internal static void CancelInvoke(MonoBehaviour mb, string method)
-		{
-			invokes.RemoveAll(i => i.owner == mb && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			return invokes.Exists(i => i.owner == mb && (method == null || i.method == method));
+			invokes.Add(new InvokeCall { owner = mb, method = method, time = Time.time + time });
 		}
 		static void RunInvokes()
 		{
 			foreach (var i in invokes.ToArray())
 			{
 				if (i.owner.destroyed) { invokes.Remove(i); continue; }
-				if (Time.time < i.time || !invokes.Contains(i)) continue;
-				if (i.rate < 0) invokes.Remove(i); else i.time += i.rate;
+				if (Time.time < i.time) continue;
+				invokes.Remove(i);
 				Call(i.owner, i.method);
 			}
 		}
@@ -327,7 +319,7 @@ namespace UnityEngine
 		static void Kill(Component c)
 		{
 			c.destroyed = true;
-			if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); CancelInvoke(mb, null); }
+			if (c is MonoBehaviour mb) mb.StopAllCoroutines();
 		}
 
 		// ---- Instantiate ----

@@ -131,15 +131,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		/// <summary>SendMessage to this object and all its active descendants.</summary>
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			var gos = new List<GameObject>();
-			Walk(gos, false);
-			bool got = false;
-			foreach (var go in gos) got |= EngineLoop.Send(go, methodName, parameter);
-			if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
 
 		/// <summary>An active object by name, or by path ("a/b/c"; "/a/b" starts at a root object).</summary>
 		public static GameObject Find(string name)
@@ -163,7 +154,6 @@ namespace UnityEngine
 			foreach (var go in EngineLoop.objects) if (go.tag == tag && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 
 		// Unity 4 shortcuts.
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }

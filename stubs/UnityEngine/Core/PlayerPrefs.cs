@@ -40,13 +40,7 @@ namespace UnityEngine
 		static void Set(string key, char kind, string value) { Data[key] = kind + ":" + value; Save(); }
 
 		public static int GetInt(string key, int defaultValue = 0) { var v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture); }
-		public static float GetFloat(string key, float defaultValue = 0f) { var v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture); }
-		public static string GetString(string key, string defaultValue = "") { return Get(key, 's') ?? defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, 'i', value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture)); }
-		public static void SetString(string key, string value) { Set(key, 's', value); }
-		public static bool HasKey(string key) { return Data.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
 		public static void Save() { File.WriteAllText(FilePath(), JsonSerializer.Serialize(Data)); }
 	}
 

@@ -34,11 +34,6 @@ namespace UnityEngine
 			EngineLoop.Refresh(gameObject);
 		}
 		public Transform root { get { var t = this; while ((object)t.m_parent != null) t = t.m_parent; return t; } }
-		public bool IsChildOf(Transform parent)
-		{
-			for (var t = this; (object)t != null; t = t.m_parent) if (t == parent) return true;
-			return false;
-		}
 
 		public int childCount { get { return children.Count; } }
 		public int GetChildCount() { return children.Count; }
@@ -89,7 +84,6 @@ namespace UnityEngine
 			if ((object)m_parent != null) point = m_parent.InverseTransformPoint(point);
 			return Div(Rot(Inv(m_rot), point - m_pos), m_scale);
 		}
-		public Vector3 TransformDirection(Vector3 direction) { return Rot(rotation, direction); }
 		/// <summary>Turns the forward axis to the point.</summary>
 		public void LookAt(Vector3 worldPosition)
 		{

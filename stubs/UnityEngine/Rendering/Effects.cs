@@ -32,7 +32,6 @@ namespace UnityEngine
 		float end = float.NegativeInfinity;
 		public AudioClip clip;
 		public bool loop;
-		public float volume = 1;
 		public bool isPlaying => loop ? end > float.NegativeInfinity : Time.time < end;
 		public void Play() { end = clip == null ? float.NegativeInfinity : Time.time + clip.length; }
 		public void Stop() { end = float.NegativeInfinity; }
