@@ -10,11 +10,11 @@ namespace GameServer
 
 		static JSONNode ArenaCopy(JSONNode n) { return JSON.Parse(n.ToString()); }
 
-		// The account's team as the battle reads it: six [hero id, level, sublevel], [-1,0,0] for an empty slot.
-		static JSONNode PvpTeam(JSONNode acc)
+		// The account's team (or those of its cards in list) as the battle reads it: six [hero id, level, sublevel], [-1,0,0] for an empty slot.
+		static JSONNode PvpTeam(JSONNode acc, JSONNode list = null)
 		{
 			var h = new JSONArray();
-			JSONNode list = acc["user"]["teamlist"];
+			if (list == null) list = acc["user"]["teamlist"];
 			for (int i = 0; i < 6; i++)
 			{
 				JSONNode card = i < list.Count ? acc["herolist_json"][(string)list[i]] : null;

@@ -210,12 +210,7 @@ namespace GameServer
 			}
 			if (e == null || other == null || e["fight"].AsInt != 1) return SocialResult("state", 0);
 			var fight = new JSONClass();
-			fight["dh"] = new JSONArray();
-			for (int i = 0; i < 6; i++)
-			{
-				JSONNode card = acc["herolist_json"][(string)data["Lineup"][i]];
-				fight["dh"].Add(JSON.Parse(card == null ? "[-1,0,0]" : "[" + card[0].AsInt + "," + card[1].AsInt + "," + card[3].AsInt + "]"));
-			}
+			fight["dh"] = PvpTeam(acc, data["Lineup"]);
 			fight["uh"] = PvpTeam(other);
 			bool won = ArenaFight(fight["dh"], fight["uh"], r);
 			e["fight"].AsInt = 0;
