@@ -141,6 +141,9 @@ namespace NordeTiaPlayer
 		/// <summary>Points the client at 127.0.0.1:port on the desktop platform, registers the scenes and loads scene 0.</summary>
 		public static void Start(int port)
 		{
+			// The socket library's workers sleep on pool threads (its 20 s connect clock, its heartbeat), and the login is sent a
+			// second after the connect, dropped if the connect's callback has not run: threads are given at once, as Unity's runtime does.
+			ThreadPool.SetMinThreads(64, 64);
 			GameViewMt.CURR_SEVER_IP = "127.0.0.1";
 			GameViewMt.CURR_SEVER_PORT = port;
 			ZentenexLib.WIN_DEBUG = true;

@@ -925,7 +925,10 @@ public class ZoSocketLib : System.IDisposable
         byte[] data = new byte[count];
         Buffer.BlockCopy((byte[])iar.AsyncState, 0, data, 0, count);
 
-        Handler.SocketRecv_Data(data);
+        ZoSocketHandler handler = Handler; //Close在别的线程可能已置空
+        if (handler == null)
+            return;
+        handler.SocketRecv_Data(data);
 
         Receive();
     }
