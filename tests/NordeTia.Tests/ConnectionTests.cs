@@ -59,7 +59,7 @@ namespace NordeTia.Tests
 				GameObject sdk = GameObject.Find("ZentenexLib");
 				lock (game.Requests) game.Requests.Clear();
 				sdk.SendMessage("ZentenexReceiver", "{\"command\":" + Zentenex_Code.SYSTEM_ON_START + "}");
-				Assert.True(game.Until(() => game.Requested(12400), 2700), "logged in again"); // a new connection, which may wait out the old one's close
+				Assert.True(game.Until(() => game.Requested(12400)), "logged in again");
 				Assert.Equal(new[] { 10500, 10510 }, game.Requests.Take(2));
 				game.WaitHome();
 
