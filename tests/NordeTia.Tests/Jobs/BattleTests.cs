@@ -96,6 +96,32 @@ namespace NordeTia.Tests
 		}
 
 		[Fact]
+		public void AWinWithAFriendsHeroShowsTheFriendPointsAndLeadsBackToTheStages()
+		{
+			using (var game = new GameHarness())
+			{
+				DungeonTests.OpenChapter(game, "normal");
+				Assert.True(game.Until(() => game.Find(DungeonTests.Sub + "listview/grid/ui_item_subfb(Clone)1") != null, 90), "stages");
+				game.Click(DungeonTests.Sub + "listview/grid/ui_item_subfb(Clone)1");
+				Assert.True(game.Until(() => game.Find(DungeonTests.Friends + "listview/grid/2") != null, 90), "helpers");
+				game.Click(DungeonTests.Friends + "listview/grid/2"); // 友人甲, a friend
+				TapArrow(game);
+				EngineLoop.RunFrames(10);
+				game.Click(Title + "autobtn");
+				Assert.True(game.Until(() => game.Find(End + "btn_ok") != null, 3000), "battle end");
+				game.Click(End + "btn_ok");
+				const string Ptr = "Anchor/Panel_Second/cardui_battle_friendptr(Clone)/";
+				Assert.True(game.Until(() => game.Find(Ptr + "btn_ok") != null, 60), "friend points");
+				Assert.Equal("友人甲", game.Text(Ptr + "txt_fdname"));
+				Assert.Equal("10", game.Text(Ptr + "getfd/value"));
+				Assert.Equal((string)game.Account["user"]["friendpoint"], game.Text(Ptr + "curfd/value"));
+				game.Click(Ptr + "btn_ok");
+				Assert.True(game.Until(() => game.Find(DungeonTests.Sub + "listview/grid") != null, 60), "stages again");
+				Assert.Null(game.Find(Ptr));
+			}
+		}
+
+		[Fact]
 		public void HeroesChangePlacesByDragAndAFallenOneRelives()
 		{
 			using (var game = new GameHarness(false))
