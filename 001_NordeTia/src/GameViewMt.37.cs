@@ -633,7 +633,10 @@ public partial class GameViewMt : MonoBehaviour
         dt.Add("V", c);
         // Keeps a copy of the sent payload.
         gSendStr = dt.ToString();
-        SendCommand(24, dt.ToString());
+        if (ishotSell)
+            AddGameState(NordeTia.GameViewState.ShowDlgUI_SellHero_4star_Comfirm);
+        else
+            SendCommand(24, dt.ToString());
     }
 
     private void ToRExe()

@@ -8,7 +8,8 @@ namespace NordeTia.Tests
 	public class SellTests
 	{
 		const string Sell = "Anchor/Panel_Second/ui_sellmyhero(Clone)", Item = Sell + "/pageview/pagelist/1/hero_sellitem(Clone)",
-			Confirm = GameHarness.Dialog + "ui_sellmyhero_comfirm(Clone)/", Hero = "Anchor/Panel_Thrid/cardui_hero(Clone)";
+			Confirm = GameHarness.Dialog + "ui_sellmyhero_comfirm(Clone)/",
+			Confirm4Star = GameHarness.Dialog + "ui_sellhero_4star_comfirm(Clone)/", Hero = "Anchor/Panel_Thrid/cardui_hero(Clone)";
 
 		static void OpenSell(GameHarness game)
 		{
@@ -45,6 +46,11 @@ namespace NordeTia.Tests
 				Assert.Contains("狙击大师 X 1", game.Text(Confirm + "heros_tosell/txt"));
 				Assert.Contains("[00ff00]800[-]", game.Text(Confirm + "txt_priceinfo"));
 				game.Click(Confirm + "btn_comfirm");
+				// A 4-star or better is asked for once more before the sale is sent.
+				Assert.True(game.Until(() => game.Find(Confirm4Star + "btn_comfirm") != null, 60));
+				Assert.False(game.Requested(24));
+				Assert.True(game.Until(() => game.Find(Confirm4Star + "btn_comfirm") != null, 60));
+				game.Click(Confirm4Star + "btn_comfirm");
 
 				// Sold: the card leaves the account, its price is paid, and the rebuilt list has nothing left to sell.
 				Assert.True(game.Until(() => game.Requested(24) && game.Find(GameHarness.Dialog + "cardui_Promptdlg(Clone)") != null, 90));
@@ -70,6 +76,8 @@ namespace NordeTia.Tests
 				game.Click(Sell + "/sellcardconfirm");
 				Assert.True(game.Until(() => game.Find(Confirm + "btn_comfirm") != null, 60));
 				game.Click(Confirm + "btn_comfirm");
+				Assert.True(game.Until(() => game.Find(Confirm4Star + "btn_comfirm") != null, 60));
+				game.Click(Confirm4Star + "btn_comfirm");
 				Assert.True(game.Until(() => game.Account["user"]["money"].AsInt == 6600, 90));
 			}
 		}
