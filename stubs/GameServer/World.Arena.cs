@@ -188,14 +188,13 @@ namespace GameServer
 			return Fight(blood, attack, r, null);
 		}
 
-		// Blood and attack of a [hero id, level] in a slot of the fight, from the world's hero table (Root["heroes"]:
-		// [blood, attack, growth of each per level]); an empty slot has none.
+		// Blood and attack of a [hero id, level] in a slot of the fight (Stats); an empty slot has none.
 		void ArenaStats(JSONNode hero, int slot, int[] blood, int[] attack)
 		{
-			JSONNode h = hero[0].AsInt < 0 ? null : Root["heroes"]["" + hero[0].AsInt];
-			if (h == null) return;
-			blood[slot] = h[0].AsInt + (hero[1].AsInt - 1) * h[2].AsInt;
-			attack[slot] = h[1].AsInt + (hero[1].AsInt - 1) * h[3].AsInt;
+			if (Heroes[hero[0].AsInt] == null) return;
+			JSONNode s = Stats(hero[0].AsInt, hero[1].AsInt);
+			blood[slot] = s[0].AsInt;
+			attack[slot] = s[1].AsInt;
 		}
 
 		// 14003 {num,diamond}: attempts at the table's price, up to the cap; refused (nothing changes) when short or over.

@@ -68,13 +68,14 @@ namespace GameServer
 			return chapter == null ? null : chapter["subtask"][script[1].AsInt];
 		}
 
-		// [blood, attack] of a hero at a level: base plus growth for each level above 1.
+		// [blood, attack] of a hero at a level, as the client reckons them from its hero table: base (heroattr[3], [4]) plus
+		// growth (quality[0], [1]) for each level above 1.
 		JSONNode Stats(int heroid, int level)
 		{
-			JSONNode h = Root["heroes"]["" + heroid];
+			JSONNode h = Heroes[heroid];
 			var r = new JSONArray();
-			r.Add("" + (h[0].AsInt + (level - 1) * h[2].AsInt));
-			r.Add("" + (h[1].AsInt + (level - 1) * h[3].AsInt));
+			r.Add("" + (h["heroattr"][3].AsInt + (level - 1) * h["quality"][0].AsInt));
+			r.Add("" + (h["heroattr"][4].AsInt + (level - 1) * h["quality"][1].AsInt));
 			return r;
 		}
 
@@ -85,9 +86,10 @@ namespace GameServer
 			return a;
 		}
 
-		// 6 {BS, Script:[chapter, stage, part], Lineup[6] (card ids, -2 the helper), FID, IsDeath[]}: one wave of the stage,
+		// 6 {BS, Script:[chapter, stage, part], Lineup[6] (card ids, -2 the helper), FID, IsDeath[], lineuporder}: one wave of the stage,
 		// fought here: in each round every living hero of the player (slots 6-11), then every enemy (0-5), strikes the first
 		// living foe for its attack. The first wave takes the energy and, for hard and activity stages, needs a try left.
+		// The lineup's order (the places the heroes were dragged to) is kept for the next login.
 		// Until the battle ends the account keeps it as memtask: [chapter, stage, part, wave, the wave's answer with the lineup,
 		// the deaths before it, the helper and the earlier waves' drops as battleitem rows [wave, money, 0 cards, 0 suits]].
 		[Command(6)]
@@ -113,6 +115,7 @@ namespace GameServer
 			}
 			else if (battle["won"] == null || battle["won"].AsInt != 0 || battle["step"].AsInt != bs - 1) return State(false);
 			battle["step"].AsInt = bs;
+			user["lineuporder"] = data["lineuporder"];
 
 			var r = State(true);
 			r["tl"] = user["tl"];
@@ -286,6 +289,9 @@ namespace GameServer
 			r["isF"].AsInt = helper == null ? 0 : helper["F"].AsInt;
 			r["mercenary_emblem_count"] = yb["mercenary_emblem_count"];
 			r["herolist_json"] = acc["herolist_json"];
+			// The rewards that the win reached (a level, a chapter passed) may be taken, as the client's ResetAward marks them.
+			for (int i = 0; i < user["reward"].Count; i++)
+				if (user["reward"][i][2].AsInt == 0 && RewardReached(user, i)) user["reward"][i][2].AsInt = 1;
 			r["r"] = user["reward"];
 			r["friendhero"] = new JSONArray();
 			r["max_exp"] = user["max_exp"];

@@ -11,8 +11,10 @@ namespace GameServer
 
 		// 5 {ID,eat_json:[hero, food...]}: the foods go, the hero gains their exp by the client's rule (CardData's
 		// cardeatenexp and cardlevelexp over gamec's cardsexp and expcardslevel, hexpaddp percent more) and climbs to its
-		// top level (cardmaxlevel); it costs growth.upgradecost for each food and level of the hero. A food not owned,
-		// in the team, protected or the hero itself, or money short: "NO".
+		// top level (cardmaxlevel); its skill level (field 4) rises by one, up to 6, with the chance that the page shows
+		// (cardskilleatenpercent: 10% a food of the hero's skill for stars 1-2, 10% more for each star above, at most 100%);
+		// it costs growth.upgradecost for each food and level of the hero. A food not owned, in the team, protected or the
+		// hero itself, or money short: "NO".
 		[Command(5)]
 		JSONNode UpgradeHero(JSONNode acc, JSONNode data)
 		{
@@ -22,7 +24,7 @@ namespace GameServer
 			r["state"] = "NO";
 			if (hero == null || eat.Count < 2) return r;
 			var foods = new List<string>();
-			int exp = 0;
+			int exp = 0, skill = 0, heroSkill = Heroes[hero[0].AsInt]["skills"][1].AsInt;
 			for (int i = 1; i < eat.Count; i++)
 			{
 				string id = eat[i];
@@ -30,6 +32,7 @@ namespace GameServer
 				if (food == null || food[6].AsInt != 0 || id == (string)eat[0] || foods.Contains(id) || InTeam(user, int.Parse(id))) return r;
 				int star = Star(food[0].AsInt), level = food[1].AsInt;
 				exp += level * Gamec["cardsexp"][0][star - 1].AsInt * (level == TopLevel(star) ? 2 : 1);
+				if (Heroes[food[0].AsInt]["skills"][1].AsInt == heroSkill) skill += 10 * (star <= 2 ? 1 : star - 1);
 				foods.Add(id);
 			}
 			int cost = hero[1].AsInt * Root["growth"]["upgradecost"].AsInt * foods.Count;
@@ -44,6 +47,7 @@ namespace GameServer
 				hero[1].AsInt += 1;
 			}
 			hero[2].AsInt = hero[1].AsInt < top ? exp : 0;
+			if (hero[4].AsInt < 6 && skillDraw.Next(100) < skill) hero[4].AsInt += 1;
 			r["state"] = "OK";
 			r["herolist_json"] = list;
 			r["money"] = user["money"];

@@ -562,8 +562,8 @@ namespace NordeTia
         // pvp奖励获取
         BTN_Pvp_GetGift,
         BTN_Pvp_RevengeInfo,
-        BTN_FuBenPassReward,
         // Other names under which the views bind the states above: each has the value of the case that handles it.
+        BTN_FuBenPassReward = EGameViewStateReward, // the chapter pass dialog's button: the reward page, whose FBN row pays it
         BTN_PubHeroDetail = EGameViewStateStrategyHeroInfo, // the third-level info of a hero by hero_id
         BTN_OtherFriendDetail = BTN_FriendDetail,
         BTN_MyFriendSearch = BTN_FreindSearch,

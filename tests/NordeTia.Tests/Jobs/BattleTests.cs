@@ -90,6 +90,18 @@ namespace NordeTia.Tests
 				Assert.Equal("路人甲", game.Text(AddFriend + "txt_fdname"));
 				game.Click(AddFriend + "btn_no");
 				Assert.True(game.Until(() => game.Find(DungeonTests.Sub + "listview/grid") != null, 60), "stages");
+				// 1-2 was the chapter's last stage: its pass dialog shows 50 diamonds, which the reward page's chapter row pays.
+				const string Pass = GameHarness.Dialog + "cardui_battle_fuben_passDlg(Clone)/", Row = "Anchor/Panel_Second/cardui_reward(Clone)/listview/uigrid/2";
+				Assert.True(game.Until(() => game.Find(Pass + "btn_ok") != null, 120), "chapter pass");
+				Assert.Equal("普通副本通关奖励", game.Text(Pass + "ui_title"));
+				Assert.Equal("通关奖励：50钻石", game.Text(Pass + "pass_txt"));
+				game.Click(Pass + "btn_ok");
+				Assert.True(game.Until(() => game.Find(Row + "/info/txt_task") != null, 90), "reward page");
+				Assert.Equal("通关奖励50钻石", game.Text(Row + "/info/txt_reward"));
+				Assert.Equal("通关第一章", game.Text(Row + "/info/txt_task"));
+				int diamond = user["diamond"].AsInt;
+				Social.Tap(game, Row);
+				Assert.True(game.Until(() => user["diamond"].AsInt == diamond + 50, 90), "paid");
 				game.Click(GameHarness.Main + "ui_menu_btns/ui_main_btn_fuben");
 				Assert.True(game.Until(() => game.Find(DungeonTests.Fb + "normal/content/listview/grid/ui_ptfb_item(Clone)/item_fb_1/btn") != null, 90), "chapter 2");
 			}
@@ -134,6 +146,10 @@ namespace NordeTia.Tests
 			using (var game = new GameHarness())
 			{
 				DungeonTests.EnterStage(game);
+				// The first two heroes change places before the first wave: the order is kept for the next login.
+				Assert.True(game.Until(() => GameObject.Find("arrow(Clone)") != null, 600), "arrow");
+				EngineLoop.RunFrames(10);
+				Drag(Base(1), Base(2));
 				TapArrow(game);
 				Assert.True(game.Until(() => { lock (game.Server.World) return game.Account["user"]["memtask"].Count > 0; }, 90), "wave 1");
 				lock (game.Server.World) account = game.Account.ToString();
@@ -146,6 +162,8 @@ namespace NordeTia.Tests
 				Assert.True(game.Until(() => GameObject.Find("ui_battle(Clone)") != null, 900), "battle");
 				TapArrow(game);
 				Assert.True(game.Until(() => { lock (game.Server.World) return game.Account["battle"]["step"].AsInt == 1; }, 90), "wave 2");
+				// The login gave the order back, and the second wave sent it again.
+				lock (game.Server.World) Assert.Equal("[\"1\",\"0\",\"2\",\"3\",\"4\",\"5\"]", game.Account["user"]["lineuporder"].ToString());
 			}
 		}
 

@@ -87,20 +87,21 @@ namespace NordeTia.Tests
 				JSONNode yb = game.Account["user_yb"], user = game.Account["user"];
 				int money = user["money"].AsInt, emblems = yb["mercenary_emblem_count"].AsInt;
 				OpenArea(game);
-				game.Click(Child + "content/item_0");
+				game.Click(Child + "content/item_1");
 				Assert.True(game.Until(() => game.Find(Task + "btn_ok") != null, 60));
 				game.Click(Task + "btn_ok");
 				// The battle waits for a tap on its arrow (the mouse released over it, as the battle camera sees it), then asks for the fight.
 				Assert.True(game.Until(() => GameObject.Find("arrow(Clone)") != null, 600), "arrow");
 				EngineLoop.RunFrames(60);
 				BattleTests.TapArrow(game);
-				// 坚守: the lineup beats the task's two heroes; the task is done with a star and its experience.
-				Assert.True(game.Until(() => { lock (game.Server.World) return yb["tasks"]["1"][0]["done"].AsInt == 1; }, 120), "fight");
+				// 速攻: the lineup beats the task's two heroes (6 and 7 at level 3, their blood and attack from the client's hero table);
+				// the task is done with a star and its experience.
+				Assert.True(game.Until(() => { lock (game.Server.World) return yb["tasks"]["1"][1]["done"].AsInt == 1; }, 120), "fight");
 				lock (game.Server.World)
 				{
 					Assert.Equal(2, yb["done"].AsInt);
 					Assert.Equal(1, yb["area"][0]["pass_star"].AsInt);
-					Assert.Equal(30, yb["mercenary_curr_exp"].AsInt);
+					Assert.Equal(40, yb["mercenary_curr_exp"].AsInt);
 				}
 				// Its reward: the money that the two fallen enemies dropped and an emblem.
 				const string End = "Anchor/Panel_Second/cardui_battleend(Clone)/";

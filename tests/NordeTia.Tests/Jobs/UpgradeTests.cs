@@ -12,14 +12,15 @@ namespace NordeTia.Tests
 		const string Up = "Anchor/Panel_Second/cardui_upgradehero(Clone)/", Choose = "Anchor/Panel_Second/cardui_upgradechoosehero(Clone)/",
 			Eaten = "Anchor/Panel_Second/cardui_upgradechooseheroeaten(Clone)/", Ask = GameHarness.Dialog + "cardui_nguieatherodlg(Clone)/";
 
-		// The logged-in game, the seed account first given a level-10 royal guard (card 2001), that much money and
-		// its paladin (card 1001, the team leader, top level 30) at that level.
-		static GameHarness Start(int money, int level = 5)
+		// The logged-in game, the seed account first given a level-10 royal guard (card 2001), that many level-1 3-star
+		// paladins (cards 3001...), that much money and its paladin (card 1001, the team leader, top level 30) at that level.
+		static GameHarness Start(int money, int level = 5, int paladins = 0)
 		{
 			var game = new GameHarness(false);
 			lock (game.Server.World)
 			{
 				game.Account["herolist_json"]["2001"] = JSON.Parse("[0,10,0,0,1,0,0]");
+				for (int i = 0; i < paladins; i++) game.Account["herolist_json"]["" + (3001 + i)] = JSON.Parse("[8,1,0,0,1,0,0]");
 				game.Account["user"]["money"].AsInt = money;
 				game.Account["herolist_json"]["1001"][1].AsInt = level;
 			}
@@ -27,8 +28,8 @@ namespace NordeTia.Tests
 			return game;
 		}
 
-		// Upgrade screen → the hero list → its first (the team leader, card 1001) → the food list → that card → back.
-		static void ChooseHeroAndFood(GameHarness game, int food)
+		// Upgrade screen → the hero list → its first (the team leader, card 1001) → the food list → those cards → back.
+		static void ChooseHeroAndFood(GameHarness game, params int[] foods)
 		{
 			game.Click(GameHarness.Home + "ui_main_btn_upgrade");
 			Assert.True(game.Until(() => game.Find(Up + "btn_ok") != null, 60));
@@ -40,8 +41,8 @@ namespace NordeTia.Tests
 			game.Click(Up + "btn_upgradehero");
 			Assert.True(game.Until(() => game.Find(Eaten + "pageview/pagelist/1") != null, 60));
 			EngineLoop.RunFrame();
-			Transform item = game.Find(Eaten + "pageview/pagelist/1").transform.Cast<Transform>().First(t => (int)t.GetComponent<DataCache>().data == food);
-			UICamera.Notify(item.gameObject, "OnClick", null);
+			foreach (Transform item in game.Find(Eaten + "pageview/pagelist/1").transform.Cast<Transform>().Where(t => foods.Contains((int)t.GetComponent<DataCache>().data)).ToList())
+				UICamera.Notify(item.gameObject, "OnClick", null);
 			game.Click(Eaten + "btn_ok");
 			Assert.True(game.Until(() => game.Find(Up + "info") != null && game.Find(Up + "info").activeSelf, 60));
 		}
@@ -92,6 +93,21 @@ namespace NordeTia.Tests
 				Assert.False(game.Requested(5));
 				game.Click(top + "btn_ok");
 				Assert.True(game.Until(() => game.Requested(5) && game.Account["herolist_json"]["1004"] == null, 60));
+			}
+		}
+
+		// Foods of the hero's own skill may raise it by the chance shown: five paladins, 20% each, surely do.
+		[Fact]
+		public void FoodsOfTheHerosSkillRaiseItsSkillLevelByTheChanceShown()
+		{
+			using (var game = Start(5000, 5, 5))
+			{
+				ChooseHeroAndFood(game, 3001, 3002, 3003, 3004, 3005);
+				Assert.Equal("100%", game.Text(Up + "info/txt_skill"));
+				Assert.Equal("1/6", game.Text(Up + "info/txt_level"));
+				game.Click(Up + "btn_upgrade");
+				Assert.True(game.Until(() => game.Text(Up + "info/txt_level") == "2/6", 600), "skill");
+				Assert.Equal(2, game.Account["herolist_json"]["1001"][4].AsInt);
 			}
 		}
 
