@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -71,6 +72,22 @@ namespace NordeTia.Tests
 				Assert.True(game.Until(() => game.Find(Confirm + "btn_comfirm") != null, 60));
 				game.Click(Confirm + "btn_comfirm");
 				Assert.True(game.Until(() => game.Account["user"]["money"].AsInt == 6600, 90));
+			}
+		}
+
+		// Hero 95 (card 1005, a monster, here unprotected) picked: its card turns to the monster's pedestal.
+		[Fact]
+		public void AMonsterPickedForSaleShowsItsPedestal()
+		{
+			using (var game = new GameHarness(false))
+			{
+				game.Account["herolist_json"]["1005"][6].AsInt = 0;
+				game.LogIn();
+				OpenSell(game);
+				Transform item = game.Find(Sell + "/pageview/pagelist/1").transform.Cast<Transform>().First(t => t.Find("name/txt").GetComponent<UILabel>().text == "巨魔");
+				UICamera.Notify(item.gameObject, "OnClick", null);
+				Assert.True(game.Until(() => item.Find("heroitem/DiZuo") != null && item.Find("heroitem/DiZuo").gameObject.activeSelf, 90));
+				Assert.Equal(0, EngineLoop.ErrorCount);
 			}
 		}
 

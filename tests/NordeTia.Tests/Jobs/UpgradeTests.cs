@@ -95,6 +95,23 @@ namespace NordeTia.Tests
 			}
 		}
 
+		// Hero 95 (card 1005, a monster) chosen to be fed: its card and pedestal are built, with the exp to its top level (30).
+		[Fact]
+		public void AMonsterIsChosenToBeFed()
+		{
+			using (var game = new GameHarness())
+			{
+				game.Click(GameHarness.Home + "ui_main_btn_upgrade");
+				Assert.True(game.Until(() => game.Find(Up + "btn_ok") != null, 60));
+				game.Click(Up + "btn_ok");
+				Assert.True(game.Until(() => game.Find(Choose + "pageview/pagelist/1/upgradehero_item(Clone)4") != null, 60));
+				game.Click(Choose + "pageview/pagelist/1/upgradehero_item(Clone)4");
+				Assert.True(game.Until(() => game.Find(Up + "btn_ok/item/upgradechoosehero_item(Clone)/DiZuo") != null, 60));
+				Assert.Equal("巨魔", game.Text(Up + "btn_ok/item/upgradechoosehero_item(Clone)/name"));
+				Assert.Equal(0, EngineLoop.ErrorCount);
+			}
+		}
+
 		// Too little money: the server refuses, the client says so and keeps the food.
 		[Fact]
 		public void WithoutTheMoneyNothingIsFed()
