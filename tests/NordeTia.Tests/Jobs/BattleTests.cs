@@ -100,12 +100,13 @@ namespace NordeTia.Tests
 		{
 			using (var game = new GameHarness(false))
 			{
-				// Stage 2-1, whose first wave fells the first hero, stands in for 1-2.
-				JSONNode tasks = game.Server.World.Root["task"]["table"]["tasks"], user = game.Account["user"];
-				tasks[0]["subtask"][1] = tasks[1]["subtask"][0];
+				// Stage 2-1, in the snow scene, whose first wave fells the first hero; chapter 2 is open.
+				JSONNode user = game.Account["user"];
+				user["taskscript"][0] = JSON.Parse("[1,0]");
 				game.LogIn();
-				DungeonTests.EnterStage(game);
+				DungeonTests.EnterStage(game, 1, 0);
 				Assert.True(game.Until(() => GameObject.Find("arrow(Clone)") != null, 600), "arrow");
+				Assert.NotNull(GameObject.Find("ui_battle(Clone)").transform.Find("bg/scene"));
 				EngineLoop.RunFrames(10);
 				// The first two heroes change places, dragged from one base to the other; the wave is fought so.
 				Drag(Base(1), Base(2));

@@ -10,25 +10,25 @@ namespace NordeTia.Tests
 		public const string Fb = "Anchor/Panel_Second/ui_fb(Clone)/tab_root/", Sub = "Anchor/Panel_Second/ui_subfb(Clone)/",
 			Friends = "Anchor/Panel_Second/ui_fb_friend(Clone)/";
 
-		/// <summary>From the home page: the dungeon button, the first chapter of a tab, and its stages listed.</summary>
-		internal static void OpenChapter(GameHarness game, string tab)
+		/// <summary>From the home page: the dungeon button, a chapter of a tab (the first unless given), and its stages listed.</summary>
+		internal static void OpenChapter(GameHarness game, string tab, int n = 0)
 		{
 			game.Click(GameHarness.Dialog + "cardui_content(Clone)/btn_contentok"); // the login bulletin
 			Assert.True(game.Until(() => game.Find(GameHarness.Dialog + "cardui_content(Clone)") == null, 30));
 			game.Click(GameHarness.Main + "ui_menu_btns/ui_main_btn_fuben");
 			Assert.True(game.Until(() => game.Find(Fb + "hard/tab") != null, 90), "dungeon page");
 			if (tab == "hard") game.Click(Fb + "hard/tab");
-			string chapter = Fb + tab + "/content/listview/grid/ui_" + (tab == "hard" ? "jy" : "pt") + "fb_item(Clone)/item_fb_0/btn";
+			string chapter = Fb + tab + "/content/listview/grid/ui_" + (tab == "hard" ? "jy" : "pt") + "fb_item(Clone)/item_fb_" + n + "/btn";
 			Assert.True(game.Until(() => game.Find(chapter) != null, 90), chapter);
 			game.Click(chapter);
 		}
 
-		/// <summary>Opens the normal chapter 1, picks its open stage and the first helper: the battle begins.</summary>
-		internal static void EnterStage(GameHarness game)
+		/// <summary>Opens a normal chapter (1 unless given), picks a stage (its second unless given) and the first helper: the battle begins.</summary>
+		internal static void EnterStage(GameHarness game, int chapter = 0, int stage = 1)
 		{
-			OpenChapter(game, "normal");
-			Assert.True(game.Until(() => game.Find(Sub + "listview/grid/ui_item_subfb(Clone)1") != null, 90), "stages");
-			game.Click(Sub + "listview/grid/ui_item_subfb(Clone)1");
+			OpenChapter(game, "normal", chapter);
+			Assert.True(game.Until(() => game.Find(Sub + "listview/grid/ui_item_subfb(Clone)" + stage) != null, 90), "stages");
+			game.Click(Sub + "listview/grid/ui_item_subfb(Clone)" + stage);
 			Assert.True(game.Until(() => game.Find(Friends + "listview/grid/0") != null, 90), "helpers");
 			game.Click(Friends + "listview/grid/0");
 		}
