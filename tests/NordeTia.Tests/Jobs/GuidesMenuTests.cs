@@ -95,6 +95,27 @@ namespace NordeTia.Tests
 			}
 		}
 
+		// The atlas' last pages, past hero 202, show their own heroes, and a row's details open its hero (a 2-star: top level 25).
+		[Fact]
+		public void TheAtlasLastPagesShowTheirOwnHeroes()
+		{
+			using (var game = new GameHarness())
+			{
+				OpenEntry(game, 4, "cardui_atlas(Clone)");
+				string atlas = Second + "cardui_atlas(Clone)/pageview/", hero = "Anchor/Panel_Thrid/cardui_hero(Clone)";
+				for (int i = 1; i < 35; i++) game.Click(atlas + "btn_down");
+				Assert.Equal("35/37", game.Text(atlas + "txt_page"));
+				Transform row = game.Find(atlas + "pagelist/35").transform.GetChild(1); // hero 205
+				Assert.Equal("骷髅", row.Find("name").GetComponent<UILabel>().text);
+				EngineLoop.RunFrames(30);
+				UICamera.Notify(row.Find("btnDetial").gameObject, "OnClick", null);
+				Assert.True(game.Until(() => game.Find(hero) != null, 60), "hero");
+				Assert.Equal("骷髅", game.Text(hero + "/hero_name"));
+				Assert.Equal("1/25", game.Text(hero + "/hero_level/value"));
+				Assert.Equal(0, EngineLoop.ErrorCount);
+			}
+		}
+
 		[Fact]
 		public void SettingsSwitchMusicAndEffectsAndKeepThemInTheRecord()
 		{
