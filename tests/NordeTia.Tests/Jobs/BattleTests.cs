@@ -88,6 +88,7 @@ namespace NordeTia.Tests
 				game.Click(End + "btn_ok");
 				Assert.True(game.Until(() => game.Find(AddFriend + "btn_no") != null, 60), "add friend");
 				Assert.Equal("路人甲", game.Text(AddFriend + "txt_fdname"));
+				Assert.Equal("获得友情点", game.Text(AddFriend + "txt_getfd_tip"));
 				game.Click(AddFriend + "btn_no");
 				Assert.True(game.Until(() => game.Find(DungeonTests.Sub + "listview/grid") != null, 60), "stages");
 				game.Click(GameHarness.Main + "ui_menu_btns/ui_main_btn_fuben");

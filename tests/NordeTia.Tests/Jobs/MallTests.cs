@@ -140,7 +140,7 @@ namespace NordeTia.Tests
 				game.Click(Mall + "page_prop/content/listview/grid/6/btn_comfirm");
 				Assert.True(game.Until(() => game.Find(UseDiamond + "tip") != null, 150), "use diamonds");
 				game.Click(UseDiamond + "btn_comfirm");
-				Assert.True(game.Until(() => game.Find(Prompt) != null && game.Text(Prompt).EndsWith("" + (slots + 5)), 200), "slots");
+				Assert.True(game.Until(() => game.Find(Prompt) != null && game.Text(Prompt) == "好友上限提升至" + (slots + 5), 200), "slots");
 				Assert.Equal(slots + 5, user["maxfriend"].AsInt);
 				Assert.Equal(diamond - 50, user["diamond"].AsInt);
 				Assert.Equal(2, game.Account["mall"]["props"]["6"]["times_today"].AsInt);

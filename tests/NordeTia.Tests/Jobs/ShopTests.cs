@@ -66,7 +66,7 @@ namespace NordeTia.Tests
 				Assert.True(game.Until(() => game.Find(buy + "txt") != null, 150), "buy dialog");
 				Assert.Equal("花费50钻石扩充5个英雄位", game.Text(buy + "txt"));
 				game.Click(buy + "btn_ok");
-				Assert.True(game.Until(() => game.Account["user"]["maxhero"].AsInt == 12 && game.Find(Prompt) != null && game.Text(Prompt) == "12", 200));
+				Assert.True(game.Until(() => game.Account["user"]["maxhero"].AsInt == 12 && game.Find(Prompt) != null && game.Text(Prompt) == "英雄上限提升至12", 200));
 				Assert.Equal(550, game.Account["user"]["diamond"].AsInt);
 			}
 		}

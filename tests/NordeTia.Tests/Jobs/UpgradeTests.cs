@@ -121,6 +121,7 @@ namespace NordeTia.Tests
 				ChooseHeroAndFood(game, 2001);
 				game.Click(Up + "btn_upgrade");
 				Assert.True(game.Until(() => game.Find(GameHarness.Dialog + "cardui_Promptdlg(Clone)") != null, 60));
+				Assert.Equal("金币不足", game.Text(GameHarness.Dialog + "cardui_Promptdlg(Clone)/txt"));
 				Assert.Equal("[5,100]", "[" + game.Account["herolist_json"]["1001"][1].AsInt + "," + game.Account["user"]["money"].AsInt + "]");
 				Assert.True(game.Account["herolist_json"]["2001"] != null);
 			}
