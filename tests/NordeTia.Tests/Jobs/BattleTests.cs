@@ -89,6 +89,7 @@ namespace NordeTia.Tests
 				game.Click(End + "btn_ok");
 				Assert.True(game.Until(() => game.Find(AddFriend + "btn_no") != null, 60), "add friend");
 				Assert.Equal("路人甲", game.Text(AddFriend + "txt_fdname"));
+				Assert.Equal("获得友情点", game.Text(AddFriend + "txt_getfd_tip"));
 				game.Click(AddFriend + "btn_no");
 				Assert.True(game.Until(() => game.Find(DungeonTests.Sub + "listview/grid") != null, 60), "stages");
 				// 1-2 was the chapter's last stage: its pass dialog shows 50 diamonds, which the reward page's chapter row pays.
@@ -139,12 +140,13 @@ namespace NordeTia.Tests
 		{
 			using (var game = new GameHarness(false))
 			{
-				// Stage 2-1, whose first wave fells the first hero, stands in for 1-2.
-				JSONNode tasks = game.Server.World.Root["task"]["table"]["tasks"], user = game.Account["user"];
-				tasks[0]["subtask"][1] = tasks[1]["subtask"][0];
+				// Stage 2-1, in the snow scene, whose first wave fells the first hero; chapter 2 is open.
+				JSONNode user = game.Account["user"];
+				user["taskscript"][0] = JSON.Parse("[1,0]");
 				game.LogIn();
-				DungeonTests.EnterStage(game);
+				DungeonTests.EnterStage(game, 1, 0);
 				Assert.True(game.Until(() => GameObject.Find("arrow(Clone)") != null, 600), "arrow");
+				Assert.NotNull(GameObject.Find("ui_battle(Clone)").transform.Find("bg/scene"));
 				EngineLoop.RunFrames(10);
 				// The first two heroes change places, dragged from one base to the other; the wave is fought so.
 				Drag(Base(1), Base(2));
