@@ -102,6 +102,37 @@ namespace NordeTia.Tests
 		}
 
 		[Fact]
+		public void HeroListLeadsANewAccountThroughItsSectionToTheEnd()
+		{
+			using (var game = new GameHarness(false))
+			{
+				lock (game.Server.World)
+				{
+					JSONNode user = game.Server.World.Account("newbie")["user"];
+					user["nickname"] = "回来的人";
+					user["gameguide"]["1"]["step"].AsInt = 999999;
+				}
+				JSONNode acc = LogInNewbie(game);
+				game.WaitHome();
+				game.Click(GameHarness.Home + "ui_main_btn_hero");
+				// Section 2 starts on the hero list: two talks, then the finger on the sell button, whose page ends it.
+				WaitTalk(game, "这里是你的英雄列表。");
+				game.Click(Guide + "/ui_btn_guide");
+				WaitTalk(game, "英雄太多时，可以出售多余的英雄。");
+				game.Click(Guide + "/ui_btn_guide");
+				WaitTalk(game, "点击出售。");
+				Assert.NotNull(game.Find(Guide + "/cardui_icon_finger(Clone)"));
+				game.Click("Anchor/Panel_Second/cardui_myhero(Clone)/cardui_text_sell");
+				WaitTalk(game, "选择英雄出售，可获得金币。");
+				Assert.NotNull(game.Find("Anchor/Panel_Second/ui_sellmyhero(Clone)"));
+				Assert.Equal(8, acc["user"]["gameguide"]["2"]["step"].AsInt);
+				game.Click(Guide + "/ui_btn_guide");
+				Assert.True(game.Until(() => acc["user"]["gameguide"]["2"]["step"].AsInt == 999999 && game.Find(Guide) == null, 90));
+				Assert.Equal(0, EngineLoop.ErrorCount);
+			}
+		}
+
+		[Fact]
 		public void TutorialLeftUnfinishedResumesAtItsStepOnTheHomePage()
 		{
 			using (var game = new GameHarness(false))
