@@ -15,8 +15,10 @@ namespace NordeTiaPlayer
 		/// player would, and each line typed on the console taps the object of that name (or path) under UI_Root; a name may
 		/// end in #N, the N-th active object of that name (from 0). Other lines: an empty line prints every active view again;
 		/// NAME=text types text into the UIInput at that name; "touch NAME" presses the mouse for a frame over the active scene
-		/// object of that name; "drag NAME NAME" presses over the first, moves to the second and releases; "sdk MESSAGE" sends
-		/// MESSAGE to the device SDK's receiver (ZentenexLib.ZentenexReceiver), as the SDK does.
+		/// object of that name; "drag NAME NAME" presses over the first, moves to the second and releases; "swipe left|right|up|down"
+		/// moves the pressed mouse across the middle of the screen and releases; "hold NAME" sends NGUI's OnPress(true) to the object
+		/// under UI_Root, and the next line first releases it (OnPress(false)); "sdk MESSAGE" sends MESSAGE to the device SDK's
+		/// receiver (ZentenexLib.ZentenexReceiver), as the SDK does.
 		/// </summary>
 		public static int Main(string[] args)
 		{
@@ -38,6 +40,7 @@ namespace NordeTiaPlayer
 		}
 
 		static readonly HashSet<GameObject> shown = new HashSet<GameObject>();
+		static GameObject held;
 
 		// "[panel] view: label | label ..." for each view that became visible under UI_Root/Anchor.
 		static void PrintNewViews()
@@ -60,10 +63,19 @@ namespace NordeTiaPlayer
 		{
 			string[] words = line.Split(' ');
 			int eq = line.IndexOf('=');
+			if (held != null) UICamera.Notify(held, "OnPress", false);
+			held = null;
 			if (line.Length == 0) shown.Clear();
 			else if (line.StartsWith("sdk ")) GameObject.Find("ZentenexLib").SendMessage("ZentenexReceiver", line.Substring(4));
 			else if (words[0] == "touch" && words.Length == 2) Drag(words[1], words[1], 0);
 			else if (words[0] == "drag" && words.Length == 3) Drag(words[1], words[2], 10);
+			else if (words[0] == "swipe" && words.Length == 2) Swipe(words[1]);
+			else if (words[0] == "hold" && words.Length == 2)
+			{
+				held = Find(words[1]);
+				if (held == null) Console.WriteLine("nothing active named " + words[1]);
+				else UICamera.Notify(held, "OnPress", true);
+			}
 			else if (eq > 0)
 			{
 				GameObject go = Find(line.Substring(0, eq));
@@ -78,16 +90,30 @@ namespace NordeTiaPlayer
 		static void Drag(string from, string to, int frames)
 		{
 			Vector3? a = ScreenPoint(from), b = ScreenPoint(to);
-			if (a == null || b == null) return;
-			Input.mousePosition = a.Value;
+			if (a != null && b != null) Drag(a.Value, b.Value, frames);
+		}
+
+		static void Drag(Vector3 a, Vector3 b, int frames)
+		{
+			Input.mousePosition = a;
 			Input.SetMouseButton(0, true);
 			EngineLoop.RunFrame();
 			for (int i = 1; i <= frames; i++)
 			{
-				Input.mousePosition = Vector3.Lerp(a.Value, b.Value, (float)i / frames);
+				Input.mousePosition = Vector3.Lerp(a, b, (float)i / frames);
 				EngineLoop.RunFrame();
 			}
 			Input.SetMouseButton(0, false);
+		}
+
+		// The mouse pressed a quarter of the screen before its middle, moved over 5 frames to a quarter past it, and released.
+		static void Swipe(string direction)
+		{
+			int i = Array.IndexOf(new[] { "left", "right", "down", "up" }, direction);
+			if (i < 0) { Console.WriteLine("swipe left, right, up or down"); return; }
+			Vector3 middle = new Vector3(Screen.width / 2, Screen.height / 2, 0f);
+			Vector3 d = i < 2 ? new Vector3((i * 2 - 1) * Screen.width / 4, 0f, 0f) : new Vector3(0f, ((i - 2) * 2 - 1) * Screen.height / 4, 0f);
+			Drag(middle - d, middle + d, 5);
 		}
 
 		// Where the active scene object of that name (#N: the N-th) shows, through the first enabled camera that draws its layer.
@@ -161,6 +187,7 @@ namespace NordeTiaPlayer
 		static void BuildMt()
 		{
 			new GameObject("GameView").AddComponent<GameViewMt>();
+			new GameObject("FingerGestures").AddComponent<FingerGestures>();
 			var root = new GameObject("UI_Root");
 			root.AddComponent<UIRoot>();
 			var anchor = Child(root, "Anchor");

@@ -328,10 +328,7 @@ public partial class GameViewMt : MonoBehaviour
                             {
                                 GameObject gobjItem = chr.GetItem(i);
                                 UILabel txtTime = GTools.GetComponentInChildByPath<UILabel>(gobjItem, "time/txt_time", true);
-                                // Rows are listed in reverse of task_json["activity"]. With 3
-                                // rows, row 0 reads activity 2 and row 2 reads activity 0.
-                                int di = chr.GetCount() - i - 1;
-                                JSONNode actjson = task_json["activity"][di]["acttime"];
+                                JSONNode actjson = task_json["activity"][i]["acttime"];
                                 GameObject gobjBg = GTools.GetGameObjectInChildByPathSimple(gobjItem, "bg");
                                 BoxCollider collider = gobjItem.GetComponent<BoxCollider>();
                                 // The first three rows are level-gated at 15, 5 and 10. A gated

@@ -118,7 +118,7 @@ public class UIToggle : MonoBehaviour
 
 public class UISlider : MonoBehaviour
 {
-	float mValue = 1f;
+	[SerializeField] float mValue = 1f;
 
 	/// <summary>From 0 (empty) to 1 (full).</summary>
 	public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
@@ -130,7 +130,7 @@ public class UISlider : MonoBehaviour
 public class UIInput : MonoBehaviour
 {
 	public UILabel label;
-	string mValue = "";
+	[SerializeField] string mValue = "";
 
 	/// <summary>The typed text, shown by label.</summary>
 	public string value

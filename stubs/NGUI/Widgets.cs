@@ -3,7 +3,9 @@ using UnityEngine;
 
 public class UIRect : MonoBehaviour
 {
-	public virtual float alpha { get; set; } = 1f;
+	[SerializeField] float mAlpha = 1f;
+
+	public virtual float alpha { get { return mAlpha; } set { mAlpha = value; } }
 }
 
 public class UIWidget : UIRect

@@ -10,6 +10,17 @@ namespace NordeTia.Tests
 	{
 		const string Content = GameHarness.Dialog + "cardui_content(Clone)/";
 
+		/// <summary>The mouse pressed, moved dx across the middle of the screen in a frame, and released: a swipe.</summary>
+		internal static void Swipe(float dx)
+		{
+			Input.mousePosition = new Vector3(Screen.width / 2 - dx / 2, Screen.height / 2, 0f);
+			Input.SetMouseButton(0, true);
+			EngineLoop.RunFrame();
+			Input.mousePosition = new Vector3(Screen.width / 2 + dx / 2, Screen.height / 2, 0f);
+			EngineLoop.RunFrame();
+			Input.SetMouseButton(0, false);
+		}
+
 		[Fact]
 		public void HomePageShowsTheUserTurnsTheHeroesAndLeadsToEachPage()
 		{
@@ -27,10 +38,10 @@ namespace NordeTia.Tests
 				game.Click(Content + "btn_contentok");
 				Assert.True(game.Until(() => game.Find(Content) == null, 30));
 
-				// A swipe to the left turns the carousel a fifth back, to the last slot (empty); the left arrow turns it forward again.
+				// A swipe of the mouse to the left turns the carousel a fifth back, to the last slot (empty); the left arrow turns it forward again.
 				string first = game.Text(GameHarness.Home + "info/txt_name");
 				Transform heroes = game.Find(GameHarness.Home + "my_heros").transform;
-				FingerGestures.FireSwipe(0, Vector2.zero, FingerGestures.SwipeDirection.Left, 1f);
+				Swipe(-400f);
 				Assert.True(game.Until(() => Mathf.Abs(heroes.eulerAngles.y - 72f) < 0.1f, 60));
 				Assert.True(game.Until(() => game.Text(GameHarness.Home + "info/txt_name") == "", 60));
 				Assert.Equal(-1, user["teamlist"][4].AsInt);

@@ -360,29 +360,44 @@ namespace UnityEngine
 		}
 
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
-		// Instance fields declared by the type itself, without [NonSerialized] and delegates (which Unity does not copy).
+		// Instance fields declared by the type itself that Unity copies: an engine type's all (its native state, not delegates); a
+		// script's or a serializable class's public or [SerializeField] ones, neither readonly nor [NonSerialized], of a type that
+		// Unity serializes. The others keep the values that the constructor gave the copy.
 		static FieldInfo[] Fields(Type t)
 		{
 			FieldInfo[] fs;
+			bool engine = t.Assembly == typeof(EngineLoop).Assembly;
 			if (!fieldCache.TryGetValue(t, out fs))
 				fieldCache[t] = fs = Array.FindAll(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly),
-					f => !f.IsDefined(typeof(NonSerializedAttribute), false) && !typeof(Delegate).IsAssignableFrom(f.FieldType));
+					f => !f.IsDefined(typeof(NonSerializedAttribute), false) && (engine ? !typeof(Delegate).IsAssignableFrom(f.FieldType)
+						: (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && Serialized(f.FieldType, false)));
 			return fs;
+		}
+		// The types Unity serializes: primitives, enums, strings, the engine's structs, engine objects, [Serializable] classes and
+		// structs (not generic, not of the System library), and one-dimensional arrays and List<T> of those.
+		static bool Serialized(Type t, bool element)
+		{
+			if (t.IsArray) return !element && t.GetArrayRank() == 1 && Serialized(t.GetElementType(), true);
+			if (t.IsGenericType) return !element && t.GetGenericTypeDefinition() == typeof(List<>) && Serialized(t.GetGenericArguments()[0], true);
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || (t.IsValueType && t.Assembly == typeof(EngineLoop).Assembly)
+				|| (t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !(t.Namespace ?? "").StartsWith("System"));
 		}
 		// Copies the fields of the script or engine component, not the engine's own bookkeeping of Component/Behaviour/MonoBehaviour.
 		static void CopyFields(object from, object to, Type type, Dictionary<object, object> map)
 		{
-			for (var t = type; t != null && t != typeof(object) && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+			for (var t = type; t != null && t != typeof(object) && t != typeof(ValueType) && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (var f in Fields(t)) f.SetValue(to, CopyValue(f.GetValue(from), map));
 		}
-		// Objects of the copied hierarchy become their copies; arrays, lists, dictionaries and [Serializable] or engine classes are copied; the rest is shared.
+		// Objects of the copied hierarchy become their copies; arrays, lists, [Serializable] classes and structs and engine classes are
+		// copied (a class through its constructor, when it has one without parameters); the rest is shared.
 		static object CopyValue(object v, Dictionary<object, object> map)
 		{
 			if (v == null) return null;
 			object done;
 			if (v is Object) return map.TryGetValue(v, out done) ? done : v;
 			var t = v.GetType();
-			if (t.IsValueType || v is string) return v;
+			bool engine = t.Assembly == typeof(EngineLoop).Assembly;
+			if (t.IsPrimitive || t.IsEnum || v is string || (t.IsValueType && engine)) return v;
 			if (map.TryGetValue(v, out done)) return done;
 			if (v is Array a && a.Rank == 1)
 			{
@@ -398,18 +413,12 @@ namespace UnityEngine
 				foreach (var e in (IList)v) n.Add(CopyValue(e, map));
 				return n;
 			}
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>))
-			{
-				var n = (IDictionary)Activator.CreateInstance(t);
-				map[v] = n;
-				foreach (DictionaryEntry e in (IDictionary)v) n[CopyValue(e.Key, map)] = CopyValue(e.Value, map);
-				return n;
-			}
 			bool system = t.Namespace != null && t.Namespace.StartsWith("System");
-			if (!(v is Delegate) && ((t.IsDefined(typeof(SerializableAttribute), false) && !system) || t.Assembly == typeof(EngineLoop).Assembly))
+			if (!(v is Delegate) && ((t.IsDefined(typeof(SerializableAttribute), false) && !system) || engine))
 			{
-				var n = RuntimeHelpers.GetUninitializedObject(t);
-				map[v] = n;
+				var n = t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+					? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+				if (!t.IsValueType) map[v] = n;
 				CopyFields(v, n, t, map);
 				return n;
 			}

@@ -112,5 +112,39 @@ namespace NordeTia.Tests
 				Assert.Equal(0, EngineLoop.ErrorCount);
 			}
 		}
+
+		[Fact]
+		public void ActivityRowsKeepCountingTheirOwnHoursOnThePageOpenedAgain()
+		{
+			using (var game = new GameHarness())
+			{
+				game.Click(GameHarness.Dialog + "cardui_content(Clone)/btn_contentok"); // the login bulletin
+				Assert.True(game.Until(() => game.Find(GameHarness.Dialog + "cardui_content(Clone)") == null, 30));
+				Transform grid = null;
+				void OpenActivities()
+				{
+					EngineLoop.RunFrames(20);
+					game.Click(GameHarness.Main + "ui_menu_btns/ui_main_btn_fuben");
+					Assert.True(game.Until(() => game.Find(Fb + "activity/tab") != null, 90), "dungeon page");
+					EngineLoop.RunFrames(30);
+					game.Click(Fb + "activity/tab");
+					Assert.True(game.Until(() => (grid = game.Find(Fb + "activity/content/listview/grid").transform).childCount == 3
+						&& !string.IsNullOrEmpty(grid.GetChild(0).Find("time/txt_time").GetComponent<UILabel>().text), 90), "activities");
+				}
+				// The page's activity rows, the home page, then the page opened again: a new copy with its own rows.
+				OpenActivities();
+				EngineLoop.RunFrames(20);
+				game.Click(GameHarness.Main + "ui_menu_btns/ui_main_btn_home");
+				Assert.True(game.Until(() => game.Find(Fb) == null, 60));
+				OpenActivities();
+				// The first row, the all-day 英雄副本, reads open and its time left goes down.
+				UILabel time = grid.GetChild(0).Find("time/txt_time").GetComponent<UILabel>();
+				Assert.Equal("英雄副本", grid.GetChild(0).Find("txt_name").GetComponent<UILabel>().text);
+				string before = time.text;
+				Assert.StartsWith("剩余", before);
+				Assert.True(game.Until(() => time.text != before, 90), "the clock counts");
+				Assert.Equal(0, EngineLoop.ErrorCount);
+			}
+		}
 	}
 }

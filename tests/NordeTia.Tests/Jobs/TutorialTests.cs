@@ -53,9 +53,9 @@ namespace NordeTia.Tests
 				Assert.True(game.Until(() => game.Find(Select) != null && game.Find(Guide) == null, 60), "hero choice");
 				Assert.True(game.Until(() => game.Text(Select + "/Bottom/hero_name") == "[99ffff]皇家卫士[-]", 60));
 
-				// A swipe turns to the next of the three heroes.
+				// A swipe of the mouse to the right turns to the next of the three heroes.
 				EngineLoop.RunFrames(5);
-				FingerGestures.FireSwipe(0, Vector2.zero, FingerGestures.SwipeDirection.Right, 1f);
+				HomeTests.Swipe(400f);
 				Assert.True(game.Until(() => game.Text(Select + "/Bottom/hero_name") == "[99ffff]嗜血萨满[-]", 90));
 
 				// Names: other than letters, digits and Chinese, or too short, is refused at once; one another player has is
