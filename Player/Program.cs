@@ -177,7 +177,8 @@ namespace NordeTiaPlayer
 			EngineLoop.LoadLevel(0);
 		}
 
-		/// <summary>Scene 0 ("header") starts the SDK object and loads "mt"; scene 1 ("mt") holds the game view and the UI root.</summary>
+		/// <summary>Scene 0 ("header") starts the SDK object and loads "mt"; scene 1 ("mt") holds the game view, the FingerGestures
+		/// object and the UI root.</summary>
 		public static void Register()
 		{
 			EngineLoop.RegisterScene("header", 0, () => new GameObject("Header").AddComponent<HeaderScript>());
