@@ -23,7 +23,7 @@ namespace NordeTia.Tests
 		}
 
 		/// <summary>The mouse pressed over one point of the battle's ground and released over another.</summary>
-		static void Drag(Vector3 from, Vector3 to)
+		internal static void Drag(Vector3 from, Vector3 to)
 		{
 			Camera camera = GameObject.Find("ui_battle(Clone)").transform.Find("bg/animation/Cube/Camera3D").GetComponent<Camera>();
 			Input.mousePosition = camera.WorldToScreenPoint(from);
@@ -36,7 +36,7 @@ namespace NordeTia.Tests
 			Input.Clear();
 		}
 
-		static Vector3 Base(int slot) { return GameObject.Find("GAnimationObj").transform.Find("battle_cardk/card_btk" + slot).position; }
+		internal static Vector3 Base(int slot) { return GameObject.Find("GAnimationObj").transform.Find("battle_cardk/card_btk" + slot).position; }
 
 		[Fact]
 		public void AStageIsFoughtWaveByWaveAndItsRewardIsTaken()

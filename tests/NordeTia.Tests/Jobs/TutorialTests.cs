@@ -20,14 +20,14 @@ namespace NordeTia.Tests
 		}
 
 		// Frames until the guide shows this text typed out in full.
-		static void WaitTalk(GameHarness game, string text)
+		static void WaitTalk(GameHarness game, string text, int frames = 400)
 		{
 			Assert.True(game.Until(() =>
 			{
 				GameObject label = game.Find(Guide + "/Child/ui_content/Label");
 				GuideLabelWrite typing = label == null ? null : label.GetComponent<GuideLabelWrite>();
 				return typing != null && label.activeInHierarchy && typing.isEnd && label.GetComponent<UILabel>().text == text;
-			}, 400), text);
+			}, frames), text);
 		}
 
 		static void Name(GameHarness game, string nickname)
@@ -92,12 +92,60 @@ namespace NordeTia.Tests
 				EngineLoop.RunFrames(30);
 				game.Click(GameHarness.Main + "ui_menu_btns/ui_main_btn_guides");
 
-				// The last step ends section 1 for good; this account has no gift code entry.
-				Assert.True(game.Until(() => game.Find("Anchor/Panel_Second/cardui_guides(Clone)/listview/grid") != null && game.Find(Guide) == null, 90));
-				Assert.True(game.Until(() => acc["user"]["gameguide"]["1"]["step"].AsInt == 999999, 90));
+				// The guides page opens (this account has no gift code entry) and the next step, saved, points at the dungeons.
+				WaitTalk(game, "去冒险吧！点击副本。");
+				Assert.NotNull(game.Find("Anchor/Panel_Second/cardui_guides(Clone)/listview/grid"));
+				Assert.True(game.Until(() => acc["user"]["gameguide"]["1"]["step"].AsInt == 13, 90));
 				Assert.Null(game.Find(GameHarness.Main + "cardui_guide_black(Clone)"));
 				Assert.Equal(5, game.Find("Anchor/Panel_Second/cardui_guides(Clone)/listview/grid").transform.childCount);
 				Assert.Equal(0, EngineLoop.ErrorCount);
+			}
+		}
+
+		[Fact]
+		public void NewAccountIsLedThroughTheFirstBattleToItsEnd()
+		{
+			using (var game = new GameHarness(false))
+			{
+				lock (game.Server.World)
+				{
+					JSONNode a = game.Server.World.Account("newbie"), user = a["user"];
+					user["nickname"] = "回来的人";
+					a["herolist_json"]["1"] = JSON.Parse("[6,1,0,0,1,0,0]");
+					user["teamlist"][0].AsInt = 1;
+					user["gameguide"]["1"]["step"].AsInt = 13;
+				}
+				JSONNode acc = LogInNewbie(game);
+				// The dungeons, chapter 1, its stage 1-1 (shown only in the guide) and a helper, each step on its button.
+				WaitTalk(game, "去冒险吧！点击副本。");
+				game.Click(GameHarness.Main + "ui_menu_btns/ui_main_btn_fuben");
+				WaitTalk(game, "点击第一章。");
+				game.Click(DungeonTests.Fb + "normal/content/listview/grid/ui_ptfb_item(Clone)/item_fb_0/btn");
+				WaitTalk(game, "点击关卡1-1。");
+				game.Click(DungeonTests.Sub + "listview/grid/ui_item_subfb(Clone)0");
+				WaitTalk(game, "选择一位助战英雄。");
+				game.Click(DungeonTests.Friends + "listview/grid/0");
+				// The battle: the helper dragged back, the first wave fells the leader, who is relived and dragged to the rear.
+				WaitTalk(game, "拖动英雄，交换站位。");
+				BattleTests.Drag(BattleTests.Base(2), BattleTests.Base(5));
+				WaitTalk(game, "点击箭头，开始战斗！");
+				BattleTests.TapArrow(game);
+				WaitTalk(game, "英雄倒下了，点击他，将他复活。", 1500);
+				BattleTests.Drag(BattleTests.Base(1), BattleTests.Base(1));
+				Assert.True(game.Until(() => game.Find(GameHarness.Dialog + "cardui_buyrelivedlg(Clone)/btn_reliveok") != null, 30), "relive");
+				game.Click(GameHarness.Dialog + "cardui_buyrelivedlg(Clone)/btn_reliveok");
+				WaitTalk(game, "把他拖到后排，避开敌人。");
+				BattleTests.Drag(BattleTests.Base(1), BattleTests.Base(6));
+				WaitTalk(game, "点击箭头，继续战斗！");
+				BattleTests.TapArrow(game);
+				Assert.True(game.Until(() => GameObject.Find("arrow(Clone)") == null, 300), "wave 2");
+				BattleTests.TapArrow(game);
+				WaitTalk(game, "最后一波，全力进攻！", 1500);
+				game.Click(Guide + "/ui_btn_guide");
+				// The last wave won, the section is over on the server and the battle's result shows.
+				Assert.True(game.Until(() => acc["user"]["gameguide"]["1"]["step"].AsInt == 999999, 90));
+				Assert.True(game.Until(() => game.Find("Anchor/Panel_Second/cardui_battleend(Clone)/btn_ok") != null, 900), "battle end");
+				Assert.Null(game.Find(Guide));
 			}
 		}
 
