@@ -10,8 +10,9 @@ namespace NordeTia.Tests
 	[Collection(ToolsTests.Serial)]
 	public class BattleTests
 	{
+		internal const string AddFriend = "Anchor/Panel_Second/cardui_battle_addfriend_noyet(Clone)/";
 		const string Title = "Anchor/Panel_Second/title/", End = "Anchor/Panel_Second/cardui_battleend(Clone)/",
-			Irons = Title + "cardui_irons/cardui_iron_x", AddFriend = "Anchor/Panel_Second/cardui_battle_addfriend_noyet(Clone)/";
+			Irons = Title + "cardui_irons/cardui_iron_x";
 
 		/// <summary>A tap on the arrow that starts a wave: the mouse released over it, as the battle camera sees it.</summary>
 		internal static void TapArrow(GameHarness game)

@@ -142,10 +142,14 @@ namespace NordeTia.Tests
 				BattleTests.TapArrow(game);
 				WaitTalk(game, "最后一波，全力进攻！", 1500);
 				game.Click(Guide + "/ui_btn_guide");
-				// The last wave won, the section is over on the server and the battle's result shows.
-				Assert.True(game.Until(() => acc["user"]["gameguide"]["1"]["step"].AsInt == 999999, 90));
+				// The last wave won: the result, then the helper asked to be a friend leads home.
+				WaitTalk(game, "胜利后，加助战的英雄为好友吧！");
 				Assert.True(game.Until(() => game.Find("Anchor/Panel_Second/cardui_battleend(Clone)/btn_ok") != null, 900), "battle end");
-				Assert.Null(game.Find(Guide));
+				game.Click("Anchor/Panel_Second/cardui_battleend(Clone)/btn_ok");
+				Assert.True(game.Until(() => game.Find(BattleTests.AddFriend + "btn_ok") != null, 300), "add friend");
+				game.Click(BattleTests.AddFriend + "btn_ok");
+				Assert.True(game.Until(() => acc["user"]["gameguide"]["1"]["step"].AsInt == 999999, 90));
+				Assert.True(game.Until(() => game.Find(GameHarness.Home + "info") != null && game.Find(Guide) == null, 300), "home");
 			}
 		}
 
