@@ -374,12 +374,13 @@ namespace GameServer
 			JSONNode user = acc["user"];
 			int i = data["Ridx"].AsInt;
 			JSONNode slot = user["reward"][i];
-			if (slot == null || slot[2].AsInt == 2 || !RewardReached(user, i)) return SocialResult("state", -1);
+			JSONNode r = SocialResult("state", -1);
+			foreach (string k in new[] { "diamond", "money", "tl" }) r[k] = user[k]; // the tutorial's reward step shows them whatever the state
+			if (slot == null || slot[2].AsInt == 2 || !RewardReached(user, i)) return r;
 			JSONNode row = i < 7 ? Root["awrad"][i][slot[1].AsInt] : Root["awrad"][i];
 			string kind = row[2];
 			int amount = row[3].AsInt, state;
 			if (kind == "TL" && user["tl"].AsInt >= EnergyMax) return SocialResult("state", 30);
-			JSONNode r = new JSONClass();
 			if (kind == "ZS") { user["diamond"].AsInt += amount; state = 1; }
 			else if (kind == "MONDY") { user["money"].AsInt += amount; state = 2; }
 			else if (kind == "CARD")

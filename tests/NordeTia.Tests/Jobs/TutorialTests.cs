@@ -103,7 +103,7 @@ namespace NordeTia.Tests
 		}
 
 		[Fact]
-		public void NewAccountIsLedThroughTheFirstBattleToItsEnd()
+		public void NewAccountIsLedThroughTheFirstBattleAndTheGuideRewardToTheEnd()
 		{
 			using (var game = new GameHarness(false))
 			{
@@ -148,8 +148,17 @@ namespace NordeTia.Tests
 				game.Click("Anchor/Panel_Second/cardui_battleend(Clone)/btn_ok");
 				Assert.True(game.Until(() => game.Find(BattleTests.AddFriend + "btn_ok") != null, 300), "add friend");
 				game.Click(BattleTests.AddFriend + "btn_ok");
+				WaitTalk(game, "点击奖励，领取新手奖励。");
+				Assert.Equal(84, acc["user"]["gameguide"]["1"]["step"].AsInt);
+				game.Click(GameHarness.Main + "ui_menu_btns/ui_main_btn_reward");
+				WaitTalk(game, "点击领取。");
+				// The guide shows the first reward row alone; its claim goes to the server for the first slot.
+				Assert.Equal(1, game.Find("Anchor/Panel_Second/cardui_reward(Clone)/listview/uigrid").transform.childCount);
+				game.Click("Anchor/Panel_Second/cardui_reward(Clone)/listview/uigrid/reward_item(Clone)");
 				Assert.True(game.Until(() => acc["user"]["gameguide"]["1"]["step"].AsInt == 999999, 90));
 				Assert.True(game.Until(() => game.Find(GameHarness.Home + "info") != null && game.Find(Guide) == null, 300), "home");
+				Assert.True(game.Requested(17));
+				Assert.True(game.Until(() => game.Text(GameHarness.Main + "main_head/diamond/txt_num") == (string)acc["user"]["diamond"], 90), "diamonds");
 			}
 		}
 
