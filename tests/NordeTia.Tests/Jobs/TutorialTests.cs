@@ -148,8 +148,11 @@ namespace NordeTia.Tests
 				game.Click("Anchor/Panel_Second/cardui_battleend(Clone)/btn_ok");
 				Assert.True(game.Until(() => game.Find(BattleTests.AddFriend + "btn_ok") != null, 300), "add friend");
 				game.Click(BattleTests.AddFriend + "btn_ok");
+				// Home: a swipe over the team's heroes, then the reward page.
+				WaitTalk(game, "左右滑动，查看队伍中的英雄。");
+				FingerGestures.FireSwipe(0, Vector2.zero, FingerGestures.SwipeDirection.Left, 1f);
 				WaitTalk(game, "点击奖励，领取新手奖励。");
-				Assert.Equal(84, acc["user"]["gameguide"]["1"]["step"].AsInt);
+				Assert.True(game.Until(() => acc["user"]["gameguide"]["1"]["step"].AsInt == 84, 90));
 				game.Click(GameHarness.Main + "ui_menu_btns/ui_main_btn_reward");
 				WaitTalk(game, "点击领取。");
 				// The guide shows the first reward row alone; its claim goes to the server for the first slot.
