@@ -64,6 +64,8 @@ namespace NordeTiaPlayer
 			else if (line.StartsWith("sdk ")) GameObject.Find("ZentenexLib").SendMessage("ZentenexReceiver", line.Substring(4));
 			else if (words[0] == "touch" && words.Length == 2) Drag(words[1], words[1], 0);
 			else if (words[0] == "drag" && words.Length == 3) Drag(words[1], words[2], 10);
+			else if (words[0] == "swipe" && words.Length == 2)
+				FingerGestures.FireSwipe(0, Vector2.zero, words[1] == "left" ? FingerGestures.SwipeDirection.Left : FingerGestures.SwipeDirection.Right, 1f);
 			else if (eq > 0)
 			{
 				GameObject go = Find(line.Substring(0, eq));
