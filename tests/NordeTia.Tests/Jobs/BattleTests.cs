@@ -10,8 +10,9 @@ namespace NordeTia.Tests
 	[Collection(ToolsTests.Serial)]
 	public class BattleTests
 	{
+		internal const string AddFriend = "Anchor/Panel_Second/cardui_battle_addfriend_noyet(Clone)/";
 		const string Title = "Anchor/Panel_Second/title/", End = "Anchor/Panel_Second/cardui_battleend(Clone)/",
-			Irons = Title + "cardui_irons/cardui_iron_x", AddFriend = "Anchor/Panel_Second/cardui_battle_addfriend_noyet(Clone)/";
+			Irons = Title + "cardui_irons/cardui_iron_x";
 
 		/// <summary>A tap on the arrow that starts a wave: the mouse released over it, as the battle camera sees it.</summary>
 		internal static void TapArrow(GameHarness game)
@@ -23,7 +24,7 @@ namespace NordeTia.Tests
 		}
 
 		/// <summary>The mouse pressed over one point of the battle's ground and released over another.</summary>
-		static void Drag(Vector3 from, Vector3 to)
+		internal static void Drag(Vector3 from, Vector3 to)
 		{
 			Camera camera = GameObject.Find("ui_battle(Clone)").transform.Find("bg/animation/Cube/Camera3D").GetComponent<Camera>();
 			Input.mousePosition = camera.WorldToScreenPoint(from);
@@ -36,7 +37,7 @@ namespace NordeTia.Tests
 			Input.Clear();
 		}
 
-		static Vector3 Base(int slot) { return GameObject.Find("GAnimationObj").transform.Find("battle_cardk/card_btk" + slot).position; }
+		internal static Vector3 Base(int slot) { return GameObject.Find("GAnimationObj").transform.Find("battle_cardk/card_btk" + slot).position; }
 
 		[Fact]
 		public void AStageIsFoughtWaveByWaveAndItsRewardIsTaken()
