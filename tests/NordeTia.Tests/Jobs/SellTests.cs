@@ -50,7 +50,6 @@ namespace NordeTia.Tests
 				// A 4-star or better is asked for once more before the sale is sent.
 				Assert.True(game.Until(() => game.Find(Confirm4Star + "btn_comfirm") != null, 60));
 				Assert.False(game.Requested(24));
-				Assert.True(game.Until(() => game.Find(Confirm4Star + "btn_comfirm") != null, 60));
 				game.Click(Confirm4Star + "btn_comfirm");
 
 				// Sold: the card leaves the account, its price is paid, and the rebuilt list has nothing left to sell.
