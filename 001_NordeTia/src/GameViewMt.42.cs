@@ -398,6 +398,11 @@ public partial class GameViewMt : MonoBehaviour
 		again["price"].AsInt = item.price;
 		again["vip_need"].AsInt = item.vip_need;
 		GTools.AddBtnAction(GTools.GetGameObjectInChildByPathSimple(GGobjMallTakeCardResult, "btn_again"), EBtnType.BTN_TYPE_LOCAL, GameViewState.BTN_TakeCardStart, again.ToString());
+		// As in coAward, the guide's diamond draw (step 69) and friend draw (step 75) move on once the result shows.
+		if (gIsInGuide && gGuideSection == 1 && (type == LuckyType.ELuckyD1 && gGuideStep == 69 || type == LuckyType.ELuckyF1 && gGuideStep == 75))
+		{
+			GetGuideInfo(gGuideSection, gGuideStep).is_readytonext = 1;
+		}
 	}
 	#endregion
 }

@@ -375,8 +375,16 @@ namespace GameServer
 			int i = data["Ridx"].AsInt;
 			JSONNode slot = user["reward"][i];
 			JSONNode r = SocialResult("state", -1);
+			// The tutorial's reward (Ridx 0 sent from its marked step 85, so carrying the guide's progress): the freshman's 188
+			// diamonds that its row shows (22.cs:273), once.
+			if (i == 0 && data["gameguide"] != null && user["freshman"].AsInt == 0)
+			{
+				user["diamond"].AsInt += 188;
+				user["freshman"].AsInt = 1;
+				r["state"].AsInt = 1;
+			}
 			foreach (string k in new[] { "diamond", "money", "tl" }) r[k] = user[k]; // the tutorial's reward step shows them whatever the state
-			if (slot == null || slot[2].AsInt == 2 || !RewardReached(user, i)) return r;
+			if (slot == null || r["state"].AsInt == 1 || slot[2].AsInt == 2 || !RewardReached(user, i)) return r;
 			JSONNode row = i < 7 ? Root["awrad"][i][slot[1].AsInt] : Root["awrad"][i];
 			string kind = row[2];
 			int amount = row[3].AsInt, state;

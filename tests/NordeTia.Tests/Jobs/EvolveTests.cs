@@ -101,11 +101,13 @@ namespace NordeTia.Tests
 			}
 		}
 
-		// Evolving a team member past the team's leadership (20 at level 1) asks first: "no" keeps it, "yes" evolves it.
+		// Evolving a team member past the team's leadership (40 at level 1, a 5-star card 2003 in the team) asks first: "no"
+		// keeps it, "yes" evolves it.
 		[Fact]
 		public void EvolvingPastTheLeadershipAsksFirst()
 		{
-			using (var game = Start(acc => { acc["user"]["teamlist"][3].AsInt = 2002; acc["user"]["level"].AsInt = 1; }))
+			using (var game = Start(acc => { acc["user"]["teamlist"][3].AsInt = 2002; acc["user"]["level"].AsInt = 1;
+				acc["herolist_json"]["2003"] = JSON.Parse("[6,1,0,0,1,0,0]"); acc["user"]["teamlist"][4].AsInt = 2003; }))
 			{
 				Pick(game, 0);
 				const string ask = GameHarness.Dialog + "cardui_rherodlg(Clone)/";

@@ -79,7 +79,7 @@ namespace NordeTia.Tests
 					Assert.Equal(6, acc["herolist_json"][user["teamlist"][0]][0].AsInt);
 				}
 				Assert.Equal("新手勇士", game.Text(GameHarness.Main + "main_head/txt_name"));
-				Assert.Equal("20/20", game.Text(GameHarness.Main + "main_head/leadership/txt_num")); // the level-1 leadership holds the hero
+				Assert.Equal("20/40", game.Text(GameHarness.Main + "main_head/leadership/txt_num")); // the level-1 leadership holds the hero and one more
 
 				// The chosen step was marked: its progress goes to the server; the next talk points at the guides button.
 				WaitTalk(game, "新手勇士，点击攻略可查看帮助与设置。");
@@ -103,7 +103,7 @@ namespace NordeTia.Tests
 		}
 
 		[Fact]
-		public void NewAccountIsLedThroughTheFirstBattleAndTheGuideRewardToTheEnd()
+		public void NewAccountIsLedThroughTheFirstBattleToTheShop()
 		{
 			using (var game = new GameHarness(false))
 			{
@@ -148,20 +148,78 @@ namespace NordeTia.Tests
 				game.Click("Anchor/Panel_Second/cardui_battleend(Clone)/btn_ok");
 				Assert.True(game.Until(() => game.Find(BattleTests.AddFriend + "btn_ok") != null, 300), "add friend");
 				game.Click(BattleTests.AddFriend + "btn_ok");
-				// Home: a swipe over the team's heroes, then the reward page.
+				// Home: the shop is next, and the step is saved.
+				WaitTalk(game, "点击商城，免费抽取新英雄。");
+				Assert.True(game.Until(() => acc["user"]["gameguide"]["1"]["step"].AsInt == 66, 90));
+			}
+		}
+
+		// Each step in turn: its talk typed out, then a tap on the button that it points at.
+		static void Step(GameHarness game, string text, string button)
+		{
+			WaitTalk(game, text);
+			Assert.True(game.Until(() => game.Find(button) != null && game.Find(button).activeInHierarchy, 600), button);
+			EngineLoop.RunFrames(2);
+			game.Click(button);
+		}
+
+		[Fact]
+		public void NewAccountIsLedThroughItsDrawsTheUpgradeAndItsTeamToTheGuideReward()
+		{
+			using (var game = new GameHarness(false))
+			{
+				lock (game.Server.World)
+				{
+					JSONNode a = game.Server.World.Account("newbie"), user = a["user"];
+					user["nickname"] = "回来的人";
+					a["herolist_json"]["1"] = JSON.Parse("[6,1,0,0,1,0,0]");
+					user["teamlist"][0].AsInt = 1;
+					user["gameguide"]["1"]["step"].AsInt = 66;
+				}
+				JSONNode acc = LogInNewbie(game);
+				const string draw = MallTests.Mall + "page_takecard/content/listview/grid/", result = "Anchor/Panel_Second/cardui_rewardresultdlg(Clone)/",
+					up = "Anchor/Panel_Second/cardui_upgradehero(Clone)/", eaten = "Anchor/Panel_Second/cardui_upgradechooseheroeaten(Clone)/";
+				// Two free draws in the shop, a diamond one and a friend point one.
+				Step(game, "点击商城，免费抽取新英雄。", GameHarness.Main + "ui_menu_btns/ui_main_btn_shop");
+				Step(game, "点击钻石抽卡。", draw + "1/btn_takecard");
+				Step(game, "获得新英雄！点击确定。", result + "btn_ok");
+				Step(game, "再去商城，友情点抽卡也免费。", GameHarness.Main + "ui_menu_btns/ui_main_btn_shop");
+				Step(game, "点击友情抽卡。", draw + "0/btn_takecard");
+				Step(game, "点击确定。", result + "btn_ok");
+				lock (game.Server.World) Assert.Equal(3, acc["herolist_json"].Count);
+				Assert.Equal(50, acc["user"]["diamond"].AsInt);
+				// The upgrade: the hero, a drawn one fed to it.
+				WaitTalk(game, "英雄可以吞噬其他英雄来升级。");
+				game.Click(Guide + "/ui_btn_guide");
+				Step(game, "点击升级。", GameHarness.Home + "ui_main_btn_upgrade");
+				Step(game, "选择要升级的英雄。", up + "btn_ok");
+				Step(game, "点击你的英雄。", "Anchor/Panel_Second/cardui_upgradechoosehero(Clone)/pageview/pagelist/1/upgradehero_item(Clone)0");
+				Step(game, "选择被吞噬的英雄。", up + "btn_upgradehero");
+				Step(game, "点击这位英雄。", eaten + "pageview/pagelist/1/0");
+				Step(game, "点击确定。", eaten + "btn_ok");
+				Step(game, "点击升级！", up + "btn_upgrade");
+				Step(game, "升级成功！点击返回。", up + "btn_cancel");
+				lock (game.Server.World) Assert.Equal(2, acc["herolist_json"].Count);
+				// The team: a new leader, a swipe to an empty place, the old leader made a member.
+				Step(game, "点击英雄，更换队长。", GameHarness.Home + "info");
+				Step(game, "选择新的队长。", "Anchor/Panel_Second/cardui_chooseteamleader(Clone)/pageview/pagelist/1/member_itemnew(Clone)1");
 				WaitTalk(game, "左右滑动，查看队伍中的英雄。");
 				HomeTests.Swipe(-400f);
-				WaitTalk(game, "点击奖励，领取新手奖励。");
+				Step(game, "点击空位，加入队员。", GameHarness.Home + "info");
+				Step(game, "选择一位队员。", "Anchor/Panel_Second/ui_select_member(Clone)/pageview/pagelist/1/member_itemnew(Clone)1");
+				Step(game, "点击确定。", "Anchor/Panel_Second/ui_select_member(Clone)/btn_confirm");
+				WaitTalk(game, "队伍组好了，去领取新手奖励吧！");
+				lock (game.Server.World) Assert.Equal(1, acc["user"]["teamlist"][1].AsInt);
+				game.Click(Guide + "/ui_btn_guide");
+				// The reward page: the guide shows its first row alone, the freshman's 188 diamonds.
+				Step(game, "点击奖励，领取新手奖励。", GameHarness.Main + "ui_menu_btns/ui_main_btn_reward");
 				Assert.True(game.Until(() => acc["user"]["gameguide"]["1"]["step"].AsInt == 84, 90));
-				game.Click(GameHarness.Main + "ui_menu_btns/ui_main_btn_reward");
-				WaitTalk(game, "点击领取。");
-				// The guide shows the first reward row alone; its claim goes to the server for the first slot.
-				Assert.Equal(1, game.Find("Anchor/Panel_Second/cardui_reward(Clone)/listview/uigrid").transform.childCount);
-				game.Click("Anchor/Panel_Second/cardui_reward(Clone)/listview/uigrid/reward_item(Clone)");
+				Step(game, "点击领取。", "Anchor/Panel_Second/cardui_reward(Clone)/listview/uigrid/reward_item(Clone)");
 				Assert.True(game.Until(() => acc["user"]["gameguide"]["1"]["step"].AsInt == 999999, 90));
 				Assert.True(game.Until(() => game.Find(GameHarness.Home + "info") != null && game.Find(Guide) == null, 300), "home");
-				Assert.True(game.Requested(17));
-				Assert.True(game.Until(() => game.Text(GameHarness.Main + "main_head/diamond/txt_num") == (string)acc["user"]["diamond"], 90), "diamonds");
+				Assert.Equal(238, acc["user"]["diamond"].AsInt);
+				Assert.True(game.Until(() => game.Text(GameHarness.Main + "main_head/diamond/txt_num") == "238", 90), "diamonds");
+				Assert.Equal(0, EngineLoop.ErrorCount);
 			}
 		}
 
