@@ -19,6 +19,20 @@ namespace NordeTia.Tests
 			lock (game.Server.World) return game.Server.World.Account("newbie");
 		}
 
+		// The new account back after its hero and name, with section 1 saved at that step.
+		static JSONNode LogInReturning(GameHarness game, int step)
+		{
+			lock (game.Server.World)
+			{
+				JSONNode a = game.Server.World.Account("newbie"), user = a["user"];
+				user["nickname"] = "回来的人";
+				a["herolist_json"]["1"] = JSON.Parse("[6,1,0,0,1,0,0]");
+				user["teamlist"][0].AsInt = 1;
+				user["gameguide"]["1"]["step"].AsInt = step;
+			}
+			return LogInNewbie(game);
+		}
+
 		// Frames until the guide shows this text typed out in full.
 		static void WaitTalk(GameHarness game, string text, int frames = 400)
 		{
@@ -107,15 +121,7 @@ namespace NordeTia.Tests
 		{
 			using (var game = new GameHarness(false))
 			{
-				lock (game.Server.World)
-				{
-					JSONNode a = game.Server.World.Account("newbie"), user = a["user"];
-					user["nickname"] = "回来的人";
-					a["herolist_json"]["1"] = JSON.Parse("[6,1,0,0,1,0,0]");
-					user["teamlist"][0].AsInt = 1;
-					user["gameguide"]["1"]["step"].AsInt = 13;
-				}
-				JSONNode acc = LogInNewbie(game);
+				JSONNode acc = LogInReturning(game, 13);
 				// The dungeons, chapter 1, its stage 1-1 (shown only in the guide) and a helper, each step on its button.
 				WaitTalk(game, "去冒险吧！点击副本。");
 				game.Click(GameHarness.Main + "ui_menu_btns/ui_main_btn_fuben");
@@ -168,15 +174,7 @@ namespace NordeTia.Tests
 		{
 			using (var game = new GameHarness(false))
 			{
-				lock (game.Server.World)
-				{
-					JSONNode a = game.Server.World.Account("newbie"), user = a["user"];
-					user["nickname"] = "回来的人";
-					a["herolist_json"]["1"] = JSON.Parse("[6,1,0,0,1,0,0]");
-					user["teamlist"][0].AsInt = 1;
-					user["gameguide"]["1"]["step"].AsInt = 66;
-				}
-				JSONNode acc = LogInNewbie(game);
+				JSONNode acc = LogInReturning(game, 66);
 				const string draw = MallTests.Mall + "page_takecard/content/listview/grid/", result = "Anchor/Panel_Second/cardui_rewardresultdlg(Clone)/",
 					up = "Anchor/Panel_Second/cardui_upgradehero(Clone)/", eaten = "Anchor/Panel_Second/cardui_upgradechooseheroeaten(Clone)/";
 				// Two free draws in the shop, a diamond one and a friend point one.
