@@ -226,13 +226,7 @@ namespace NordeTia.Tests
 		{
 			using (var game = new GameHarness(false))
 			{
-				lock (game.Server.World)
-				{
-					JSONNode user = game.Server.World.Account("newbie")["user"];
-					user["nickname"] = "回来的人";
-					user["gameguide"]["1"]["step"].AsInt = 999999;
-				}
-				JSONNode acc = LogInNewbie(game);
+				JSONNode acc = LogInReturning(game, 999999);
 				game.WaitHome();
 				game.Click(GameHarness.Home + "ui_main_btn_hero");
 				// Section 2 starts on the hero list: two talks, then the finger on the sell button, whose page ends it.
@@ -257,13 +251,7 @@ namespace NordeTia.Tests
 		{
 			using (var game = new GameHarness(false))
 			{
-				lock (game.Server.World)
-				{
-					JSONNode user = game.Server.World.Account("newbie")["user"];
-					user["nickname"] = "回来的人";
-					user["gameguide"]["1"]["step"].AsInt = 10;
-				}
-				JSONNode acc = LogInNewbie(game);
+				JSONNode acc = LogInReturning(game, 10);
 				// Past the hero choice: the home page, and the guide goes on from the step after the saved one.
 				WaitTalk(game, "回来的人，点击攻略可查看帮助与设置。");
 				Assert.NotNull(game.Find(GameHarness.Home + "info"));
