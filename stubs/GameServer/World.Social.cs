@@ -348,7 +348,8 @@ namespace GameServer
 		}
 
 		// ---- Task rewards: user.reward[i] = [key, tier, state (1 to take)]; Root["awrad"] is the client's gamec "awrad" table:
-		// slots 0-6 have tiers [goal kind, goal, reward kind, amount], the later ones one row whose goal is the saved tier.
+		// slots 0-6 have tiers [goal kind, goal, reward kind, amount], the later ones one row whose goal is the saved tier
+		// (7 and 8, the chapter passes, move it on a chapter at each claim).
 		int RewardProgress(JSONNode user, int i)
 		{
 			if (i < 2) return user["buydiamond"].AsInt;
@@ -399,8 +400,8 @@ namespace GameServer
 				state = 0;
 			}
 			else { user["tl"].AsInt = Math.Min(EnergyMax, user["tl"].AsInt + amount); state = 3; }
-			if (i < 7) slot[1].AsInt++;
-			slot[2].AsInt = i < 7 ? (RewardReached(user, i) ? 1 : 0) : 2;
+			if (i < 9) slot[1].AsInt++;
+			slot[2].AsInt = i < 9 ? (RewardReached(user, i) ? 1 : 0) : 2;
 			r["state"].AsInt = state;
 			r["jd"] = slot;
 			foreach (string k in new[] { "diamond", "money", "tl" }) r[k] = user[k];

@@ -592,9 +592,9 @@ namespace NordeTia
         EGameViewStateShop_TakeCard_Do = BTN_TakeCardStart, // as 200255 in the mall's take-card list
         ScoreMallTakecardComfirm = BTN_TakeCardStart,
         UseMallItem = MallPropUseBuy_Start, // as 200079 in the mall's prop list
-        // The bag-full dialog's four buttons, as OnShowDialog_BagFull binds them (200177, 200261, 200014, 200157).
+        // The mall's bag-full dialog's four buttons, as the stage's binds them (200177, 200113, 200014, 200157).
         EGameView_DlgBagMorHero_GetToView = BTN_BuyBackBag,
-        EGameView_DlgBagMorHero_CancelBtn = BTN_ColseCanotGetAttDialog,
+        EGameView_DlgBagMorHero_CancelBtn = BTN_CloseUIDialog,
         EGameView_DlgBagMorHero_SellBtn = EGameViewStateSellCard,
         EGameView_DlgBagMorHero_UpgradeBtn = BTN_MenuUpgrade,
         EGameViewStateSureUpgrade = BTN_NguimaxlevelDlgOk,

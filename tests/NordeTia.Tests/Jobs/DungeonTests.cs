@@ -114,6 +114,27 @@ namespace NordeTia.Tests
 		}
 
 		[Fact]
+		public void AFullBagStopsAStageAndItsDialogOffersMoreRoom()
+		{
+			using (var game = new GameHarness(false))
+			{
+				lock (game.Server.World) game.Account["user"]["maxhero"].AsInt = game.Account["herolist_json"].Count;
+				game.LogIn();
+				OpenChapter(game, "normal");
+				Assert.True(game.Until(() => game.Find(Sub + "listview/grid/ui_item_subfb(Clone)1") != null, 90), "stages");
+				game.Click(Sub + "listview/grid/ui_item_subfb(Clone)1");
+				const string full = GameHarness.Dialog + "cardui_po_herodlg(Clone)/";
+				Assert.True(game.Until(() => game.Find(full + "btn_bagmaxherobag") != null, 60), "bag full");
+				Assert.Equal("英雄已达上限", game.Text(full + "txt_title"));
+				Assert.Equal("扩充背包", game.Text(full + "btn_bagmaxherobag/Label"));
+				Assert.False(game.Requested(3));
+				game.Click(full + "btn_bagmaxherobag");
+				Assert.True(game.Until(() => game.Find(GameHarness.Dialog + "cardui_buybackbag(Clone)/btn_ok") != null, 60), "buy bag");
+				Assert.Equal(0, EngineLoop.ErrorCount);
+			}
+		}
+
+		[Fact]
 		public void ActivityRowsKeepCountingTheirOwnHoursOnThePageOpenedAgain()
 		{
 			using (var game = new GameHarness())

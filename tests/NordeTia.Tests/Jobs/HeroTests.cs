@@ -69,6 +69,10 @@ namespace NordeTia.Tests
 				game.Click(Page + "4/icon_see");
 				Assert.True(game.Until(() => game.Find(Hero + "btn_hero_drop") != null, 60));
 				Assert.True(game.Find(Hero + "btn_hero_drop").activeSelf);
+				// Every hero has its introduction, where it is got and its skill's rounds.
+				Assert.Equal("凶猛的巨魔", game.Text(Hero + "hero_introduce/value"));
+				Assert.Equal("剧情副本掉落", game.Text(Hero + "getway/value"));
+				Assert.Equal("2/3", game.Text(Hero + "skill_step/value"));
 
 				game.Click(Hero + "btn_hero_drop");
 				const string Drops = GameHarness.Dialog + "cardui_herohelp(Clone)/listview/uigrid";

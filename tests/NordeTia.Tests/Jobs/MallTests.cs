@@ -94,6 +94,27 @@ namespace NordeTia.Tests
 		}
 
 		[Fact]
+		public void TheBagFullDialogsCancelLeavesTheMallAnswering()
+		{
+			using (var game = new GameHarness(false))
+			{
+				lock (game.Server.World) game.Account["user"]["maxhero"].AsInt = game.Account["herolist_json"].Count;
+				game.LogIn();
+				Transform grid = OpenTab(game, "page_takecard", 2);
+				Tap(grid.GetChild(1).Find("btn_takecard"));
+				Assert.True(game.Until(() => game.Find(UseDiamond + "btn_comfirm") != null, 150), "use diamonds");
+				game.Click(UseDiamond + "btn_comfirm");
+				const string full = GameHarness.Dialog + "cardui_po_herodlg(Clone)/";
+				Assert.True(game.Until(() => game.Find(full + "btn_bagmaxherocancel") != null, 150), "bag full");
+				Assert.Equal("取消", game.Text(full + "btn_bagmaxherocancel/Label"));
+				game.Click(full + "btn_bagmaxherocancel");
+				Assert.True(game.Until(() => game.Find(full.TrimEnd('/')) == null, 60), "closed");
+				OpenTab(game, "page_prop", 3);
+				Assert.Equal(0, EngineLoop.ErrorCount);
+			}
+		}
+
+		[Fact]
 		public void FriendPointsShortRefuseTheDrawAndRealMoneyIsNeverTakenAsPaid()
 		{
 			using (var game = new GameHarness())

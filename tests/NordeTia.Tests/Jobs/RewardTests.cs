@@ -1,3 +1,4 @@
+using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +58,35 @@ namespace NordeTia.Tests
 				lock (game.Server.World) Assert.Equal(3, game.Account["herolist_json"][cards][0].AsInt);
 				Assert.Equal(0, EngineLoop.ErrorCount);
 			}
+		}
+
+		[Fact]
+		public void EachChapterPassIsClaimedInItsTurn()
+		{
+			using (var game = new GameHarness(false))
+			{
+				game.Account["user"]["taskscript"][0] = JSON.Parse("[2,0]"); // chapters 1 and 2 passed
+				game.LogIn();
+				Open(game);
+				int diamond = game.Account["user"]["diamond"].AsInt;
+				foreach (string chapter in new[] { "通关第一章", "通关第二章" })
+				{
+					string row = null;
+					Assert.True(game.Until(() => (row = Row(game, chapter)) != null, 120), chapter);
+					Social.Tap(game, row);
+					diamond += 50;
+					Assert.True(game.Until(() => game.Account["user"]["diamond"].AsInt == diamond, 120), "paid");
+				}
+			}
+		}
+
+		// The row of the list whose goal reads so, or null.
+		static string Row(GameHarness game, string task)
+		{
+			Transform grid = game.Find(Rows.TrimEnd('/'))?.transform;
+			for (int i = 0; grid != null && i < grid.childCount; i++)
+				if (grid.Find(i + "/info/txt_task")?.GetComponent<UILabel>().text == task) return Rows + i;
+			return null;
 		}
 
 		[Fact]

@@ -157,6 +157,8 @@ namespace NordeTia.Tests
 				// Home: the shop is next, and the step is saved.
 				WaitTalk(game, "点击商城，免费抽取新英雄。");
 				Assert.True(game.Until(() => acc["user"]["gameguide"]["1"]["step"].AsInt == 66, 90));
+				// The helper, a stranger, is a player: the request reached him.
+				lock (game.Server.World) Assert.Equal("[\"2001\"]", game.Server.World.Account(20001)["invites"].ToString());
 			}
 		}
 
