@@ -9,18 +9,18 @@ namespace GameServer
 	{
 		static readonly string[] TaskParts = { "tasks", "tasksj", "activity" };
 
-		// The heroes lent for the next fight, FID being the index in this list: the strangers (Root["helpers"], F 0), then the
-		// account's friends (F 1), each with the leader of his team as [hero, level, sublevel].
+		// The heroes lent for the next fight, FID being the index in this list: the strangers (the players that Root["helpers"]
+		// names, F 0), then the account's friends (F 1), each with the leader of his team as [hero, level, sublevel].
 		JSONNode Helpers(JSONNode acc)
 		{
 			var r = new JSONArray();
-			for (int i = 0; i < Root["helpers"].Count; i++) r.Add(Root["helpers"][i]);
-			for (int i = 0; i < acc["friends"].Count; i++)
+			int strangers = Root["helpers"].Count;
+			for (int i = 0; i < strangers + acc["friends"].Count; i++)
 			{
-				JSONNode other = Account(acc["friends"][i]["id"].AsInt), h = new JSONClass();
+				JSONNode other = Account(i < strangers ? Root["helpers"][i].AsInt : acc["friends"][i - strangers]["id"].AsInt), h = new JSONClass();
 				if (other == null) continue;
 				JSONNode card = other["herolist_json"][(string)other["user"]["teamlist"][0]];
-				h["F"].AsInt = 1;
+				h["F"].AsInt = i < strangers ? 0 : 1;
 				h["ID"] = other["ID"];
 				h["nickname"] = other["user"]["nickname"];
 				h["playlevel"] = other["user"]["level"];
