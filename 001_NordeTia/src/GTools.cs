@@ -550,19 +550,23 @@ public static class GTools
 	{
 		Animation animationMC = null;
 		GameObject loadPrefab = GTools.LoadResourcesGameObject(name, objParent);
+		if (loadPrefab == null)
+			return null;
 						// Every child except "effect" is searched, and the last Animation found
 						// wins.
 						for (int i = 0; i < loadPrefab.transform.GetChildCount(); i++) {
 							Transform item = loadPrefab.transform.GetChild(i);  
-								if(item.name != "effect")
+								if(item.name != "effect" && item.GetComponentInChildren<Animation>() != null)
 								{
 									animationMC = item.GetComponentInChildren<Animation>();
 								}
 						}
 		// TrailList goes on the animated object and holds every TrailRenderer beneath it.
+		if (animationMC != null) {
 		TrailList trailList = animationMC.gameObject.AddComponent<TrailList>();
 		
 		trailList.trs = animationMC.GetComponentsInChildren<TrailRenderer>();
+		}
 		
 		return loadPrefab;
 	}
@@ -573,7 +577,7 @@ public static class GTools
 			
 		for (int i = 0; i < obj.transform.GetChildCount(); i++) {
 			Transform item = obj.transform.GetChild(i); 
-			if(item.name != "effect")
+			if(item.name != "effect" && item.GetComponentInChildren<Animation>() != null)
 				animationMC = item.GetComponentInChildren<Animation>();
 			
 		}
