@@ -263,8 +263,8 @@ public partial class GameViewMt : MonoBehaviour {
 			Animation a = GetAnimationByMember(tsattack);
 			a.Play ("idle");
 		}
-		// By this point ts holds the last target looked up, not the attacker.
-		yield return StartCoroutine(coPlaySmall(ts));
+		// By this point ts holds the last target looked up, so the attacker comes from tsattack.
+		yield return StartCoroutine(coPlaySmall(tsattack));
 	}
 	/// <summary>
 	/// This stores the new remaining health, clamped at 0, and animates the bar from the old ratio
