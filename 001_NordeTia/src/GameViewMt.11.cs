@@ -295,14 +295,14 @@ public partial class GameViewMt : MonoBehaviour
 
 				if (isLeader) {	// 队长
 					int kk = j + 1;
-					GameObject gobj = GTools.GetGameObjectInChildByPathSimple (mUI_Second, "lineup_member" + kk + "/card");
+					GameObject gobj = glinemember;
 					gTssLeader.transform.parent = gobj.transform;
 					gTssLeader.transform.localPosition = new Vector3 (7f, -18.5f, 0);
 					gTssLeader.transform.localScale = new Vector3 (1f, 1f, 1f);
 				}
 				
 				if (isSubLeader) {	// 助战
-					GameObject gobj = GTools.GetGameObjectInChildByPathSimple (mUI_Second, "lineup_member" + (j + 1) + "/card");
+					GameObject gobj = glinemember;
 					gTssSubLeader.transform.parent = gobj.transform;
 					gTssSubLeader.transform.localPosition = new Vector3 (7f, -18.5f, 0);
 					gTssSubLeader.transform.localScale = new Vector3 (1f, 1f, 1f);
