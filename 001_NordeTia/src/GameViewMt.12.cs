@@ -205,7 +205,7 @@ public partial class GameViewMt : MonoBehaviour
                                 }
                             }
 
-                            if (gHeroRovoluteList.Count == nums)
+                            if (gHeroRovoluteList.Count == nums && nums > 0 && (int)gHeroRovoluteList[nums - 1] == i)
                             {
                                 for (int k = 0; k < gHeroRovoluteList.Count; k++)
                                 {
@@ -294,7 +294,7 @@ public partial class GameViewMt : MonoBehaviour
             {
                 curr = task1;
             }
-            else if (i < 9)
+            else if (i < 11)
             {
                 curr = leidl;
             }
