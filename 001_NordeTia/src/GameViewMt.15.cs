@@ -1250,27 +1250,7 @@ public partial class GameViewMt : MonoBehaviour
                 break;
             case GameSendCommand.ESendCommandCheckDown:
             {
-              	while (true)
-                {
-                     if (isMainMenuLoaded)
-                        break;
-                }
- 
-                mAudioManager.Play("Mt/music/sound_charge", false);
-                StartCoroutine(coAnimateDiamond(save_json["user"]["diamond"].AsInt, data["d"].AsInt));
-                save_json["user"]["diamond"] = data["d"];
-                save_json["user"]["buydiamond"] = data["bd"];
-                save_json["user"]["reward"] = data["r"];
-                UpdateMenuUser();
-                StartCoroutine(coShowText(((string)STRINGS_GLUE_JSON["GLUE_FLOAT_TXT_DIAMOND_REACH"])));
-                GTools.DebugLog("ESendCommandCheckDown:" + data.ToString());
-                // SetVIP takes the server's level and experience before the rest of the VIP data
-                // is reset.
-                int nCurrVipLevel = data["vip_level"].AsInt;
-                int nVipExp=data["vip_exp"].AsInt;
-                int nVipLevel= VIPLevel;
-                SetVIP(nCurrVipLevel,nVipExp);
-                resetGamevipdata(data);
+                StartCoroutine(coCheckDown(data));
                 break;
             }
         case GameSendCommand.ECommand_VIPChange:
@@ -1464,5 +1444,29 @@ public partial class GameViewMt : MonoBehaviour
                 break;
 
         }
+    }
+
+    private IEnumerator coCheckDown(JSONNode data)
+    {
+        while (!isMainMenuLoaded)
+        {
+            yield return null;
+        }
+
+        mAudioManager.Play("Mt/music/sound_charge", false);
+        StartCoroutine(coAnimateDiamond(save_json["user"]["diamond"].AsInt, data["d"].AsInt));
+        save_json["user"]["diamond"] = data["d"];
+        save_json["user"]["buydiamond"] = data["bd"];
+        save_json["user"]["reward"] = data["r"];
+        UpdateMenuUser();
+        StartCoroutine(coShowText(((string)STRINGS_GLUE_JSON["GLUE_FLOAT_TXT_DIAMOND_REACH"])));
+        GTools.DebugLog("ESendCommandCheckDown:" + data.ToString());
+        // SetVIP takes the server's level and experience before the rest of the VIP data
+        // is reset.
+        int nCurrVipLevel = data["vip_level"].AsInt;
+        int nVipExp=data["vip_exp"].AsInt;
+        int nVipLevel= VIPLevel;
+        SetVIP(nCurrVipLevel,nVipExp);
+        resetGamevipdata(data);
     }
 }
