@@ -577,7 +577,7 @@ public partial class GameViewMt : MonoBehaviour
             UILabel blood_txt = GTools.GetComponentInChildByPath<UILabel>(go, "blood/blood_txt");
             UILabel skillname_txt = GTools.GetComponentInChildByPath<UILabel>(go, "skillname/skillname_txt");
 
-            atk_txt.text = ct.cardlevel.ToString();
+            atk_txt.text = ct.attack.ToString();
             blood_txt.text = ct.blood.ToString();
 
             int skillid = ct.cardteamskill;
