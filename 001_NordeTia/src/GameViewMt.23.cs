@@ -203,9 +203,9 @@ public partial class GameViewMt : MonoBehaviour {
 								//noSignDay
 								NGUITools.SetActive(day.transform.FindChild("icon_miss").gameObject,true);
 							}
-							// Only the sixth row hides the labels of cells past the end of the
-							// list.
-							if(k>4 && data["rili"]["list"].Count < month && month <= 42){
+							// Only the fifth and sixth rows hide the labels of cells past the end
+							// of the list.
+							if(k>3 && data["rili"]["list"].Count < month && month <= 42){
 								UILabel dayTitle = GTools.GetComponentInChildByPath<UILabel>(calender, "day"+i+"/txt");
 								NGUITools.SetActive(dayTitle.gameObject,false);
 							}
