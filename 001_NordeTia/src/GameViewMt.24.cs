@@ -638,6 +638,7 @@ public partial class GameViewMt : MonoBehaviour
 				
 				txt_tip.text=string.Empty;
 				txt_nulltip.text=string.Empty;
+				revengepanel.transform.Find("info").gameObject.SetActive(true);
 				txt_fight_tip.text=strings_global_json["GLOBAL_LABEL_REVENGE_TIP"];
 				
 				// A tip is chosen for the first entry. An attacker rank number above the player's
