@@ -117,6 +117,7 @@ public partial class GameViewMt : MonoBehaviour
 						//执行跟龄掉落
 
 						gBattleItem = 1;
+						gBattleItemPos = tindex;
 						gBattleItemValue1 = gamec_json["battleup"][tindex]["heroid"].AsInt;
 						gBattleItemValue2 = 1;
 					}
@@ -671,6 +672,9 @@ public partial class GameViewMt : MonoBehaviour
 				}
 
 				enermy_count++;
+			}
+			else{
+				gamec_json["battleup"][i]["heroid"].AsInt = -1;
 			}
 		}
 	}

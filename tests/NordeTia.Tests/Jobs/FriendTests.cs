@@ -190,6 +190,24 @@ namespace NordeTia.Tests
 			}
 		}
 
+		// His empty places stay empty when an earlier battle left its enemies in them: 友人乙 fields two heroes.
+		[Fact]
+		public void HisEmptyPlacesHoldNoEnemyOfAnEarlierBattle()
+		{
+			using (var game = new GameHarness())
+			{
+				OpenDetail(game, "友人乙");
+				var gamec = typeof(GameViewMt).GetField("gamec_json", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+				for (int i = 0; i < 6; i++) ((JSONNode)gamec.GetValue(null))["battleup"][i]["heroid"].AsInt = 5; // a stage's six enemies
+				Social.Tap(game, Detail + "cardui_btn_batfriend");
+				Assert.True(game.Until(() => game.Find(Detail + "fname") == null, 120), "lineup");
+				BattleTests.TapArrow(game);
+				JSONNode up = ((JSONNode)gamec.GetValue(null))["battleup"];
+				Assert.True(game.Until(() => up[0]["heroid"].AsInt != 5, 120), "his team");
+				for (int i = 2; i < 6; i++) Assert.Equal(-1, up[i]["heroid"].AsInt);
+			}
+		}
+
 		[Fact]
 		public void ARecordIsReplayed()
 		{
