@@ -211,10 +211,10 @@ public partial class GameViewMt : MonoBehaviour
                 }
                 MoonCardId = moonCardId;
 
-                UITabPage isCardTabPage = tabRoot.GetPage(3);
+                UITabPage isCardTabPage = tabRoot != null ? tabRoot.GetPage(3) : null;
                 // Rows are touched only once the card tab has been built. Before that, the grid
                 // has no rows to update.
-                if (isCardTabPage.isInitedFinish)
+                if (isCardTabPage != null && isCardTabPage.isInitedFinish)
                 {
                     GameObject grid = GTools.GetGameObjectInChildByPathSimple(isCardTabPage.content, "listview/grid");
                     foreach (Transform item in grid.transform)
@@ -765,6 +765,7 @@ public partial class GameViewMt : MonoBehaviour
                 {
                     mitc = ci;                   
                     mitc.times = leftTimes;
+                    tenCard = mitc.isTen;
                     GameObject timesGobj = GTools.GetGameObjectInChildByPathSimple(item.gameObject, "times");
                     GameObject price = GTools.GetGameObjectInChildByPathSimple(item.gameObject, "price");
                     if (leftTimes > 0)
