@@ -1687,7 +1687,7 @@ public partial class GameViewMt : MonoBehaviour
                         GeneralFloatText((String)STRINGS_GLUE_JSON["GLUE_FLOAT_TXT_MONEY_NOT"]);
                     }
                 }
-                if(rtd !=0)
+                else if(rtd !=0)
                 {
                     if (Diamond >= rtd)
                     {
