@@ -298,7 +298,13 @@ public partial class GameViewMt:MonoBehaviour
 			toShowNeedScore = GetNextMallWeekScore();
 			// The float cast avoids integer division. For example, a score of 150 toward 200 gives
 			// 0.75.
-			toShowprogress = MallWeekScore/(float)toShowNeedScore;
+			if(toShowNeedScore < 0)
+			{
+				toShowNeedScore = GetMaxWeekScore();
+				toShowprogress = 1;
+			}
+			else
+				toShowprogress = MallWeekScore/(float)toShowNeedScore;
 		}
 		pb.value = toShowprogress;
 		pbText.text = MallWeekScore + "/" + toShowNeedScore;
@@ -319,6 +325,7 @@ public partial class GameViewMt:MonoBehaviour
 			if(MallWeekScore >= prevNeed && MallWeekScore < curNeed)
 			{
 				result = node.needScore; 
+				break;
 			}
 			else
 			{
@@ -339,6 +346,7 @@ public partial class GameViewMt:MonoBehaviour
 			if(MallWeekScore >= prevNeed && MallWeekScore < curNeed)
 			{
 				result = node; 
+				break;
 			}
 			else
 			{
