@@ -345,7 +345,7 @@ public partial class GameViewMt : MonoBehaviour
 
 
             //如果相等，则进度条的当前要显示 进度条的最大值
-            while (stime < (float)curr_exp / (float)max_exp && (curr_exp != 1 && max_exp != 1))
+            while (stime < (float)curr_exp / (float)max_exp && !(curr_exp == 1 && max_exp == 1))
             {
 
                 if (percent != 0)
@@ -365,7 +365,7 @@ public partial class GameViewMt : MonoBehaviour
                 uiSlider.value = 1f;
                 StartCoroutine(DestryLevelUpIdle());
             }
-            else if(stime >= (float)curr_exp / (float)max_exp && (curr_exp != 1 && max_exp != 1))
+            else if(stime >= (float)curr_exp / (float)max_exp && !(curr_exp == 1 && max_exp == 1))
             {
                 uiSlider.value = (float)curr_exp / (float)max_exp;
                 StartCoroutine(DestryLevelUpIdle());

@@ -70,6 +70,22 @@ namespace NordeTia.Tests
 			}
 		}
 
+		// Fed to one exp past level 10 (its 200 and the 1 it had), the hero ends at level 11 with 1 exp: the bar still
+		// comes to its end, and the level-up's glow goes.
+		[Fact]
+		public void AnUpgradeEndingOnOneExpStillEndsItsAnimation()
+		{
+			using (var game = Start(5000, 10))
+			{
+				lock (game.Server.World) game.Account["herolist_json"]["1001"][2].AsInt = 1;
+				ChooseHeroAndFood(game, 2001);
+				game.Click(Up + "btn_upgrade");
+				Assert.True(game.Until(() => game.Find(Up + "probar/txt_level_tip") != null && game.Text(Up + "probar/txt_level_tip") == "11", 600));
+				Assert.Equal("[11,1]", "[" + game.Account["herolist_json"]["1001"][1].AsInt + "," + game.Account["herolist_json"]["1001"][2].AsInt + "]");
+				Assert.True(game.Until(() => GameObject.Find("levelup_idle(Clone)") == null, 600), "glow");
+			}
+		}
+
 		// A 4-star food (card 1004) asks first, "no" keeps it; then a hero at its top level asks too, "yes" to both feeds it.
 		[Fact]
 		public void AFourStarFoodAndATopLevelHeroAskFirst()
