@@ -732,7 +732,7 @@ public partial class GameViewMt : MonoBehaviour
 			for (int num7 = 0; num7 < 6; num7++)
 			{
 				int asInt = GameViewMt.gamec_json[text][num7]["heroid"].AsInt;
-				if ((!flag && asInt != -1) || (flag && asInt > 0))
+				if ((!flag && asInt != -1) || (flag && asInt != -1))
 				{
 					// The comparison is strict against a start of 1000, so a hero at full health
 					// is never picked.
