@@ -110,8 +110,6 @@ public partial class GameViewMt : MonoBehaviour
                 for (int i = 0; i < objHitList.Count; i++)
                 {
                     GameObject ohit = (GameObject)objHitList[i];
-                    DestroyObject(ohit);
-                    ohit = null;
                     hitTimeList[i] = (float)hitTimeList[i] + Time.deltaTime;
                     if ((float)hitTimeList[i] < mvhtime)
                     {
