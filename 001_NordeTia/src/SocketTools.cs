@@ -135,10 +135,12 @@ internal class SocketTools : ISocketKrnlCallback
             g_Lock.WaitOne();
             if (g_Socket != null && g_Socket.GetConnectState() && g_SendList.Count > 0)
             {
-                g_Socket.Send(g_SendList[0]);
+                byte[] head;
+                lock (g_SendList) head = g_SendList[0];
+                g_Socket.Send(head);
                 try
                 {
-                    g_SendList.RemoveAt(0);
+                    lock (g_SendList) g_SendList.RemoveAt(0);
                 }
                 catch { };
                 // Each Set wakes one pass that sends at most one packet. Re-signalling while items
@@ -304,7 +306,7 @@ internal class SocketTools : ISocketKrnlCallback
                     ZoLogger.Echo(package.Length + " bytes data is added to list");
                     // Queues the frame and wakes the worker; the write itself happens on the
                     // background thread.
-                    g_SendList.Add(package);
+                    lock (g_SendList) g_SendList.Add(package);
                     g_Lock.Set();
                 }
                 catch (Exception e)
@@ -633,13 +635,18 @@ internal class SocketTools : ISocketKrnlCallback
             ZoLogger.Echo("Socket connect failed");
             ClearCache();
             CloseSocket(true);
+            errTimes++;
             if (errTimes >= MAXERROR)
             {
                 errTimes = 0;
                 g_Pointer.SocketError(SocketErrCode.ERR_SOCK_CONN, null);
             }
             else
-                Connect();
+            {
+                g_MsgID = 1;
+                g_IsConnecting = true;
+                g_Socket.Connect();
+            }
         }
     }
 
