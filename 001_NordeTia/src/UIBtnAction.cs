@@ -268,7 +268,7 @@ public class UIBtnAction : MonoBehaviour
         {
             if (isEnabled)
             {
-                bgTarget.spriteName = UICamera.IsHighlighted(gameObject) ? hoverSprite : normalSprite;
+                bgTarget.spriteName = (UICamera.IsHighlighted(gameObject) && !string.IsNullOrEmpty(hoverSprite)) ? hoverSprite : normalSprite;
             }
             else
             {
