@@ -161,7 +161,11 @@ public class UICheckboxRoot : MonoBehaviour
     {
         GameObject gobj = GTools.GetGameObjectInChildByPathSimple(this.gameObject, childname);
         if (gobj != null)
+        {
+            items.Remove(gobj);
+            gobj.transform.parent = null;
             DestroyObject(gobj);
+        }
         else
             Debug.LogError("Error!");
     }
@@ -172,7 +176,11 @@ public class UICheckboxRoot : MonoBehaviour
     public void Remove(GameObject gobjChild)
     {
         if (gobjChild != null)
+        {
+            items.Remove(gobjChild);
+            gobjChild.transform.parent = null;
             DestroyObject(gobjChild);
+        }
     }
 
     public bool ReSet()
@@ -194,7 +202,8 @@ public class UICheckboxRoot : MonoBehaviour
             {
                 isExist = true;
                 UIToggle toggle = transform.GetChild(0).GetComponent<UIToggle>();
-                toggle.value = true;     
+                if (toggle != null)
+                    toggle.value = true;     
             }
 
         }   
