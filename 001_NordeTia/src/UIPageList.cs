@@ -96,7 +96,7 @@ public class UIPageList : MonoBehaviour
     /// </summary>
     private ArrayList curSelectItems = new ArrayList();
     /// <summary>
-    /// OnItemActivate ignores every toggle change until this is true. It is set only by
+    /// OnItemActivate ignores every toggle change until this is true. It is set by Reset and
     /// ShowCurPageAnsy, so changes fired during setup are neither recorded nor reported.
     /// </summary>
     private bool mStartFinish;
@@ -408,6 +408,7 @@ public class UIPageList : MonoBehaviour
         curPageIndex = 1;
         allPageCount = pageMax;
         ShowPage(curPageIndex);    
+        mStartFinish = true;
     }
 
   
@@ -509,6 +510,7 @@ public class UIPageList : MonoBehaviour
                     curSelectItem = uit.gameObject;
                     if (curSelectItem != null)
                     {
+                        bool canCallBack = uit.CanCallBack();
                         if (OnItemSelect != null)
                         {
                             // A false CanCallBack suppresses this call and is then set back to
@@ -524,7 +526,7 @@ public class UIPageList : MonoBehaviour
                         }
                         if (OnItemChangeSelect != null)
                         {
-                            if (uit.CanCallBack())
+                            if (canCallBack)
                             {
                                 OnItemChangeSelect(this, curSelectItem, true);
                             }
@@ -546,6 +548,7 @@ public class UIPageList : MonoBehaviour
                     if (maxSelect <= 0 || curSelectItems.Count < maxSelect)
                     {
                         curSelectItems.Add(gobj);
+                        bool canCallBack = uit.CanCallBack();
                         if (OnItemSelect != null)
                         {
                             if (uit.CanCallBack())
@@ -559,7 +562,7 @@ public class UIPageList : MonoBehaviour
                         }
                         if (OnItemChangeSelect != null)
                         {
-                            if (uit.CanCallBack())
+                            if (canCallBack)
                             {
                                 OnItemChangeSelect(this, gobj, true);
                             }
@@ -583,6 +586,7 @@ public class UIPageList : MonoBehaviour
                     if (curSelectItems.Contains(gobj))
                     {
                         curSelectItems.Remove(gobj);
+                        bool canCallBack = uit.CanCallBack();
                         if (OnItemDeselect != null)
                         {
                             if (uit.CanCallBack())
@@ -596,7 +600,7 @@ public class UIPageList : MonoBehaviour
                         }
                         if (OnItemChangeSelect != null)
                         {
-                            if (uit.CanCallBack())
+                            if (canCallBack)
                             {
                                 OnItemChangeSelect(this, gobj, false);
                             }
