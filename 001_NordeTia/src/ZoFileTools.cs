@@ -65,7 +65,7 @@ public class ZoFileTools
 
         try
         {
-            FileStream fStream = new FileStream(_path, System.IO.FileMode.Open);
+            FileStream fStream = new FileStream(_path, System.IO.FileMode.Open, FileAccess.Read, FileShare.Read);
             BinaryReader reader_ = new BinaryReader(fStream);
             byte[] buff_ = reader_.ReadBytes((int)fStream.Length);
             reader_.Close();
