@@ -150,7 +150,7 @@ public class ZoMSGTool : MonoBehaviour
     {
         if (string.IsNullOrEmpty(_notificationName)) return;
         
-        foreach (NotificationStruct v in self.runList.Values)
+        foreach (NotificationStruct v in new List<NotificationStruct>(self.runList.Values))
         {            
             if (v.sNotificationName == _notificationName && v.sAction != null)
             {
