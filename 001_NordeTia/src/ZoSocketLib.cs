@@ -632,6 +632,10 @@ public class ZoSocketLib : System.IDisposable
             EchoError("连接失败:已有连接存在");
             return;
         }
+        if (Handler == null)
+            Handler = new ZoSocketHandler(this);
+        if (SendQueue == null)
+            SendQueue = new List<string>();
         ip = _ip;
         port = _port;
         Echo("连接中,地址:" + ip + ":" + port);
@@ -643,11 +647,11 @@ public class ZoSocketLib : System.IDisposable
                 socket = null;
             }
 
-            socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             //添加远程ip
             IPAddress[] addrs = Dns.GetHostAddresses(_ip);
             System.Random random = new System.Random();
             IPEndPoint ie = new IPEndPoint(addrs[random.Next(0, addrs.Length)], port); //uri:port
+            socket = new Socket(ie.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
             socket.BeginConnect(ie, new AsyncCallback(Callback_Connect), null);
 
             BackgroundWorker mClockWorker = new BackgroundWorker();
