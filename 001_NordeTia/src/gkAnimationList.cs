@@ -9,6 +9,8 @@ public class gkAnimationList : MonoBehaviour
         {
             if (((Transform)x).position.y > ((Transform)y).position.y)
                 return 1;
+            else if (((Transform)x).position.y < ((Transform)y).position.y)
+                return -1;
             else
                 return 0;
         }
