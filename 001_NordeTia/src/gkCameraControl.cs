@@ -176,7 +176,7 @@ public class gkCameraControl : MonoBehaviour
             stime += Time.deltaTime;
             yield return 0;
         }
-        gkUtility.CameraRotateOverlook(dv * (stime - cameraAnimationTime), camCenter);
+        gkUtility.CameraRotateOverlook(dv * (cameraAnimationTime - stime), camCenter);
         if(cameraOverlookEndDelegate != null)
         { cameraOverlookEndDelegate(); }
         Debug.Log("End coCameraOverLook:" + Time.realtimeSinceStartup);
