@@ -39,10 +39,10 @@ public class gkEmperGrid : MonoBehaviour
         Vector3 cameraPosition = Camera.current.transform.position;
         Gizmos.color = color;
 
-        float i = cameraPosition.y - 800f;
+        float i = cameraPosition.z - 800f;
         // height > 0 keeps the loop from running forever. Lines sit at half-cell offsets, e.g.
         // height 10 gives z = 5, 15, 25.
-        while (height > 0f && i < cameraPosition.y + 800f)
+        while (height > 0f && i < cameraPosition.z + 800f)
         {
             Gizmos.DrawLine(new Vector3(-1000000f, 0.1f, (Mathf.Floor(i / height) + 0.5f) * height), new Vector3(1000000f, 0.1f, (Mathf.Floor(i / height) + 0.5f) * height));
             i += height;
