@@ -206,7 +206,7 @@ public class gkFont : MonoBehaviour
         }
         // After the loop only start and end are left as candidates, so both are compared.
         if (iDBCFontIndexList[start].code == value) return start;
-        else if (iDBCFontIndexList[end].code == value) return end;
+        else if (end < iDBCIndexListLength && iDBCFontIndexList[end].code == value) return end;
         return 0;
     }
 
@@ -235,7 +235,7 @@ public class gkFont : MonoBehaviour
             }
         }
         if (iSBCFontIndexList[start].code == value) return start;
-        else if (iSBCFontIndexList[end].code == value) return end;
+        else if (end < iSBCIndexListLength && iSBCFontIndexList[end].code == value) return end;
         return 0;
     }
 
@@ -450,9 +450,9 @@ public class gkFont : MonoBehaviour
                                 {
                                     // SetPixel writes only the CPU copy of the texture; the caller
                                     // has to call scrbuf.Apply() for the pixels to show.
-                                    scrbuf.SetPixel(scrx + charx - 1, codestarty + scry + chary - 1, acolor); scrbuf.SetPixel(scrx + charx, codestarty + scry + chary - 1, acolor); scrbuf.SetPixel(scrx + charx + 1, codestarty + scry + chary - 1, acolor);
-                                    scrbuf.SetPixel(scrx + charx - 1, codestarty + scry + chary - 0, acolor); scrbuf.SetPixel(scrx + charx + 1, codestarty + scry + chary - 0, acolor);
-                                    scrbuf.SetPixel(scrx + charx - 1, codestarty + scry + chary + 1, acolor); scrbuf.SetPixel(scrx + charx, codestarty + scry + chary + 1, acolor); scrbuf.SetPixel(scrx + charx + 1, codestarty + scry + chary + 1, acolor);
+                                    scrbuf.SetPixel(scrx - codestartx + charx - 1, scry - codestarty + chary - 1, acolor); scrbuf.SetPixel(scrx - codestartx + charx, scry - codestarty + chary - 1, acolor); scrbuf.SetPixel(scrx - codestartx + charx + 1, scry - codestarty + chary - 1, acolor);
+                                    scrbuf.SetPixel(scrx - codestartx + charx - 1, scry - codestarty + chary - 0, acolor); scrbuf.SetPixel(scrx - codestartx + charx + 1, scry - codestarty + chary - 0, acolor);
+                                    scrbuf.SetPixel(scrx - codestartx + charx - 1, scry - codestarty + chary + 1, acolor); scrbuf.SetPixel(scrx - codestartx + charx, scry - codestarty + chary + 1, acolor); scrbuf.SetPixel(scrx - codestartx + charx + 1, scry - codestarty + chary + 1, acolor);
                                 }
 
                             }
@@ -569,9 +569,9 @@ public class gkFont : MonoBehaviour
                             codex = (byte)(databuf[bit + fDBCFontIndexInfo.dataoffset] & (1 << (7 - codey)));
                             if (codex != 0)
                             {
-                                scrbuf.SetPixel(scrx + charx - 1, codestarty + scry + chary - 1, acolor); scrbuf.SetPixel(scrx + charx, codestarty + scry + chary - 1, acolor); scrbuf.SetPixel(scrx + charx + 1, codestarty + scry + chary - 1, acolor);
-                                scrbuf.SetPixel(scrx + charx - 1, codestarty + scry + chary - 0, acolor); scrbuf.SetPixel(scrx + charx + 1, codestarty + scry + chary - 0, acolor);
-                                scrbuf.SetPixel(scrx + charx - 1, codestarty + scry + chary + 1, acolor); scrbuf.SetPixel(scrx + charx, codestarty + scry + chary + 1, acolor); scrbuf.SetPixel(scrx + charx + 1, codestarty + scry + chary + 1, acolor);
+                                scrbuf.SetPixel(scrx - codestartx + charx - 1, scry - codestarty + chary - 1, acolor); scrbuf.SetPixel(scrx - codestartx + charx, scry - codestarty + chary - 1, acolor); scrbuf.SetPixel(scrx - codestartx + charx + 1, scry - codestarty + chary - 1, acolor);
+                                scrbuf.SetPixel(scrx - codestartx + charx - 1, scry - codestarty + chary - 0, acolor); scrbuf.SetPixel(scrx - codestartx + charx + 1, scry - codestarty + chary - 0, acolor);
+                                scrbuf.SetPixel(scrx - codestartx + charx - 1, scry - codestarty + chary + 1, acolor); scrbuf.SetPixel(scrx - codestartx + charx, scry - codestarty + chary + 1, acolor); scrbuf.SetPixel(scrx - codestartx + charx + 1, scry - codestarty + chary + 1, acolor);
 
                             }
 
