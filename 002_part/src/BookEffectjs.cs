@@ -195,11 +195,13 @@ public class BookEffectjs : MonoBehaviour
 	public IEnumerator UploadPNG() {
 		
 		yield return new WaitForEndOfFrame();
+		if (tex != null) Destroy(tex);
 		tex = new Texture2D((int)hight4, (int)height2, TextureFormat.ARGB32, false);
 		tex.ReadPixels(new Rect(0, xiabu, hight4, height2), 0, 0);
 		tex.Apply();
 		targer.renderer.material.mainTexture = tex;
 		yield return new WaitForSeconds(0.5f);
+		if (tex_old != null) Destroy(tex_old);
 		tex_old = new Texture2D((int)hight4, (int)height2, TextureFormat.ARGB32, false);
 		yield return new WaitForEndOfFrame();
 		tex_old.ReadPixels(new Rect(0, xiabu, hight4, height2), 0, 0);
@@ -210,11 +212,13 @@ public class BookEffectjs : MonoBehaviour
 	public IEnumerator UploadPNG_huifan() {
 		
 		yield return new WaitForEndOfFrame();
+		if (tex != null) Destroy(tex);
 		tex = new Texture2D((int)hight4, (int)height2, TextureFormat.ARGB32, false);
 		tex.ReadPixels(new Rect(0, xiabu, hight4, height2), 0, 0);
 		tex.Apply();
 		targer.renderer.material.mainTexture = tex;
 		yield return new WaitForSeconds(0.5f);
+		if (tex_old != null) Destroy(tex_old);
 		tex_old = new Texture2D((int)hight4, (int)height2, TextureFormat.ARGB32, false);
 		yield return new WaitForEndOfFrame();
 		tex_old.ReadPixels(new Rect(0, xiabu, hight4, height2), 0, 0);
