@@ -102,6 +102,7 @@ public class SavaObjData : MonoBehaviour {
 	public virtual void jiancha(){
 		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
 		for (int i = 0; i < ObjData.Length; i++) {
+			if (ObjData[i] == null || ObjData[i].PathName == null) continue;
 			array = ObjData[i].PathName;
 			
 			for (int j = 0; j < array.Count; j++) {
@@ -109,9 +110,11 @@ public class SavaObjData : MonoBehaviour {
 					
 					if(object.Equals (array[j], array[z])){
 						array.RemoveAt (z);
+						z--;
 					}
 				}
 			}
+			ObjData[i].PathName = array.ToBuiltin (typeof(string)) as string[];
 		}
 	}
 }
