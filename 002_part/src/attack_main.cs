@@ -93,12 +93,12 @@ public class attack_main : MonoBehaviour
 
 	public virtual new IEnumerator main()
 	{
-		StartCoroutine((Play(1,2)));
+		StartCoroutine((Play(0,2)));
 		StartCoroutine((effect(0)));
 	    // WaitForSeconds counts scaled time, so once slow motion is on, every later wait in this
 	    // sequence stretches.
 	    yield return new WaitForSeconds(cd);
-		StartCoroutine((Play(2,0.7f)));
+		StartCoroutine((Play(1,0.7f)));
 		StartCoroutine((effect(1)));
 	    yield return new WaitForSeconds(cd);
 		StartCoroutine((Play(3,0)));
