@@ -6,7 +6,7 @@ namespace GameServer
 {
 	public partial class World
 	{
-		/// <summary>The heroes that draws and the pub give; the legacy shop's prices per draw (the client's figures, 18.cs/2.cs).</summary>
+		/// <summary>The heroes that draws and the pub give; the legacy shop's prices per draw (the client's figures, LineupAndHome.cs/AwardModelAnims.cs).</summary>
 		static readonly int[] DrawHeroes = { 1, 2, 3, 4, 5, 6 };
 		const int LuckyDiamond = 260, LuckyFriendPoint = 100, SlotsPrice = 50, SlotsStep = 5;
 		/// <summary>The pub's three halls: free recruits a day, price of a recruit, price of each further card after the free pick.</summary>

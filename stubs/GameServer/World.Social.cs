@@ -377,7 +377,7 @@ namespace GameServer
 			JSONNode slot = user["reward"][i];
 			JSONNode r = SocialResult("state", -1);
 			// The tutorial's reward (Ridx 0 sent from its marked step 85, so carrying the guide's progress): the freshman's 188
-			// diamonds that its row shows (22.cs:273), once.
+			// diamonds that its row shows (RewardShopMail.cs:273), once.
 			if (i == 0 && data["gameguide"] != null && user["freshman"].AsInt == 0)
 			{
 				user["diamond"].AsInt += 188;

@@ -4,8 +4,8 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J17: recruiting in the pub: a free recruit offers three heroes, one is taken for free, the others are for sale.
-	// The home page hides the pub's button (18.cs:477): the tests queue BTN_Pub as the pub itself does.
+	// Recruiting in the pub: a free recruit offers three heroes, one is taken for free, the others are for sale.
+	// The home page hides the pub's button (LineupAndHome.cs:477): the tests queue BTN_Pub as the pub itself does.
 	[Collection(ToolsTests.Serial)]
 	public class PubTests
 	{

@@ -455,7 +455,7 @@ public partial class GameViewMt : MonoBehaviour
         public const int EReq_GameCommon_OnBuyItem = (int)GameViewState.BTN_BuyTlOk;
     }
 
-    // The upgrade screen's buttons (GameViewMt3).
+    // The upgrade screen's buttons (GameViewMt.UpgradeHero).
     public enum EventIDSecond
     {
         ID_SECOND_CHCKHEROS_TRANS = (int)GameViewState.BTN_UpgradeChooseHero,
