@@ -18,7 +18,7 @@ public class ZoCompressTool
             // and see nothing.
             _fsin.Seek(0, SeekOrigin.Begin);
 
-            SYTAVAN.a8t0ozmpltqc.comzascaf(_fsin, _fsout);
+            ICSharpCode.SharpZipLib.GZip.GZip.Compress(_fsin, _fsout, false);
             _data = _fsout.ToArray();
             _fsin.Close();
             _fsout.Close();
@@ -42,7 +42,7 @@ public class ZoCompressTool
             _fsin.Flush();
             _fsin.Seek(0, SeekOrigin.Begin);
 
-            SYTAVAN.a8t0ozmpltqc.decopcascaf(_fsin, _fsout);
+            ICSharpCode.SharpZipLib.GZip.GZip.Decompress(_fsin, _fsout, false);
             _data = _fsout.ToArray();
             _fsin.Close();
             _fsout.Close();

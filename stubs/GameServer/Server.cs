@@ -208,7 +208,7 @@ namespace GameServer
 			}
 		}
 
-		// The client's codec (SYTAVAN.a8t0ozmpltqc) is GZip.
+		// The client's codec is SharpZipLib's GZip.
 		static byte[] Gunzip(byte[] data)
 		{
 			using var zip = new GZipStream(new MemoryStream(data), CompressionMode.Decompress);

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// ZoCompressTool through the project's codec (SYTAVAN.a8t0ozmpltqc).
+	// ZoCompressTool through its codec (SharpZipLib's GZip).
 	[Collection(ToolsTests.Serial)]
 	public class CompressTests
 	{
