@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J24: a roll-text push from the server shows on the home page.
+	// A roll-text push from the server shows on the home page.
 	[Collection(ToolsTests.Serial)]
 	public class AnnouncementTests
 	{

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J2: connection loss, kick-out, the device SDK's resume and logout.
+	// Connection loss, kick-out, the device SDK's resume and logout.
 	[Collection(ToolsTests.Serial)]
 	public class ConnectionTests : IDisposable
 	{

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// Issue 3: the state queue, the button dispatch with its 0.6 s guard, and a joined state name, on the "mt" scene after the start.
+	// The state queue, the button dispatch with its 0.6 s guard, and a joined state name, on the "mt" scene after the start.
 	[Collection(ToolsTests.Serial)]
 	public class GameStateTests : IDisposable
 	{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J3: the main menu and the home page after the login.
+	// The main menu and the home page after the login.
 	[Collection(ToolsTests.Serial)]
 	public class HomeTests
 	{
@@ -54,7 +54,7 @@ namespace NordeTia.Tests
 				Assert.True(game.Until(() => game.Find(GameHarness.Dialog + "cardui_Promptdlg(Clone)") != null, 60));
 				Assert.Equal("25级开放", game.Text(GameHarness.Dialog + "cardui_Promptdlg(Clone)/txt"));
 				EngineLoop.RunFrames(20);
-				// The guides page (a later issue's view) takes the home page's place; the home button brings it back.
+				// The guides page takes the home page's place; the home button brings it back.
 				game.Click(GameHarness.Main + "ui_menu_btns/ui_main_btn_guides");
 				Assert.True(game.Until(() => game.Find(GameHarness.Home) == null, 60));
 				EngineLoop.RunFrames(20);

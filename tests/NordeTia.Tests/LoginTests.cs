@@ -12,7 +12,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J1: from the logo to the home page through the server stand-in, and the rules of the wire that it rests on.
+	// From the logo to the home page through the server stand-in, and the rules of the wire that it rests on.
 	[Collection(ToolsTests.Serial)]
 	public class LoginTests : ISocketCallback
 	{

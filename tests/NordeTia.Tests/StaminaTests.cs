@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J23: the energy countdown on the main menu, and the server's answer when it runs out.
+	// The energy countdown on the main menu, and the server's answer when it runs out.
 	[Collection(ToolsTests.Serial)]
 	public class StaminaTests
 	{

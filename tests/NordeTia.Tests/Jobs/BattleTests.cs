@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J11: a stage's battle, three waves fought on the server's script, to the result view and the reward on the server;
+	// A stage's battle, three waves fought on the server's script, to the result view and the reward on the server;
 	// the chapter's pass and its reward; the heroes reordered (the order kept) and relived between waves, and the battle
 	// resumed at a new login.
 	[Collection(ToolsTests.Serial)]

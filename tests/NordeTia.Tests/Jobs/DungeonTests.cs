@@ -3,7 +3,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J10: the dungeon page (normal / hard / activity), a chapter's stages and the helper hero before the fight.
+	// The dungeon page (normal / hard / activity), a chapter's stages and the helper hero before the fight.
 	[Collection(ToolsTests.Serial)]
 	public class DungeonTests
 	{

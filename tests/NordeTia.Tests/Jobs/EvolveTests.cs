@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J7: evolve a hero with set items or material heroes (command 21).
+	// Evolve a hero with set items or material heroes (command 21).
 	[Collection(ToolsTests.Serial)]
 	public class EvolveTests
 	{

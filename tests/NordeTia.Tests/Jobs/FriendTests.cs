@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J12: friends: the list, the detail with its stamina gifts and fight record, delete, requests and search, the friend battle and a replay.
+	// Friends: the list, the detail with its stamina gifts and fight record, delete, requests and search, the friend battle and a replay.
 	[Collection(ToolsTests.Serial)]
 	public class FriendTests
 	{

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J21: the "Guides" menu: help, settings and music, set compendium, bulletin, hero atlas, gift code.
+	// The "Guides" menu: help, settings and music, set compendium, bulletin, hero atlas, gift code.
 	[Collection(ToolsTests.Serial)]
 	public class GuidesMenuTests
 	{

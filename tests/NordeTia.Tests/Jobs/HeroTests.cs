@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J4: the list of my heroes, a hero's details and its protect (lock) switch.
+	// The list of my heroes, a hero's details and its protect (lock) switch.
 	[Collection(ToolsTests.Serial)]
 	public class HeroTests
 	{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J18: mail: the list from the home page, reading a mail, taking its attachment, deleting.
+	// Mail: the list from the home page, reading a mail, taking its attachment, deleting.
 	[Collection(ToolsTests.Serial)]
 	public class MailTests
 	{

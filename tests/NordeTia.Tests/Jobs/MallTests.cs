@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J15: the mall from the main menu: card draws, items, the monthly card and the top-up.
+	// The mall from the main menu: card draws, items, the monthly card and the top-up.
 	[Collection(ToolsTests.Serial)]
 	public class MallTests
 	{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J14: the mercenary campaign, from the main menu's mercenary button (level 20 and up).
+	// The mercenary campaign, from the main menu's mercenary button (level 20 and up).
 	[Collection(ToolsTests.Serial)]
 	public class MercenaryTests
 	{

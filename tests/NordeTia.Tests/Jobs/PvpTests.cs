@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J13: the PvP arena, from the main menu's arena button (level 25 and up).
+	// The PvP arena, from the main menu's arena button (level 25 and up).
 	[Collection(ToolsTests.Serial)]
 	public class PvpTests
 	{

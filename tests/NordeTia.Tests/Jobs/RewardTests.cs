@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J20: the task and achievement rewards: the list with each goal's progress, and claiming the reached ones.
+	// The task and achievement rewards: the list with each goal's progress, and claiming the reached ones.
 	[Collection(ToolsTests.Serial)]
 	public class RewardTests
 	{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J5: selling heroes from the hero list.
+	// Selling heroes from the hero list.
 	[Collection(ToolsTests.Serial)]
 	public class SellTests
 	{

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J16: the legacy shop's lucky draws (friend points, diamonds) and its buys (hero capacity from the bag-full dialog, stamina, friend slots).
+	// The legacy shop's lucky draws (friend points, diamonds) and its buys (hero capacity from the bag-full dialog, stamina, friend slots).
 	// Its pages have no button left in the first commit: the tests queue their states as those buttons did.
 	[Collection(ToolsTests.Serial)]
 	public class ShopTests

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J19: the daily sign-in: the month's calendar, its rewards by days signed, claiming them.
+	// The daily sign-in: the month's calendar, its rewards by days signed, claiming them.
 	[Collection(ToolsTests.Serial)]
 	public class SignInTests
 	{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J9: draw a new team skill (command 33) and teach it to a hero (command 34).
+	// Draw a new team skill (command 33) and teach it to a hero (command 34).
 	[Collection(ToolsTests.Serial)]
 	public class TeamSkillTests
 	{

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J8: the team's leader and members, chosen from the home page's hero panel.
+	// The team's leader and members, chosen from the home page's hero panel.
 	[Collection(ToolsTests.Serial)]
 	public class TeamTests
 	{

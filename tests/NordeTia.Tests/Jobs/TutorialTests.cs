@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J22: the newbie tutorial of a new account ("newbie" in the seed): the guide's talk, the first hero and a nickname, the
+	// The newbie tutorial of a new account ("newbie" in the seed): the guide's talk, the first hero and a nickname, the
 	// guided steps after it, and the progress the server keeps.
 	[Collection(ToolsTests.Serial)]
 	public class TutorialTests

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NordeTia.Tests
 {
-	// J6: feed heroes to a hero on the upgrade screen (command 5).
+	// Feed heroes to a hero on the upgrade screen (command 5).
 	[Collection(ToolsTests.Serial)]
 	public class UpgradeTests
 	{
