@@ -294,16 +294,13 @@ public partial class GameViewMt : MonoBehaviour
 				comLevel.text = herolevel.ToString ();
 
 				if (isLeader) {	// 队长
-					int kk = j + 1;
-					GameObject gobj = glinemember;
-					gTssLeader.transform.parent = gobj.transform;
+					gTssLeader.transform.parent = glinemember.transform;
 					gTssLeader.transform.localPosition = new Vector3 (7f, -18.5f, 0);
 					gTssLeader.transform.localScale = new Vector3 (1f, 1f, 1f);
 				}
 				
 				if (isSubLeader) {	// 助战
-					GameObject gobj = glinemember;
-					gTssSubLeader.transform.parent = gobj.transform;
+					gTssSubLeader.transform.parent = glinemember.transform;
 					gTssSubLeader.transform.localPosition = new Vector3 (7f, -18.5f, 0);
 					gTssSubLeader.transform.localScale = new Vector3 (1f, 1f, 1f);
 				}
