@@ -1,9 +1,9 @@
 using System;
 using UnityEngine;
 using Xunit;
-using static NordeTia.Tests.Scripts002.Rig;
+using static NordeTia.Tests.PartScripts.Rig;
 
-namespace NordeTia.Tests.Scripts002
+namespace NordeTia.Tests.PartScripts
 {
 	// The page-turn effect (BookEffectjs on the view Mt/Book_effect/book_effect) and its key test harness animation111.
 	public class BookEffectTests : IDisposable

@@ -1,11 +1,11 @@
 using System;
 using UnityEngine;
 using Xunit;
-using static NordeTia.Tests.Scripts002.Rig;
+using static NordeTia.Tests.PartScripts.Rig;
 
-namespace NordeTia.Tests.Scripts002
+namespace NordeTia.Tests.PartScripts
 {
-	// The battle-effect helpers of 002_part: colour fades and flashes, particle effects, hero clips, keyed effect spawns.
+	// The battle-effect helpers of part: colour fades and flashes, particle effects, hero clips, keyed effect spawns.
 	public class BattleEffectTests : IDisposable
 	{
 		public BattleEffectTests() { EngineLoop.Reset(); }

@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-namespace NordeTia.Tests.Scripts001
+namespace NordeTia.Tests.Scripts
 {
 	/// <summary>The game view's receiver of UIBtnAction's messages.</summary>
 	public class GameViewProbe : MonoBehaviour

@@ -2,7 +2,7 @@ using NordeTiaPlayer;
 using UnityEngine;
 using Xunit;
 
-namespace NordeTia.Tests.Scripts001
+namespace NordeTia.Tests.Scripts
 {
 	/// <summary>coloranics, color_pingcs, a, MoveCs (the intro) and HeaderScript (the first scene).</summary>
 	public class EffectScriptsTests : EngineTest

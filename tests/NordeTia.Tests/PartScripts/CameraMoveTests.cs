@@ -1,11 +1,11 @@
 using System;
 using UnityEngine;
 using Xunit;
-using static NordeTia.Tests.Scripts002.Rig;
+using static NordeTia.Tests.PartScripts.Rig;
 
-namespace NordeTia.Tests.Scripts002
+namespace NordeTia.Tests.PartScripts
 {
-	// The intro and cut-scene scripts of 002_part: heroes running in, cards flipping, drops flying to the camera,
+	// The intro and cut-scene scripts of part: heroes running in, cards flipping, drops flying to the camera,
 	// lerped moves, shots played in turn before the level "mt", and typed captions.
 	public class CameraMoveTests : IDisposable
 	{

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-namespace NordeTia.Tests.Scripts001
+namespace NordeTia.Tests.Scripts
 {
 	/// <summary>gkCameraControl, gkCameraLookAt, gkObjectPick, gkLookRotation and MyAnchorCameraTool on a scene's objects.</summary>
 	public class CameraScriptsTests : EngineTest

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-namespace NordeTia.Tests.Scripts001
+namespace NordeTia.Tests.Scripts
 {
 	/// <summary>Objects as a scene of the game holds them, for the tests of 001's scene scripts.</summary>
 	static class Make

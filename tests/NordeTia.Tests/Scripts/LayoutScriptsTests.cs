@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-namespace NordeTia.Tests.Scripts001
+namespace NordeTia.Tests.Scripts
 {
 	/// <summary>gkAnimationList, gkBillBoard, gkBillText, gkBuildAnimation, gkFPSCounter, gkPlane, gkTabControl and gkUtility's helpers.</summary>
 	public class LayoutScriptsTests : EngineTest

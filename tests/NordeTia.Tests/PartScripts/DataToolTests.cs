@@ -1,11 +1,11 @@
 using System;
 using UnityEngine;
 using Xunit;
-using static NordeTia.Tests.Scripts002.Rig;
+using static NordeTia.Tests.PartScripts.Rig;
 
-namespace NordeTia.Tests.Scripts002
+namespace NordeTia.Tests.PartScripts
 {
-	// The art data tools of 002_part: SavaObjData sorts asset paths by type, SaveNameDate keeps a list of saved entries.
+	// The art data tools of part: SavaObjData sorts asset paths by type, SaveNameDate keeps a list of saved entries.
 	public class DataToolTests : IDisposable
 	{
 		public DataToolTests() { EngineLoop.Reset(); }

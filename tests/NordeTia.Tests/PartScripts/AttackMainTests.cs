@@ -1,9 +1,9 @@
 using System;
 using UnityEngine;
 using Xunit;
-using static NordeTia.Tests.Scripts002.Rig;
+using static NordeTia.Tests.PartScripts.Rig;
 
-namespace NordeTia.Tests.Scripts002
+namespace NordeTia.Tests.PartScripts
 {
 	// attack_main, the battle-effect key harness: soldiers, targets, screen colour (002's color, color_ping), camera clips, effects.
 	public class AttackMainTests : IDisposable

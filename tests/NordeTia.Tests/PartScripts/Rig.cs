@@ -2,9 +2,9 @@ using System;
 using UnityEngine;
 using Xunit;
 
-namespace NordeTia.Tests.Scripts002
+namespace NordeTia.Tests.PartScripts
 {
-	// Builds what a scene holds for the 002_part scripts, injects their input and reads what they change.
+	// Builds what a scene holds for the part scripts, injects their input and reads what they change.
 	static class Rig
 	{
 		public static GameObject Obj(string name, Vector3 position = default(Vector3), GameObject parent = null)

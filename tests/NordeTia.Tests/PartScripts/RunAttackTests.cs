@@ -1,9 +1,9 @@
 using System;
 using UnityEngine;
 using Xunit;
-using static NordeTia.Tests.Scripts002.Rig;
+using static NordeTia.Tests.PartScripts.Rig;
 
-namespace NordeTia.Tests.Scripts002
+namespace NordeTia.Tests.PartScripts
 {
 	// run_attack, the demo attack loop: a melee run to a random target, a shot lobbed by Bomb, and its buttons.
 	public class RunAttackTests : IDisposable
