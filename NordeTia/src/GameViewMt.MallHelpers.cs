@@ -296,15 +296,17 @@ public partial class GameViewMt:MonoBehaviour
 		else
 		{
 			toShowNeedScore = GetNextMallWeekScore();
-			// The float cast avoids integer division. For example, a score of 150 toward 200 gives
-			// 0.75.
 			if(toShowNeedScore < 0)
 			{
 				toShowNeedScore = GetMaxWeekScore();
 				toShowprogress = 1;
 			}
 			else
+			{
+				// The float cast avoids integer division. For example, a score of 150 toward 200
+				// gives 0.75.
 				toShowprogress = MallWeekScore/(float)toShowNeedScore;
+			}
 		}
 		pb.value = toShowprogress;
 		pbText.text = MallWeekScore + "/" + toShowNeedScore;
