@@ -40,8 +40,8 @@ public class af : MonoBehaviour
 			if (guaiwu[i] != null)
 				guaiwu[i].active = true;
 			
-			yield return new WaitForEndOfFrame();
 			cam.targetTexture = rendertxture[i];
+			yield return new WaitForEndOfFrame();
 			if (guaiwu[i] != null)
 				guaiwu[i].active = false;
 		}

@@ -103,8 +103,9 @@ namespace NordeTia.Tests.PartScripts
 			}
 			var m1 = a.guaiwu[1];
 			a.StartCoroutine("renderTexture");
-			EngineLoop.RunFrame();
+			Assert.True(m1.activeSelf);   // the frame that shows the first monster renders into its texture
 			Assert.Same(a.rendertxture[1], a.cam.targetTexture);
+			EngineLoop.RunFrame();
 			Assert.Null(a.guaiwu[2]);
 
 			Assert.True(Frames(() => m1.transform.parent == a.weizhi[1].transform, 4));
