@@ -642,12 +642,12 @@ public partial class GameViewMt : MonoBehaviour
             case NordeTia.GameViewState.BTN_BtnfriendptrOk :
             {
                 // During guide section 1 the home page is opened and the guide step marked ready
-                // when gGuideStep equals mGameChannel. Otherwise the script state is resumed.
-                if (this.gIsInGuide && this.gGuideSection == 1 && this.gGuideStep == mGameChannel)
+                // at guide step 50. Otherwise the script state is resumed.
+                if (this.gIsInGuide && this.gGuideSection == 1 && this.gGuideStep == 50)
                 {
                     this.ShowUIMain();
                     this.AddGameState(NordeTia.GameViewState.EGameViewStateHomePage);
-                    GetGuideInfo(1, mGameChannel).is_readytonext = 1;
+                    GetGuideInfo(1, 50).is_readytonext = 1;
                 }
                 else
                 {
